@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+namespace View.Events {
+    /// <summary>
+    /// Parameterless event type so it can be serialized and wired in the inspector.
+    /// </summary>
+    public class OfflineEvent : UnityEvent {}
+}
