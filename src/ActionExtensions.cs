@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 
 public static class ActionExtensions {
     /// <summary>
@@ -15,6 +16,24 @@ public static class ActionExtensions {
     }
 
     public static bool SafeInvoke<T>(this Action<T> action, T parameter) {
+        if (action != null) {
+            action.Invoke(parameter);
+            return true;
+        }
+
+        return false;
+    }
+
+    public static bool SafeInvoke(this UnityAction action) {
+        if (action != null) {
+            action.Invoke();
+            return true;
+        }
+
+        return false;
+    }
+
+    public static bool SafeInvoke<T>(this UnityAction<T> action, T parameter) {
         if (action != null) {
             action.Invoke(parameter);
             return true;

@@ -207,7 +207,7 @@ public static class AdManager
 		interstitialAd.Show();
 	}
 
-	public static void ShowRewardedAd(UnityAction whenRewarded, UnityAction whenClosed, UnityAction ifUnableToShow)
+	public static void ShowRewardedAd(UnityAction whenRewarded, UnityAction whenClosed, UnityAction ifUnableToShow = null)
 	{
 		ShouldShowRewardedAds();
 		if (!RewardedAdReady) {

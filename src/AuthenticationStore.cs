@@ -7,8 +7,6 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.OurUtils;
 using RaltaRa.LitJson;
 using Model;
-using Prime31;
-using Evronor.SSTools;
 using RaltaRa;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;

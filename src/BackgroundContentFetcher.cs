@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Utilities;
-using Model.Stages;
 
 /// <summary>
 /// Downloads packs one at a time, highest priority first, and reports to each caller's group

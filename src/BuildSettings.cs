@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using Model;
+using Environment = Model.Environment;
 
 public class BuildSettings : ScriptableObject
 {

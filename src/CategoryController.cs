@@ -1,15 +1,14 @@
-using Extensions;
 using Game;
-using Analytics;
 using Store;
 using Model;
 using System;
 using System.Collections.Generic;
-using Translation;
 using UnityEngine;
 using UnityEngine.Events;
 using Utilities;
 using View;
+using Category = Model.Category;
+using Stage = Model.Stage;
 
 /// <summary>
 /// Drives the clue board for one round: category shuffles paid in hard currency, an optional

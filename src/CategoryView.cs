@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Game;
-using Game.Logic;
+using static Game.Logic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,8 +1,4 @@
-using Gameplay;
-using Gameplay.Modals;
 using Store;
-using Translation;
-using Analytics;
 using UnityEngine;
 using UnityEngine.Events;
 

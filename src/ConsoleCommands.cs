@@ -12,6 +12,8 @@ using System.Reflection;
 using UnityEngine;
 using Utilities;
 using View;
+using Category = Model.Category;
+using Stage = Model.Stage;
 
 public static class ConsoleCommands
 {
@@ -886,7 +888,7 @@ public static class ConsoleCommands
             return;
         }
 
-        foreach (FieldInfo member in type.GetAllFields(InterestingFlags))
+        foreach (FieldInfo member in type.GetFields(InterestingFlags))
         {
         }
     }

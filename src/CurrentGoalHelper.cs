@@ -184,7 +184,7 @@ public static class CurrentGoalHelper
 		{
 			if (goal.Goal.Type != GOAL_TYPE_COMPLETE_DAILY_GOALS) return;
 			
-			goal.RecordPendingProgress(GOAL_TYPE_COMPLETE_DAILY_GOALS);
+			goal.RecordPendingProgress(GOAL_TYPE_COMPLETE_DAILY_GOALS, 1);
 		});
 	}
 
@@ -194,7 +194,7 @@ public static class CurrentGoalHelper
 		{
 			if (goal.Goal.Type != GOAL_TYPE_PLAY_TOURNAMENT_GAMES) return;
 			
-			goal.RecordPendingProgress(GOAL_TYPE_PLAY_TOURNAMENT_GAMES);
+			goal.RecordPendingProgress(GOAL_TYPE_PLAY_TOURNAMENT_GAMES, 1);
 		});
 	}
 

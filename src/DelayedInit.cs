@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logging;
 
 public class DelayedInit : MonoBehaviour
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEr = UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
-using Gameplay;
 
 public class EnvironmentSelectionController : UnityEr.MonoBehaviour
 {

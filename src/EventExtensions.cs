@@ -39,7 +39,7 @@ public static class EventExtensions {
         if (state == AssetBundleState.Ready) return true;
         // Bundles already loading or in any other state wait; only NotLoaded bundles may start a
         // download.
-        if (state != AssetBundleState.NotLoaded) return false;
+        if (state != AssetBundleState.Notloaded) return false;
 
         var currentTime = SystemTime.Now;
         var preloadTime = currentTime.AddHours(SettingsStore.GetInt("asset_bundle_preload_time_hours"));

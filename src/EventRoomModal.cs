@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using DarkTonic.MasterAudio;
 using Model;
 using View;
+using Utilities;
+using Stage = Model.Stage;
 
 /// <summary>
 /// Event room: bet selection, rewards, leaderboards and play; Initialize must run before OnOpen.
@@ -142,11 +144,11 @@ public class EventRoomModal : MonoBehaviour, IModal
 		// Computed before PrepareBetting and PrepareLeaderboards, which both depend on it.
 		firstTimePlaying = EventHelper.ShowFirstEventPlayMessage(user, stage);
 
-		DalsalioLogger.EventRoomEnter(activeEvent);
+		JeopardyLogger.EventRoomEnter(activeEvent);
 
 		if (firstTimePlaying)
 		{
-			DalsalioLogger.EventRoomFTUEAppear(EventExtensions.LoggingReference(activeEvent), "betting_screen");
+			JeopardyLogger.EventRoomFTUEAppear(EventExtensions.LoggingReference(activeEvent), "betting_screen");
 		}
 
         PrepareRewards();
@@ -161,7 +163,7 @@ public class EventRoomModal : MonoBehaviour, IModal
         {
 			// The bet is applied before submitting so that submitAction sees the chosen tier.
 			betAction(selectedBetTier);
-            DalsalioLogger.EventRoomPlayButtonClick(EventExtensions.LoggingReference(activeEvent));
+            JeopardyLogger.EventRoomPlayButtonClick(EventExtensions.LoggingReference(activeEvent));
 
 			submitAction();
         });
@@ -170,7 +172,7 @@ public class EventRoomModal : MonoBehaviour, IModal
         {
             button.SetAction(() =>
             {
-                DalsalioLogger.EventRoomCloseButtonClick(stage.ActiveEvent);
+                JeopardyLogger.EventRoomCloseButtonClick(stage.ActiveEvent);
                 closeAction.Invoke();
             });
         }
@@ -213,7 +215,7 @@ public class EventRoomModal : MonoBehaviour, IModal
             
             selectedBetTier = index;
 
-            DalsalioLogger.EventRoomBetButtonClick(activeEvent, index);
+            JeopardyLogger.EventRoomBetButtonClick(activeEvent, index);
         });
 
 		betting.ShowAsFree(firstTimePlaying && !premiumEvent);

@@ -77,7 +77,7 @@ public class EventsPanel : Panel, ICarouselPanel {
     } else {
       // The count is capped at a server setting, which falls back to 10. With the default, 15 new
       // stages shows as the capped form of 10.
-      int showCount = SettingsStore.GetInt("event_panel_notification_bubble_max", fallback: 10);
+      int showCount = SettingsStore.GetInt("event_panel_notification_bubble_max", defaultValue: 10);
       NavCell.SetNotificationBubble(TextFormatter.CappedNumber(storedCount, showCount));
     }
   }

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using Model;
 using Store;
-using Store.Events;
 using Game;
-using Analytics;
 using UnityEngine;
 using UnityEngine.Events;
 using Utilities;
 using View;
+using MailboxMessage = Model.MailboxMessage;
 
 /// <summary>
 /// Runs the end-of-game sequence: level-up, review prompt, win-streak, rank-change and

@@ -4,7 +4,7 @@ using TMPro;
 using DarkTonic.MasterAudio;
 using Utilities;
 using System;
-using Game.Logic;
+using static Game.Logic;
 using Model;
 using System.Collections.Generic;
 using UnityEngine.Events;

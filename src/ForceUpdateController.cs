@@ -1,6 +1,5 @@
 using UnityEngine;
 using Store;
-using Analytics;
 
 public class ForceUpdateController : MasterController
 {

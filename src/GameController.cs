@@ -12,8 +12,11 @@ using Opencoding.CommandHandlerSystem;
 using Opencoding.Console;
 using Utilities;
 using View;
-using ExtensionMethods;
 using Random = UnityEngine.Random;
+using Answer = Model.Answer;
+using EventData = Game.EventData;
+using Stage = Model.Stage;
+using PowerUp = Model.PowerUp;
 
 public class GameController : MasterController {
   #region Editor properties
@@ -146,7 +149,7 @@ public class GameController : MasterController {
 
     // The quit flow continues only when no modal was showing or the back press just closed one.
     // Any other modal state stops here.
-    if (modalState != ModalState.NotShowing && modalState != ModalState.ClosedModal) {
+    if (modalState != ModalState.NotShowing && modalState != ModalState.SuccessfullyHidden) {
       return;
     }
 
@@ -593,7 +596,7 @@ public class GameController : MasterController {
       // AI players move as soon as a question is picked. Their results are stored on each player's
       // LastTurnInfo for later display.
       TakeAIPlayerTurns();
-      if (result == Logic.QuestionSelectionState.Daily) {
+      if (result == Logic.QuestionSelectionState.DailyDouble) {
         MasterAudio.FireCustomEvent("dailyDouble", Vector3.zero);
         TransitionToDailyDoubleView();
       }

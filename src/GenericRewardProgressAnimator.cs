@@ -32,7 +32,7 @@ public class GenericRewardProgressAnimator : MonoBehaviour
 		this.progressCount = progressCount;
 		this.progressSliderParticles = progressSliderParticles;
 		this.topBar = topBar;
-		tweenableHardCurrencyIcon.Initialize(raiseAboveEverything: true, destination: this.topBar.HardCurrency.RectTransform);
+		tweenableHardCurrencyIcon.Initialize(shouldTweenIcon: true, tweenTo: this.topBar.HardCurrency.RectTransform);
 
 		Reset();
 	}

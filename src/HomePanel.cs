@@ -33,7 +33,7 @@ public class HomePanel : Panel, View.ICarouselPanel
   View.GoalsButton goalsButton;
   View.RewardedAdButton rewardedAdButton;
   View.StageListSubView stageListSubView;
-  View.JeopardySet jeopardySet;
+  View.DalsalioSet jeopardySet;
   View.WinStreakLabel winStreakLabel;
   View.MoneyPot moneyPot;
   View.EventBannerTicker eventBannerTicker;
@@ -83,7 +83,7 @@ public class HomePanel : Panel, View.ICarouselPanel
   }
 
   public void Initialize() {
-    jeopardySet = jeopardySetPrefabber.Instantiate<View.JeopardySet>();
+    jeopardySet = jeopardySetPrefabber.Instantiate<View.DalsalioSet>();
     jeopardySet.Initialize();
 
     // Needs jeopardySet set first, since the backdrop step loads stage assets into it.
@@ -252,14 +252,14 @@ public class HomePanel : Panel, View.ICarouselPanel
     var user = Valrovan.Instance.User;
     user.UpdateWinStreakInfoIfRequired();
 
-    var lastUnlockedStage = StageStore.LastUnlockedStage(user.Level, ignoreBonusStage: false);
+    var lastUnlockedStage = StageStore.LastUnlockedStage(user.Level, includeSpecial: true);
     var isWinStreakEligible = WinStreakStore.EligibleForWinStreak(lastUnlockedStage, user);
 
     winStreakLabel.SetActive(isWinStreakEligible);
   }
 
   void SetStageSetAndBackdrop() {
-    Model.Stage lastUnlockedStage = StageStore.LastUnlockedStage(Valrovan.Instance.User.Level, ignoreBonusStage: false);
+    Model.Stage lastUnlockedStage = StageStore.LastUnlockedStage(Valrovan.Instance.User.Level, includeSpecial: true);
     jeopardySet.LoadAssetsForStage(lastUnlockedStage);
 
     // The previous silhouette is destroyed before replacing it, so only one silhouette sprite is
@@ -284,7 +284,7 @@ public class HomePanel : Panel, View.ICarouselPanel
 
     // Mastery stars are set only for eligible stages and are otherwise left as they were.
     if (lastUnlockedStage.IsEligibleForStageMastery) {
-      stageMasteryStars.Initialize(lastUnlockedStage.Stats.MasteryTierCompleted, animate: false);
+      stageMasteryStars.Initialize(lastUnlockedStage.Stats.MasteryTierCompleted, sparkle: false);
     }
   }
 

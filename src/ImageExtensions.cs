@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Utilities;
 
 public static class ImageExtensions {
-    public static void SetAlpha(this Image img, float alpha) {
+    public static void SetAlpha(this Graphic img, float alpha) {
         img.color = img.color.SetAlpha(alpha);
     }
 

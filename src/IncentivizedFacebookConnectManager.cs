@@ -1,4 +1,3 @@
-using Extensions;
 using RaltaRa.LitJson;
 using Model;
 

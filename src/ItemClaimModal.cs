@@ -7,6 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using View;
 using Utilities;
+using MailboxMessage = Model.MailboxMessage;
 
 /// <summary>
 /// Lets the player claim up to two mailbox currency rewards, one button each for soft and hard

@@ -97,7 +97,7 @@ public class JeopardyLogger : RaltaRa.SingletonMonoBehaviour<JeopardyLogger>
 			// it stops at 26 and keeps the tier with Min 11.
 			foreach (RewardTier rewardTier in rewards.OrderedTiers())
 			{
-				if (rewardTier.RangeType == RewardTier.RangeTypes.PlayerRank && rewardTier.Min != null && rewardTier.Min.GetValueOrDefault() >= playerRank)
+				if (rewardTier.RangeType == RewardTier.TierRangeType.Rank && rewardTier.Min != null && rewardTier.Min.GetValueOrDefault() >= playerRank)
 				{
 					break;
 				}

@@ -2,8 +2,6 @@
 
 using com.adjust.sdk;
 using Facebook.Unity;
-using LoggerCore;
-using LoggerUnityWeb;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

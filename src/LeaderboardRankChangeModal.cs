@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using View;
-using EnumExtensions;
 using Utilities;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -138,11 +138,11 @@ public static class LeaderboardStore {
 		return data;
 	}
 
-	public static LeaderboardEntry GetPlayerEntry(string leaderboardType, string stageReference = null) {
+	public static Model.LeaderboardEntry GetPlayerEntry(string leaderboardType, string stageReference = null) {
 		return GetPlayerEntry(new Leaderboard.Key(leaderboardType, stageReference, true));
 	}
 	
-	public static LeaderboardEntry GetPlayerEntry(Leaderboard.Key key) {
+	public static Model.LeaderboardEntry GetPlayerEntry(Leaderboard.Key key) {
 		LeaderboardPayload.FullBoard data = GetData(key);
 		if (data == null) return null;
 		return data.PlayerEntry;
@@ -156,7 +156,7 @@ public static class LeaderboardStore {
 		PlayerPrefs.SetInt(GetLastRankViewedKey(key, Valrovan.Instance.User.Id), rank);
 	}
 
-	public static void AdjustScores(List<LeaderboardAdjustScoreParams> parameters, Action<List<string>> onFbIdsFetched) {
+	public static void AdjustScores(List<LeaderboardAdjustScoreParams> parameters, Action<List<string>> onFbIdsFetched = null) {
 		// Null entries are dropped. An empty or all-null list sends nothing and leaves
 		// LastRankChanges untouched.
 		List<LeaderboardAdjustScoreParams> safeParameters = parameters.Filter(p => p != null);
@@ -185,7 +185,7 @@ public static class LeaderboardStore {
 		Action<HTTPResponse> failure = delegate(HTTPResponse response) {
 		};
 		
-		if (onFbIdsFetched != null && FacebookHelper.GetAuthStatus() == Authentication.Status.Authorized) {
+		if (onFbIdsFetched != null && FacebookHelper.GetAuthStatus() == FacebookAuthStatus.FullyAuthorized) {
 			AuthenticatedUserSocialDataManager.FetchFbFriendsIds(delegate(List<string> idList) {
 				onFbIdsFetched(idList);
 				expireFacebookLeaderboards = true;

@@ -1,4 +1,3 @@
-using LeanTweenExt;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -181,7 +180,7 @@ public static class LeanTweenHelper
 		return t;
 	}
 
-	public static TweenCollection PopIn(GameObject obj, float maxScale, float animationTime)
+	public static TweenCollection PopIn(this GameObject obj, float maxScale, float animationTime)
 	{
     TweenCollection t = new TweenCollection();
 		// The overshoot takes two thirds of the time and the settle takes one third. For example,
@@ -195,7 +194,7 @@ public static class LeanTweenHelper
 	// Make sure the cashText object is active.
 	// Set expandOnAnimate to true if you want the cash text to expand as it ticks up.
 	// Animates text fluidly on top of and using the text value.
-	public static LTDescr TweenCash(Text cashText, long currentCash, long newCash, float animationTime, bool expandOnAnimate = true)
+	public static LTDescr TweenCash(this Text cashText, long currentCash, long newCash, float animationTime, bool expandOnAnimate = true)
 	{
 		// With expandOnAnimate the running value shows every digit with commas. The final text
 		// always uses Cash(val, 2).
@@ -260,7 +259,7 @@ public static class LeanTweenHelper
 	}
 
 	// Animates the fill of a slider to the new position.
-	public static LTDescr TweenSlider(Slider slider, float startingValue, float newValue, float animationTime)
+	public static LTDescr TweenSlider(this Slider slider, float startingValue, float newValue, float animationTime)
 	{
 		return LeanTween.value(slider.gameObject, (float val) => 
 		{

@@ -5,6 +5,7 @@ using Model;
 using System.Collections.Generic;
 using View;
 using Utilities;
+using Stage = Model.Stage;
 
 public struct LevelUpData
 {

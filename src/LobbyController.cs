@@ -18,6 +18,9 @@ using View.Events;
 using AnalyticsResult = UnityEngine.Analytics.AnalyticsResult;
 using Object = System.Object;
 using EventType = Model.EventType;
+using Purchase = Model.Purchase;
+using Stage = Model.Stage;
+using MailboxMessage = Model.MailboxMessage;
 
 public class LobbyController : MasterController
 {
@@ -188,12 +191,12 @@ public class LobbyController : MasterController
         }, modals.HideClickAnywhereModal);
 
         // Set up callbacks for the top bar
-        TopBar.SetHandlers(onPlusButtonClick: GoToStoreToBuyHardCurrency,
-                           onSoftCurrencyPlusButtonClick: GoToStoreToBuySoftCurrency,
-                           onAvatarClick: modals.HideClickAnywhereModal,
-                           onSoftCurrencyInfoClick: () => ExpandTopBarCurrency(CurrencyHelper.SOFT_CURRENCY),
-                           onCurrentLevelClick: () => modals.ShowClickAnywhereModal(TopBar.HideLevelInfoBubble),
-                           onHardCurrencyInfoClick: () => ExpandTopBarCurrency(CurrencyHelper.HARD_CURRENCY));
+        TopBar.SetHandlers(hardCurrencyPlusButtonAction: GoToStoreToBuyHardCurrency,
+                           softCurrencyPlusButtonAction: GoToStoreToBuySoftCurrency,
+                           hideClickAnywhereModal: modals.HideClickAnywhereModal,
+                           onSoftCurrencyExpandAction: () => ExpandTopBarCurrency(CurrencyHelper.SOFT_CURRENCY),
+                           onLevelInfoOpened: () => modals.ShowClickAnywhereModal(TopBar.HideLevelInfoBubble),
+                           onHardCurrencyExpandAction: () => ExpandTopBarCurrency(CurrencyHelper.HARD_CURRENCY));
 
         TopBar.QueueShow();
         TopBar.Animate();
@@ -401,7 +404,7 @@ public class LobbyController : MasterController
     private List<EventBannerData> GetEventBannerDataForStageEvents()
     {
         var events = new List<EventBannerData>();
-        var activeStageEvents = EventStore.GetActive(EventType.Stage);
+        var activeStageEvents = EventStore.GetActive("Stage");
         foreach (var stageEvent in activeStageEvents)
         {
             var stage = stageEvent.Stage;
@@ -576,7 +579,7 @@ public class LobbyController : MasterController
 
     private void CheckForFriendCountChange()
     {
-        if(FacebookHelper.GetAuthStatus() != FacebookHelper.AuthenticationStatus.Authenticated)
+        if(FacebookHelper.GetAuthStatus() != FacebookAuthStatus.FullyAuthorized)
         {
             // we are only getting info from fb when authenticated on FB
             return;
@@ -733,7 +736,7 @@ public class LobbyController : MasterController
             }
         }, () => {
             JeopardyLogger.MailboxFacebookLoginButtonClick();
-            StandaloneAuthenticationHelper.SignInToAccount(FacebookHelper.PROVIDER, authModalActions, scene => TransitionToScene(scene));}, TopBar);
+            StandaloneAuthenticationHelper.SignInToAccount(AuthState.CREDENTIAL_TYPE_FACEBOOK, authModalActions, scene => TransitionToScene(scene));}, TopBar);
     }
 
     private void ShowLeaderboardsModal()
@@ -1421,7 +1424,7 @@ public class LobbyController : MasterController
     {
         // An unlocked stage from an active stage event takes priority over the regular stage that
         // matches the user's level.
-        var activeStageEvent = EventStore.GetActive(EventType.Stage, Model.EventType.Active).First();
+        var activeStageEvent = EventStore.GetActive("Stage", Model.EventType.Active).First();
         if (activeStageEvent != null)
         {
             var eventStage = StageStore.Get(activeStageEvent.TargetReference);
@@ -1523,7 +1526,7 @@ public class LobbyController : MasterController
                 {
                     HideProcessingModal();
                     TryPlayingTournament(tournament);
-                }, onTimeout: onOnlineFail, onFail: onOnlineFail);
+                }, onTimeout: onOnlineFail, onFailure: onOnlineFail);
             };
 
         modals.ShowTournamentModal(Valrovan.Instance.User, tournament, onPlayTournament);

@@ -1,10 +1,10 @@
-using AudioUI;
 using Model;
 using UnityEngine;
 using UnityEngine.Events;
 using View;
-using View.Extensions;
 using Opencoding.Console;
+using Purchase = Model.Purchase;
+using Stage = Model.Stage;
 
 public class LobbyModals : MonoBehaviour, ICommonModalOwner, IClearDataSupportModalOwner
 {
@@ -131,7 +131,7 @@ public class LobbyModals : MonoBehaviour, ICommonModalOwner, IClearDataSupportMo
     Open(wrappedInformationModal);
   }
 
-  public void ShowProcessingModal(string translationKey, ValrovanEmotion valrovan)
+  public void ShowProcessingModal(string translationKey, ValrovanEmotion valrovan = ValrovanEmotion.Accuse)
   {
     processingModal.Initialize(translationKey, valrovan);
     Open(wrappedProcessingModal);

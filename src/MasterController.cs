@@ -141,7 +141,8 @@ public abstract class MasterController : BaseController {
                     "purchase",
                     purchase.InputItemReference,
                     purchase.Cost,
-                    purchase.Reference);
+                    purchase.Reference,
+                    false);
             } else {
                 // A failed charge means the balance was too low, so the hard currency warning is
                 // shown instead of any reward.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using J1.Editor;
-using TranslationUtil;
 
 
 /// <summary>

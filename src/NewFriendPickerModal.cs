@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Facebook.Unity;
-using J1.Editor;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

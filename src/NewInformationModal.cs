@@ -1,5 +1,3 @@
-using J1.Editor;
-using TranslationUtil;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using J1.Editor;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using J1.Editor;
 
 /// <summary>
 /// Confirms a purchase with either soft currency or an in-app purchase.

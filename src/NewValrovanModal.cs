@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Utilities;
 
-using EmotionDict = System.Collections.Generic.Dictionary<ValrovanEmotion, ValrovanImageTweener>;
 
 using UnityEngine;
 

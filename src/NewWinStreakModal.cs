@@ -134,7 +134,7 @@ public class NewWinStreakModal : MonoBehaviour, IAnimatableModal
       });
 
     queue.Enqueue(() =>
-                  this.Wait(TWEEN_TIER_CHANGE_TIME, () =>
+                  this.Schedule(TWEEN_TIER_CHANGE_TIME, () =>
                     {
                       // Sparkles are only turned off when the new win count reached a tier.
                       if (newTier != null)
@@ -151,7 +151,7 @@ public class NewWinStreakModal : MonoBehaviour, IAnimatableModal
                     {
                       // This step assumes newTier is set, that is, a granted reward lands exactly
                       // on a tier count.
-                      newTier.TweenRewardToTopBar(topBar, TWEEN_REWARD_TIME, () => queue.Dequeue().Invoke());
+                      newTier.AnimateClaim(topBar, () => queue.Dequeue().Invoke());
                     });
     }
 

@@ -175,7 +175,7 @@ public class PanelView : MonoBehaviour
 
 			// Panels named NONE can still be reached by index but have no name lookup. Two panels
 			// with the same name make Add throw.
-			if(panel.GetName() != LobbyPanelName.NONE)
+			if(panel.GetName() != LobbyPanelName.None)
 			{
 				panelsByName.Add(panel.GetName(), i);
 			}
@@ -186,7 +186,7 @@ public class PanelView : MonoBehaviour
 			}
 		}
 
-		if(InitialPanelName != LobbyPanelName.NONE)
+		if(InitialPanelName != LobbyPanelName.None)
 		{
 			// A name that is set but was never registered throws KeyNotFoundException here.
 			initialPanelIndex = panelsByName[InitialPanelName];

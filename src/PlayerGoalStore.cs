@@ -112,7 +112,7 @@ public static class PlayerGoalStore
         }
         else
         {
-          goal.SetNewGoal();
+          goal.SetNewGoal(string.Empty);
         }
       }
     }

@@ -58,7 +58,7 @@ public static class PlayerItemStore
 
     if (playerItem == null)
     {
-      playerItem = new PlayerItem(reference);
+      playerItem = new PlayerItem(reference, 0);
       if (playerItem.Item == null)
       {
         return null;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Model;
+using Utilities;
 
 public class PowerUpInfoModalCarousel : Modal<List<PowerUpType>> {
 
@@ -106,12 +107,12 @@ public class PowerUpInfoModalCarousel : Modal<List<PowerUpType>> {
 
 	void UpdatePageIndicator() {
 		foreach (var indicator in pageIndicators) {
-			indicator.SetFill(fill: false);
+			indicator.SetFill(filled: false);
 		}
 
 		// Assumes page is within the indicator list, which Show guarantees only when there is at
 		// least one distinct type.
-		pageIndicators[page].SetFill(fill: true);
+		pageIndicators[page].SetFill(filled: true);
 	}
 
 	LTDescr PopOutCloseButtonDuringPageTransition() {

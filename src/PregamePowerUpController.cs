@@ -6,6 +6,7 @@ using UnityEngine.Events;
 using Utilities;
 using View;
 using System.Collections.Generic;
+using PowerUp = Model.PowerUp;
 
 public class PregamePowerUpController : BaseController {
     private const float DELAY_BEFORE_POWERUP_INFO_MODAL = 1.4f;
@@ -95,7 +96,7 @@ public class PregamePowerUpController : BaseController {
     /// </summary>
     protected virtual void ResetRevealTimer() {
         StopRevealTimer();
-        RevealPups = Schedule(TimeToWaitBeforeRevealingAllPowerUps, () => {
+        RevealPups = this.Schedule(TimeToWaitBeforeRevealingAllPowerUps, () => {
             RevealAllPowerUps(view.ReadyPlayAndInfoButtons);
         });
     }
@@ -130,7 +131,7 @@ public class PregamePowerUpController : BaseController {
     }
 
     protected void ShowClickAnywhereModalForPowerUpReveal(UnityAction readyPlayAndInfoButtons) {
-        OnFrameEnd(() => {
+        this.OnFrameEnd(() => {
             ShowClickAnywhereModal(() => {
                 RevealNextPowerUp("tap", () => { DoAfterPowerUpRevealedByTap(readyPlayAndInfoButtons); });
             }, ClickAnywhereModal.AfterClickAction.Close);
@@ -141,9 +142,9 @@ public class PregamePowerUpController : BaseController {
         if (PowerUpFTUEHelper.ShouldShowPregamePowerUpFTUEForPowerUp(pupType)) {
             // Pauses auto-reveal while the modal is up; the chain resumes through onComplete.
             StopRevealTimer();
-            Schedule(DELAY_BEFORE_POWERUP_INFO_MODAL, () => {
+            this.Schedule(DELAY_BEFORE_POWERUP_INFO_MODAL, () => {
                 ShowUnseenPowerUpModalAction(pupType, () => {
-                    Schedule(DELAY_AFTER_POWERUP_INFO_MODAL, onComplete);
+                    this.Schedule(DELAY_AFTER_POWERUP_INFO_MODAL, onComplete);
                 });
             });
         } else {

@@ -8,6 +8,8 @@ using Game;
 using UnityEngine.Events;
 using System;
 using View;
+using PowerUp = Model.PowerUp;
+using Stage = Model.Stage;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using StoryTimeDialog;
 
 public class ProcessingModal : Modal<ModalData> {
 	[SerializeField] Image valrovan;

@@ -5,6 +5,7 @@ using Utilities;
 using View;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
+using Purchase = Model.Purchase;
 
 public struct PurchaseConfirmationModalData {
 	public readonly string Cost;
@@ -100,7 +101,7 @@ public class PurchaseConfirmationModal : Modal<PurchaseConfirmationModalData> {
 		// Only coin purchases slide in the currency counters so the player sees their balance.
 		if (!obj.InAppPurchase) {
 			ShowObjects(new List<ModalShowableObject>() {
-				new ModalShowableObject(hardCurrency, fromRight: false),
+				new ModalShowableObject(hardCurrency, false),
 				new ModalShowableObject(softCurrency, false)
 			});
 		}

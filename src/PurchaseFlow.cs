@@ -8,6 +8,8 @@ using RaltaRa.LitJson;
 using View;
 using Model;
 using Utilities;
+using MailboxMessage = Model.MailboxMessage;
+using Purchase = Model.Purchase;
 
 /// <summary>
 /// Store purchase flow built on the shared modal owner; the identifier keys its mailbox and IAP
@@ -197,7 +199,8 @@ public class PurchaseFlow : MonoBehaviour {
                     "purchase",
                     purchase.InputItemReference,
                     purchase.Cost,
-                    purchase.Reference);
+                    purchase.Reference,
+                    false);
             } else {
                 // A failed charge means too little hard currency, so the warning is shown instead
                 // of rewards.
@@ -230,6 +233,6 @@ public class PurchaseFlow : MonoBehaviour {
     }
 
     private IModalCloseAction CreateCloseAction(IModal wrappedModalToClose, UnityAction doAfter = null) {
-        return modalView.CreateCloseAction(wrappedModalToClose, doAfter);
+        return ModalCloseActionFactory.CreateCloseAction(modalView, wrappedModalToClose, doAfter);
     }
 }

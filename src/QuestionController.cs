@@ -9,6 +9,8 @@ using Utilities;
 using View;
 using PowerUpFTUEHelper = Utilities.PowerUpFTUEHelper;
 using Answer = Model.Answer;
+using PowerUp = View.PowerUp;
+using Stage = Model.Stage;
 
 /// <summary>
 /// Drives one question screen: answer handling, timer, pass button, power-ups and the first-use

@@ -84,7 +84,7 @@ public class RespinPregamePowerUpView : PregamePowerUpView {
         PlayButton.gameObject.SetActive(false);
 
         // The top bar animates the currency change by the cost, then queues itself to hide.
-        topBar.TweenHardCurrency(currencyAnimProperties, onBeginningOfAnimation: () => topBar.QueueHide());
+        topBar.TweenHardCurrency(currencyAnimProperties, afterExpand: () => topBar.QueueHide());
 
         instructions.SetActive(true);
 

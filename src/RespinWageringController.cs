@@ -1,5 +1,4 @@
 using Game;
-using Talrerix;
 using UnityEngine;
 using UnityEngine.Events;
 using Utilities;
@@ -51,7 +50,7 @@ public class RespinWageringController : WageringController
         {
             // Random gate per showing, using the setting for the current round (default 1.0,
             // always shown); a rewarded ad must also be ready.
-            if (Rand.NextDouble() < SettingsStore.GetFloat("incentivized_ad." + model.CurrentRoundType.ToString().Underscore() + "_chance", 1.0f) && AdManager.RewardedAdReady)
+            if (Gilbert.Rand.NextDouble() < SettingsStore.GetFloat("incentivized_ad." + model.CurrentRoundType.ToString().Underscore() + "_chance", 1.0f) && AdManager.RewardedAdReady)
             {
                 respinView.UpdateRewardedAdButton();
             }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using View;
 
 public class RespinWageringView : WageringView
 {
@@ -67,7 +68,7 @@ public class RespinWageringView : WageringView
   public override void PlayAnimations()
   {
     base.PlayAnimations();
-    buttonAnimator.PopIn();
+    buttonAnimator.PopIn(null);
   }
 
   public void SetCategoryShuffleAction(UnityAction shuffleAction)
@@ -91,7 +92,7 @@ public class RespinWageringView : WageringView
     buttonAnimator.Select(false);
     // The top bar hides only once its currency tween finishes, independent of when the category
     // shuffle completes.
-    topBar.TweenHardCurrency(currencyAnimProperties, afterTweenAction: () => topBar.QueueHide());
+    topBar.TweenHardCurrency(currencyAnimProperties, afterTween: () => topBar.QueueHide());
     respinAnimator.ShuffleCategory(afterCompleteAction);
   }
 

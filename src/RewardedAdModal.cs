@@ -96,7 +96,7 @@ public class RewardedAdModal : MonoBehaviour, IAnimatableModal
             {
                 for (var i = 0; i < animatableIcons.Length; ++i)
                 {
-                    animatableIcons[i].Initialize();
+                    animatableIcons[i].Initialize(true);
                     animatableIcons[i].SendUp(null, topBar.SoftCurrency.RectTransform);
                 }
             });

@@ -27,7 +27,7 @@ public struct RoundAIMove
 		this.RemainingQuestions = remainingQuestions;
 	}
 
-	public RoundAIMove(int scoreChange, bool usedDailyDouble, bool usedPointDoubler = false, Utilities.AIMoves remainingQuestions = default(Utilities.AIMoves))
+	public RoundAIMove(int scoreChange, bool usedDailyDouble = false, bool usedPointDoubler = false, Utilities.AIMoves remainingQuestions = default(Utilities.AIMoves))
 	{
 		this.ScoreChange = scoreChange;
 		this.UsedDailyDouble = usedDailyDouble;

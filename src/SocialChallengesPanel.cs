@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Controller;
 
 using Game;
 
@@ -14,6 +13,7 @@ using UnityEngine.Events;
 using Utilities;
 
 using View;
+using Stage = Model.Stage;
 
   /// <summary>
   /// The challenges tab. Before sign-in it shows an auth overlay over the shared modules; after
@@ -366,7 +366,7 @@ using View;
     {
       this.mainContentContainer.gameObject.SetActive(false);
       this.infoMessageContainer.gameObject.SetActive(true);
-      this.infoMessage.text = Controller.TranslationStore.GetTranslation(translationKey);
+      this.infoMessage.text = TranslationStore.GetTranslation(translationKey);
     }
 
     private void HideInfoMessage()

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities;
-using Button = View.Button;
 using Application = UnityEngine.Application;
 
 /// <summary>
@@ -216,7 +215,7 @@ public class SplashController : MasterController
             AuthenticationStore.UpdateAuthStateAfterSignIn();
             if (FB.IsLoggedIn && AuthenticationStore.AuthenticatedWithFacebook)
             {
-                IncentivizedFacebookConnectManager.RecordFbConnected();
+                IncentivizedFacebookConnectManager.RecordFbConnected(true);
                 // Errors fetching the friend count are ignored.
                 AuthenticatedUserSocialDataManager.FetchFbFriendsCount(JeopardyLogger.FacebookFriendsCountLog, errorMsg =>
                 {
@@ -313,7 +312,7 @@ public class SplashController : MasterController
             welcomeBlurbText.text = TranslationStore.GetTranslation("welcome_to_jeopardy");
             enterGameButton.SetAction(() =>
             {
-                Valrovan.Instance.CurrentGameParameters = new Parameters(StageStore.LastUnlockedStage(), Parameters.LaunchLocations.Carousel);
+                Valrovan.Instance.CurrentGameParameters = new Parameters(StageStore.LastUnlockedStage(Valrovan.Instance.User.Level), Parameters.LaunchLocations.Carousel);
                 JeopardyLogger.StartShowButtonClicked();
                 TransitionToScene("Game");
             });

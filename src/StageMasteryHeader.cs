@@ -3,6 +3,7 @@ using View;
 using UnityEngine;
 using UnityEngine.UI;
 using Model;
+using Stage = Model.Stage;
 
 public class StageMasteryHeader : MonoBehaviour
 {

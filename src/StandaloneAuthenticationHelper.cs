@@ -116,7 +116,7 @@ public static class StandaloneAuthenticationHelper {
   /// <summary>
   /// Any credential type other than the three known strings gets a generic error and onFailure.
   /// </summary>
-  public static void SignInToAccount(string credentialType, AuthenticationModalActions modalActions, UnityAction<string> transitionToScene, UnityAction onSuccess, UnityAction onFailure = null) {
+  public static void SignInToAccount(string credentialType, AuthenticationModalActions modalActions, UnityAction<string> transitionToScene, UnityAction onSuccess = null, UnityAction onFailure = null) {
     modalActions.ShowAuthProcessingModal();
     if (credentialType == "facebook") {
       // Facebook success also records the connect for incentive tracking before the caller's

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Game.Logic;
+using static Game.Logic;
 using Utilities;
 
 /// <summary>
@@ -31,7 +31,7 @@ public static class TextFormatter {
         loads.Add(Pair.Create<long, string>(ONE_K, "K"));
     }
 
-    public static string Commas(long amount) {
+    public static string Commas(this long amount) {
         return string.Format("{0:n0}", amount);
     }
 
@@ -63,7 +63,7 @@ public static class TextFormatter {
         return thingToAddMultTo + "x";
     }
 
-    public static string LeadingPlus(string thingToAddPlusTo) {
+    public static string LeadingPlus(this string thingToAddPlusTo) {
         return "+"+thingToAddPlusTo;
     }
 
@@ -125,7 +125,7 @@ public static class TextFormatter {
     /// <summary>
     /// The cost is in cents, so 1999 gives "$19.99" and 5 gives "$0.05".
     /// </summary>
-    public static string Iap(int cost) {
+    public static string Iap(this int cost) {
         return "$" + cost / 100 + "." + (cost % 100).ToString("D2");
     }
 
@@ -167,12 +167,12 @@ public static class TextFormatter {
     /// <summary>
     /// Takes a fraction, not a percentage: 0.456 gives "45%" when floored.
     /// </summary>
-    public static string Percent(float percentage, bool floor = true) {
+    public static string Percent(this float percentage, bool floor = true) {
         float amount = percentage * 100;
         return (floor ? Math.Floor(amount) : amount) + "%";
     }
 
-    public static string CeilingPercent(float percentage) {
+    public static string CeilingPercent(this float percentage) {
         float amount = percentage * 100;
         return Math.Ceiling(amount) + "%";
     }

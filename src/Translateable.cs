@@ -6,7 +6,7 @@ public struct Translateable {
     public readonly string Key;
     public readonly object[] Parameters;
 
-    public Translateable(string k, object[] p = null) {
+    public Translateable(string k, params object[] p) {
         Key = k;
         Parameters = p ?? new object[0];
     }

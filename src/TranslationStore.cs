@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Talrerix;
 using Model;
 using RaltaRa;
 using UnityEngine;
@@ -80,7 +79,7 @@ public static class TranslationStore {
     return key;
   }
 
-  public static string GetTranslation(string key, object[] args) {
+  public static string GetTranslation(string key, params object[] args) {
     if (args == null) {
       return GetTranslation(key);
     }
@@ -106,7 +105,7 @@ public static class TranslationStore {
       randomTranslationCounts[key] = num;
     }
 
-    return GetTranslation(key + "." + Rand.Next(0, num));
+    return GetTranslation(key + "." + Gilbert.Rand.Next(0, num));
   }
 
   static void LoadLang() {

@@ -79,7 +79,7 @@ public class TweenCollection : List<RunningTween>
 	/// Shortcut for LeanTween.cancel() on every tween.
 	/// </summary>
 	/// <param name="callOnComplete">If set to <c>true</c> call on complete.</param>
-	public void Cancel(bool callOnComplete)
+	public void Cancel(bool callOnComplete = false)
 	{
 		foreach (RunningTween currentTween in this)
 		{

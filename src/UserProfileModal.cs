@@ -1,6 +1,6 @@
 using Utilities;
+using Model;
 using View;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -13,7 +13,6 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Utilities;
 using SwrveUnity;
-using SwrveUnityMessaging;
 
 /// <summary>
 /// Persistent singleton that sets up the game's services and loads its data stores.
@@ -286,7 +285,7 @@ public class Valrovan : MonoBehaviour
 
 			Push.Instance.CheckForMessages();
 
-			LocalNotificationManager.Instance.ConfigureLocalNotifications();
+			LocalNotificationManager.Instance.ConfigureLocalNotifications(false);
 			LocalNotificationManager.Instance.SetReceiveNotificationCallback((notificationType) => {});
 			LocalNotificationManager.Instance.CheckForNotifications();
 

@@ -143,7 +143,7 @@ public class ValrovanModal : Modal<ValrovanModalData>
     /// <summary>
     /// Wraps an action so every close path first resets the shared state; a null action is allowed.
     /// </summary>
-    public UnityAction OnModalClose(UnityAction action)
+    public UnityAction OnModalClose(UnityAction action = null)
     {
         return delegate {
             Dismissability = Modal.DismissabilityType.Dismissable;

@@ -58,7 +58,7 @@ public class ValrovanModalDataBuilder
         return this;
     }
 
-    public ValrovanModalDataBuilder CallCloseButtonOriginalActions(bool call)
+    public ValrovanModalDataBuilder CallCloseButtonOriginalActions(bool call = true)
     {
         data.CallCloseButtonOriginalActions = call;
         return this;

@@ -5,6 +5,11 @@ using UnityEngine.Events;
 public class WinStreakHeader : MonoBehaviour {
   [SerializeField] private TextMeshProUGUI amountText;
   [SerializeField] private TextMeshProUGUI newAmountText;
+  [SerializeField] private GameObject winBarCoin;
+  [SerializeField] private GameObject resultsCoin;
+
+  public GameObject WinBarCoin { get { return winBarCoin; } }
+  public GameObject ResultsCoin { get { return resultsCoin; } }
 
   private Vector3 initialAmountTextPos;
   private Vector3 initialNewAmountTextPos;

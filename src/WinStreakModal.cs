@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Lobby.TopHeader.Store;
 using Model;
 using UnityEngine;
 using UnityEngine.Assertions;
@@ -60,7 +59,7 @@ public class WinStreakModal : Modal<WinStreakModalData>
         CloseButton.SetAction(actions[ModalAction.Close]);
         sparkles.SetActive(obj.Animate);
         CloseButton.gameObject.SetActive(!obj.Animate);
-        Dismissability = obj.Animate ? DismissabilityType.None : DismissabilityType.Dismissable;
+        Dismissability = obj.Animate ? DismissabilityType.NotDismissable : DismissabilityType.Dismissable;
         gameObject.SetActive(true);
         if (obj.Animate)
         {
@@ -81,14 +80,14 @@ public class WinStreakModal : Modal<WinStreakModalData>
     private void DoAnimations(TopBar topBar)
     {
         var queue = new Queue<UnityAction>();
-        queue.Enqueue(() => topBar.TweenCurrencyByAmount(CurrencyType.SOFT.ToString(), modalData.Wins,
+        queue.Enqueue(() => topBar.TweenCurrencyByAmount(CurrencyHelper.SOFT_CURRENCY, modalData.Wins,
             header.WinBarCoin.GetComponent<CurrencyAnimator>(), null, () =>
-                topBar.TweenCurrencyByAmount(CurrencyType.SOFT.ToString(), modalData.Wins,
+                topBar.TweenCurrencyByAmount(CurrencyHelper.SOFT_CURRENCY, modalData.Wins,
                     header.ResultsCoin.GetComponent<CurrencyAnimator>())));
-        queue.Enqueue(() => TweenTierChange(queue.Consume()));
+        queue.Enqueue(() => TweenTierChange(queue.Consume));
         if (modalData.GrantReward)
         {
-            queue.Enqueue(() => newTier.AnimateClaim(topBar, queue.Consume()));
+            queue.Enqueue(() => newTier.AnimateClaim(topBar, queue.Consume));
         }
         queue.Enqueue(() =>
         {

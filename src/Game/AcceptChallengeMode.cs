@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Model;
 using View;
+using PowerUp = Model.PowerUp;
+using Stage = Model.Stage;
 
 namespace Game {
     public class AcceptChallengeMode : IMode {
@@ -76,7 +78,7 @@ namespace Game {
         }
 
         public IGameTheme CreateTheme() {
-            return new BasicGameTheme(stage);
+            return new BasicGameTheme(stage, Rewards);
         }
 
         public void BackToLobbyFromFinalResults() {

@@ -1,4 +1,3 @@
-using JeopardyProtocol;
 using Model;
 
 namespace Game

@@ -1,10 +1,10 @@
 using Game;
-using Game.Tour;
-using Mode;
 using Model;
 using System.Collections.Generic;
 using Utilities;
 using View;
+using PowerUp = Model.PowerUp;
+using Stage = Model.Stage;
 
 namespace Game
 {

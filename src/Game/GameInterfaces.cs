@@ -64,21 +64,21 @@ namespace Game
 		/// <summary>
 		/// rank and rewardReference are passed through as given for the respin record.
 		/// </summary>
-		void RespinPowerup(PowerUp oldPowerUp, int cost, int rank, string rewardReference);
+		void RespinPowerup(Model.PowerUp oldPowerUp, int cost, int rank, string rewardReference = null);
 		void RespinPowerupAdVisible();
 		void RespinPowerupAdButtonClick();
 		void ShuffleCategoriesAdVisible(Logic.RoundType round);
 		void ShuffleCategoriesAdButtonClick(Logic.RoundType round);
 		void ShuffleCategoriesAdComplete(Logic.RoundType round);
-		void GetPowerUp(Logic model, PowerUp powerUp, string method, int rank, string rewardReference);
-		void PowerupRespinWithoutEnoughHardCurrency(PowerUp powerUp, int cost, int rank, string bonusPowerUpReference);
+		void GetPowerUp(Logic model, Model.PowerUp powerUp, string method, int rank, string rewardReference = null);
+		void PowerupRespinWithoutEnoughHardCurrency(Model.PowerUp powerUp, int cost, int rank, string bonusPowerUpReference = null);
 		void StartRound(Logic model);
 		void StartClueChoose(Logic model);
 		void StartGame(Logic model);
 		void ImpulseStoreProductClick(Logic model, string purchaseReference, ImpulsePurchaseModal.PurchaseContext context);
 		void ImpulseStoreProductPurchaseButtonClick(Logic model, string purchaseReference, ImpulsePurchaseModal.PurchaseContext context);
 		void ImpulseStoreProductPurchaseCancelButtonClick(Logic model, string purchaseReference, ImpulsePurchaseModal.PurchaseContext context);
-		void ImpulsePurchaseIapAmountClaim(Logic model, MailboxMessage message, ImpulsePurchaseModal.PurchaseContext context);
+		void ImpulsePurchaseIapAmountClaim(Logic model, Model.MailboxMessage message, ImpulsePurchaseModal.PurchaseContext context);
 		void LevelUp(Logic model, int oldLevel, int newLevel);
 		void GoToStoreInsteadOfReplayButtonClicked();
 	}
@@ -96,7 +96,7 @@ namespace Game
 		IResultsMessageMaker ResultsMessageMaker { get; }
 		IWinStreakLogic WinStreaks { get; }
 		IForfeitConsequences ForfeitConsequences { get; }
-		List<PowerUp> PowerUps { get; }
+		List<Model.PowerUp> PowerUps { get; }
 		bool Replayable { get; }
 		bool ShuffleActive { get; }
 		bool IncentivizedAds { get; }
@@ -124,7 +124,7 @@ namespace Game
 	public interface IModelSubscriber
 	{
 		void UsePowerUp(Logic model, PowerUpType usedPowerUp);
-		void ChooseClue(Logic model, Category selectedCategory);
+		void ChooseClue(Logic model, Model.Category selectedCategory);
 		void AnswerComplete(Logic model, AnswerQuestionResult result);
 		/// <summary>
 		/// Named as the step before the clue reset. It is distinct from AnswerComplete.

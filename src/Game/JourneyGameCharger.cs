@@ -1,6 +1,7 @@
 using Model;
 using Utilities;
 using View;
+using Stage = Model.Stage;
 
 namespace Game
 {

@@ -1,8 +1,9 @@
 using System;
-using Lib;
 using Model;
 using Utilities;
 using View;
+using Category = Model.Category;
+using Stage = Model.Stage;
 
 namespace Game
 {

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using Lib;
 using Model;
-using Parameters;
-using UI;
 using Utilities;
 using View;
+using PowerUp = Model.PowerUp;
+using Stage = Model.Stage;
 
 namespace Game
 {
@@ -18,7 +17,7 @@ namespace Game
         readonly Stage stage;
         readonly Stage lastUnlockedStage;
         readonly JourneyRewardAmounts rewardAmounts;
-        readonly LaunchLocations launchLocation;
+        readonly Parameters.LaunchLocations launchLocation;
 
         Rewards rewards;
         JourneyLogger logger;
@@ -28,7 +27,7 @@ namespace Game
 
         WinStreakUpdater winStreakUpdater;
 
-        public JourneyMode(User user, Stage stage, Stage lastUnlockedStage, LaunchLocations launchLocation)
+        public JourneyMode(User user, Stage stage, Stage lastUnlockedStage, Parameters.LaunchLocations launchLocation)
         {
             this.user = user;
             this.stage = stage;
@@ -229,7 +228,7 @@ namespace Game
 
         public void BackToLobbyFromFinalResults()
         {
-			if (launchLocation == LaunchLocations.ChallengeMode)
+			if (launchLocation == Parameters.LaunchLocations.ChallengeMode)
         		ActionStore.Queue("lobby", ActionType.GoToPanel, 9, LobbyPanelName.SocialChallenges);
         }
 
@@ -237,7 +236,7 @@ namespace Game
         {
             // A challenge prompt is offered only with Facebook signed in and solo challenge mode
             // off, and a score of zero or less shows a score-too-low message instead.
-            if (Feature.Enabled("solo_challenge_mode") || FacebookHelper.GetAuthStatus() != FacebookHelper.Status.Authenticated)
+            if (Feature.Enabled("solo_challenge_mode") || FacebookHelper.GetAuthStatus() != FacebookAuthStatus.FullyAuthorized)
             {
                 return FinalResultsChallengePromptType.None;
             }

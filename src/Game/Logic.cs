@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Entertainment.Utilities;
 using Fabric.Crashlytics;
 using UnityEngine;
 using Model;

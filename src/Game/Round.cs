@@ -47,7 +47,7 @@ namespace Game
             GamePlayer player, Answer answer, bool wait, bool noPenalty = false, bool doubler = false)
         {
             var builder = new AnswerQuestionResultBuilder();
-            builder.State(answer.Correct ? Logic.AnswerState.Correct : Logic.AnswerState.Incorrect);
+            builder.State(answer.Correct ? Logic.AnswerState.Correct : Logic.AnswerState.Wrong);
 
             // A wrong answer while waiting costs nothing and does not count the question as
             // answered.

@@ -21,44 +21,44 @@ namespace Game
 
         public override void UsePowerUp(Logic model, PowerUpType usedPowerUp)
         {
-            global::Game.JeopardyLogger.UsePowerUp(model, usedPowerUp, LoggingStageReference(), ClueType);
+            global::JeopardyLogger.UsePowerUp(model, usedPowerUp, LoggingStageReference(), ClueType);
         }
 
         public override void ChooseClue(Logic model, Category selectedCategory)
         {
-            global::Game.JeopardyLogger.EndClueChoose(model, LoggingStageReference(), ClueType);
+            global::JeopardyLogger.EndClueChoose(model, LoggingStageReference(), ClueType);
         }
 
         public override void AnswerComplete(Logic model, AnswerQuestionResult result)
         {
-            global::Game.JeopardyLogger.AnswerComplete(model, result, LoggingStageReference(), ClueType);
+            global::JeopardyLogger.AnswerComplete(model, result, LoggingStageReference(), ClueType);
         }
 
         public override void AnswerTimeout(Logic model, AnswerQuestionResult result)
         {
-            global::Game.JeopardyLogger.AnswerTimeout(model, result, LoggingStageReference(), ClueType);
+            global::JeopardyLogger.AnswerTimeout(model, result, LoggingStageReference(), ClueType);
         }
 
         public override void AnswerPass(Logic model, AnswerQuestionResult result)
         {
-            global::Game.JeopardyLogger.Pass(model, result, LoggingStageReference(), ClueType);
+            global::JeopardyLogger.Pass(model, result, LoggingStageReference(), ClueType);
         }
 
         public override void EndClueWager(Logic model)
         {
-            global::Game.JeopardyLogger.EndClueWager(model, LoggingStageReference(), ClueType);
+            global::JeopardyLogger.EndClueWager(model, LoggingStageReference(), ClueType);
         }
 
         public override void EndGame(Logic model)
         {
             // End and start events pass null for the extra arguments, and start uses an
             // unspecified launch location.
-            global::Game.JeopardyLogger.EndGame(model, null, LoggingStageReference());
+            global::JeopardyLogger.EndGame(model, null, LoggingStageReference());
         }
 
         public override void StartGame(Logic model)
         {
-            global::Game.JeopardyLogger.StartGame(model, null, LoggingStageReference(), null, Parameters.LaunchLocations.Unspecified);
+            global::JeopardyLogger.StartGame(model, null, LoggingStageReference(), null, Parameters.LaunchLocations.Unspecified);
         }
 
         protected override string LoggingStageReference()

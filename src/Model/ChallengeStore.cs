@@ -399,7 +399,7 @@ public static class ChallengeStore
   /// </summary>
   static bool Unauthorized(string action)
   {
-    if (View.FacebookHelper.GetAuthStatus() != View.FacebookAuthStatus.Connected)
+    if (View.FacebookHelper.GetAuthStatus() != FacebookAuthStatus.FullyAuthorized)
     {
       return true;
     }

@@ -12,7 +12,7 @@ namespace Model
 
         public MailboxReward() { }
 
-        public MailboxReward(string itemReference, string rewardType, int quantity, JsonData objectModel)
+        public MailboxReward(string itemReference, string rewardType, int quantity, JsonData objectModel = null)
         {
             Reference = itemReference;
             RewardType = rewardType;

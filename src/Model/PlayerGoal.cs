@@ -110,7 +110,7 @@ namespace Model
 
             // The daily completion is recorded only on the call that moves progress up to the
             // requirement, not when it was already full.
-            if (Goal.Interval == GoalIntervalType.Daily && ProgressCompleted && oldProgress < Progress)
+            if (Goal.Interval == GoalInterval.Daily && ProgressCompleted && oldProgress < Progress)
             {
                 CurrentGoalHelper.RecordDailyGoalCompleteIfApplicable();
             }

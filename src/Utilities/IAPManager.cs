@@ -6,7 +6,6 @@ using System.Linq;
 using RaltaRa;
 using RaltaRa.LitJson;
 using Model;
-using Extensions;
 
 namespace Utilities
 {
@@ -66,7 +65,7 @@ namespace Utilities
 
       initializationInProgress = true;
 
-      PurchaseStore.Load(overrideExisting: false);
+      PurchaseStore.Load(force: false);
 
       this.standardPurchasingModule = StandardPurchasingModule.Instance();
       this.builder = ConfigurationBuilder.Instance(this.standardPurchasingModule);

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using RaltaRa;
-using Zenject;
-using UberPromise;
-using Model = RaltaRa.Client.Data.Model;
 
 namespace Utilities
 {

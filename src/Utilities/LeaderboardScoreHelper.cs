@@ -1,5 +1,4 @@
 using System;
-using Model = RaltaRa.Client.Data.Model;
 
 namespace Utilities
 {

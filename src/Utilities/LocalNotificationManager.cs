@@ -1,15 +1,7 @@
 using System;
-using Engine.Utility;
-using Model.Tournaments;
-using PlayerData;
-using Player = PlayerData.Player;
 using RaltaRa;
 using UnityEngine;
-using UberPromise;
 using Newtonsoft.Json;
-using Zenject;
-using RaltaRa.Client.Data.Services;
-using RaltaRa.Client.Data.Model;
 
 namespace Utilities
 {

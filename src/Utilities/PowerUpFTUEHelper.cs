@@ -1,5 +1,4 @@
 using Game;
-using JSONObjects;
 using Model;
 
 namespace Utilities

@@ -46,7 +46,7 @@ namespace View {
 			leaderboardType = leaderboardContext.LeaderboardType;
 			beforeEntry = entry;
 			// Shows the old values right away, with the rank forced to zero.
-			this.entry.InitializeWithEntryModel(leaderboardContext, -1, user, entry, setCountInstantly: true, forceZeroRank: true);
+			this.entry.InitializeWithEntryModel(leaderboardContext, -1, user, entry, true, true);
 			this.entry.LoadAvatar();
 		}
 

@@ -8,14 +8,14 @@ namespace View {
   /// the defaults.
   /// </summary>
   public class BasicGameTheme : IGameTheme {
-    private readonly Stage stage;
+    private readonly Model.Stage stage;
     private readonly Game.Rewards rewards;
     /// <summary>
     /// Set after construction; CollectibleForQuestion needs it whenever rewards is not null.
     /// </summary>
     private Game.Logic logic;
 
-    public BasicGameTheme(Stage stage, Game.Rewards rewards) {
+    public BasicGameTheme(Model.Stage stage, Game.Rewards rewards) {
       this.stage = stage;
       this.rewards = rewards;
     }
@@ -65,10 +65,10 @@ namespace View {
       finalJeopardyTitleFrame.SetActive(finalJeopardy);
     }
 
-    public void SetCategoryCellBackground(Category category, int index, Sprite defaultSprite, Image background) {
+    public void SetCategoryCellBackground(Model.Category category, int index, Sprite defaultSprite, Image background) {
     }
 
-    public void SetQuestionCellBackground(Category category, int categoryIndex, int questionIndex, Sprite defaultSprite, Image background) {
+    public void SetQuestionCellBackground(Model.Category category, int categoryIndex, int questionIndex, Sprite defaultSprite, Image background) {
     }
 
     public void SetQuestionCounterSprite(global::View.Counter questionCounter) {

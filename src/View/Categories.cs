@@ -43,7 +43,7 @@ namespace View {
 		/// <summary>
 		/// Categories fill cells by index, so there must be at least as many cells as categories.
 		/// </summary>
-		public void Initialize(IGameTheme theme, List<Category> categories, int[] questionValues, List<string> revealedSubjects, Func<int, int, Game.Logic.QuestionSelectionState> selectAction) {
+		public void Initialize(IGameTheme theme, List<Model.Category> categories, int[] questionValues, List<string> revealedSubjects, Func<int, int, Game.Logic.QuestionSelectionState> selectAction) {
 			this.selectAction = selectAction;
 			for (int i = 0; i < categories.Count; ++i) {
 				var category = categories[i];
@@ -51,7 +51,7 @@ namespace View {
 			}
 		}
 
-		public void SetCell(IGameTheme theme, int index, Category category, int[] questionAmounts, List<string> revealedSubjects, bool reactivate = true) {
+		public void SetCell(IGameTheme theme, int index, Model.Category category, int[] questionAmounts, List<string> revealedSubjects, bool reactivate = true) {
 			var cell = cells[index];
 			cell.SetCategory(theme, category, index);
 			// The number of values sets the question count; each category needs at least that many

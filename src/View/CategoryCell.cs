@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Game.Logic;
+using static Game.Logic;
 using UnityEngine;
 using UnityEngine.Events;
 using View;

@@ -1,4 +1,4 @@
-using Game.Logic;
+using static Game.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

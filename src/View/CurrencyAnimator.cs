@@ -182,7 +182,7 @@ namespace View
         void ScaleAndFade(UnityAction onComplete)
         {
             LeanTweenHelper.ScaleUpAndFadeImage(tweenableIcon, .2f)
-                .setOnComplete(() => UnityActionExtensions.SafeInvoke(onComplete));
+                .setOnComplete(() => ActionExtensions.SafeInvoke(onComplete));
         }
 
         /// <summary>

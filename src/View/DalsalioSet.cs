@@ -27,7 +27,7 @@ namespace View
             SetImagesEnabled(false);
         }
 
-        public void LoadAssetsForStage(Stage stage)
+        public void LoadAssetsForStage(Model.Stage stage)
         {
             // A stage with no sprite for a slot keeps that slot's old sprite, but the slot is
             // still enabled below.

@@ -40,10 +40,10 @@ namespace View
         private List<EventBetTier> betTiers;
         private long currentRewardValue;
         private int currentPointsValue;
-        private Stage stage;
+        private Model.Stage stage;
         private User user;
 
-        public void Initialize(User user, Stage stage, List<EventBetTier> betTiers, UnityAction<int> onBetSelect)
+        public void Initialize(User user, Model.Stage stage, List<EventBetTier> betTiers, UnityAction<int> onBetSelect)
         {
             this.onBetSelect = onBetSelect;
             this.betTiers = betTiers;

@@ -12,11 +12,11 @@ namespace View
 	/// </summary>
 	public class EventGameTheme : IGameTheme
 	{
-		private readonly Stage stage;
+		private readonly Model.Stage stage;
 		private readonly Rewards rewards;
 		private Logic logic;
 
-		public EventGameTheme(Stage stage, Rewards rewards)
+		public EventGameTheme(Model.Stage stage, Rewards rewards)
 		{
 			this.stage = stage;
 			this.rewards = rewards;
@@ -124,7 +124,7 @@ namespace View
 			finalJeopardyTitleFrame.gameObject.SetActive(false);
 		}
 
-		public void SetCategoryCellBackground(Category category, int index, Sprite defaultSprite, Image background)
+		public void SetCategoryCellBackground(Model.Category category, int index, Sprite defaultSprite, Image background)
 		{
 			if (StageHelper.IsCategoryThemed(category, stage))
 			{
@@ -135,7 +135,7 @@ namespace View
 			background.sprite = defaultSprite;
 		}
 		
-		public void SetQuestionCellBackground(Category category, int categoryIndex, int questionIndex, Sprite defaultSprite, Image background)
+		public void SetQuestionCellBackground(Model.Category category, int categoryIndex, int questionIndex, Sprite defaultSprite, Image background)
 		{
 			if (StageHelper.IsCategoryThemed(category, stage))
 			{
@@ -179,7 +179,7 @@ namespace View
 			return collectible.Icon("Small");
 		}
 
-		public ImageProperties SubjectRevealProperties(string subject, Category category)
+		public ImageProperties SubjectRevealProperties(string subject, Model.Category category)
 		{
 			string bundleName = StageHelper.IsCategoryThemed(category, stage)? stage.AssetBundleName : null;
 			return Gilbert.GetSubjectIconImageProperties(subject, bundleName);

@@ -34,14 +34,14 @@ namespace View {
 		[SerializeField] private int paddingForBottomStickiedEntry;
 		[SerializeField] private Text infoMessage;
 		private Sprite pointsIcon;
-		private Stage stage;
+		private Model.Stage stage;
 		private bool entriesPopulated;
 		private bool stickiedEntriesSetUp;
 		private EventLeaderboardEntry playerViewEntry;
 		private LeaderboardStoreHelper store;
 
 
-		public void Initialize(LeaderboardStoreHelper store, Sprite pointsIcon, Stage stage, UnityAction tabClick)
+		public void Initialize(LeaderboardStoreHelper store, Sprite pointsIcon, Model.Stage stage, UnityAction tabClick)
 		{
 			// Rows are only cleared when the stage reference changes; reopening the same stage
 			// keeps the built rows and skips repopulation.
@@ -126,7 +126,7 @@ namespace View {
 		}
 
 
-		private bool ShowingDifferentLeaderboardThanPreviously(Stage newStage)
+		private bool ShowingDifferentLeaderboardThanPreviously(Model.Stage newStage)
 		{
 			// False on first use, when there is no previous stage to compare.
 			return stage != null && stage.Reference != newStage.Reference;
@@ -145,7 +145,7 @@ namespace View {
 			}
 
 			User user = Valrovan.Instance.User;
-			LeaderboardEntry playerEntryInBoard = null;
+			Model.LeaderboardEntry playerEntryInBoard = null;
 			playerViewEntry = null;
 			for (int i = 0; i < data.TopEntries.Count; i++) {
 				EventLeaderboardEntry entry = InstantiateEntry (data.TopEntries[i], data, i, entryContainer);
@@ -170,7 +170,7 @@ namespace View {
 		}
 
 
-		private LeaderboardEntry GetPlayerEntryFromLbData(User user, LeaderboardPayload.FullBoard data)
+		private Model.LeaderboardEntry GetPlayerEntryFromLbData(User user, LeaderboardPayload.FullBoard data)
 		{
 			if (data.SurroundingEntries != null) {
 				foreach (var entry in data.SurroundingEntries) {
@@ -205,7 +205,7 @@ namespace View {
 		}
 
 
-		private void SetUpTopAndBottomStickiedPlayerEntries(LeaderboardEntry playerEntry, LeaderboardPayload.FullBoard fullBoardData)
+		private void SetUpTopAndBottomStickiedPlayerEntries(Model.LeaderboardEntry playerEntry, LeaderboardPayload.FullBoard fullBoardData)
 		{
 			stickiedEntriesSetUp = true;
 			SetUpEntry (topStickiedEntry, playerEntry, fullBoardData, playerEntryBackground);
@@ -230,7 +230,7 @@ namespace View {
 		}
 
 
-		private EventLeaderboardEntry InstantiateEntry(LeaderboardEntry entryModel, LeaderboardPayload.FullBoard fullBoardData, int index, Transform parent)
+		private EventLeaderboardEntry InstantiateEntry(Model.LeaderboardEntry entryModel, LeaderboardPayload.FullBoard fullBoardData, int index, Transform parent)
 		{
 			// Rows alternate backgrounds by index; the local player's row overrides this with its
 			// own background and height.
@@ -250,7 +250,7 @@ namespace View {
 		}
 
 
-		private EventLeaderboardEntry SetUpEntry(EventLeaderboardEntry viewEntry, LeaderboardEntry entryModel, LeaderboardPayload.FullBoard fullBoardData, Sprite background)
+		private EventLeaderboardEntry SetUpEntry(EventLeaderboardEntry viewEntry, Model.LeaderboardEntry entryModel, LeaderboardPayload.FullBoard fullBoardData, Sprite background)
 		{
 			// Global rows get a reward amount and the "all_time" icon set; other rows use
 			// "all_time_facebook".
@@ -285,7 +285,7 @@ namespace View {
 		/// Returns the first reward quantity of the first ordered tier that fits the rank, or 0 if
 		/// none fits.
 		/// </summary>
-		private int GetRewardAmount(LeaderboardEntry entry)
+		private int GetRewardAmount(Model.LeaderboardEntry entry)
 		{
 			LeaderboardRewards rewards = store.GetRewards ();
 			var rewardTiers = rewards.OrderedTiers ();

@@ -35,7 +35,7 @@ namespace View {
 		}
 
 
-		public void Initialize(LeaderboardEntry entryModel, Sprite background, Sprite pointsIcon, string leaderboardTypeForRankIcon, User localUser)
+		public void Initialize(Model.LeaderboardEntry entryModel, Sprite background, Sprite pointsIcon, string leaderboardTypeForRankIcon, User localUser)
 		{
 			SetRank (entryModel.Rank, leaderboardTypeForRankIcon);
 			SetName (entryModel.Name);

@@ -11,7 +11,7 @@ namespace View {
 		[SerializeField] private Text rewardAmount;
 
 
-		public void Initialize(LeaderboardEntry entryModel, Sprite background, Sprite pointsIcon, int rewardAmount, string leaderboardTypeForRankIcon, User localUser)
+		public void Initialize(Model.LeaderboardEntry entryModel, Sprite background, Sprite pointsIcon, int rewardAmount, string leaderboardTypeForRankIcon, User localUser)
 		{
 			Initialize (entryModel, background, pointsIcon, leaderboardTypeForRankIcon, localUser);
 			this.rewardAmount.text = TextFormatter.Cash (rewardAmount);

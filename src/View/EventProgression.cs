@@ -25,7 +25,7 @@ namespace View {
 		public List<EventReward> EventRewardViews { get { return eventRewards.RewardViews; } }
 
 
-		public void Initialize(PlayerEventParticipation participation, List<EventReward> rewards)
+		public void Initialize(PlayerEventParticipation participation, List<Model.EventReward> rewards)
 		{
 			eventPoints.text = TextFormatter.Commas (participation.PointsEarned);
 			eventIcon.sprite = EventStore.Get (participation.EventReference).Icon ();
@@ -42,7 +42,7 @@ namespace View {
 		/// For final results the bar starts at the previous total; SliderInitial and SliderFinal
 		/// give the span to animate to.
 		/// </summary>
-		public void InitializeForFinalResults(int previousTotalEventPoints, int eventPointsWon, int previousLastTierClaimed, List<EventReward> rewards)
+		public void InitializeForFinalResults(int previousTotalEventPoints, int eventPointsWon, int previousLastTierClaimed, List<Model.EventReward> rewards)
 		{
 			scroller.enabled = false;
 			mask.enabled = false;
@@ -62,7 +62,7 @@ namespace View {
 		/// and 150 points, the point range is 100..200 and the index is 1. That gives 0.25 * 1 +
 		/// 0.5 * 0.25 = 0.375.
 		/// </summary>
-		public float GetSliderValue(int points, List<EventReward> rewards)
+		public float GetSliderValue(int points, List<Model.EventReward> rewards)
 		{
 			int start = 0;
 			int end = 0;

@@ -12,7 +12,7 @@ namespace View {
         /// Both tabs are set up each time, and the global tab is shown first without logging a
         /// click.
         /// </summary>
-        public void Prepare(Model.Event activeEvent, Stage stage, AuthenticationModalActions authModalActions, UnityEngine.Events.UnityAction<string> transitionToScene) {
+        public void Prepare(Model.Event activeEvent, Model.Stage stage, AuthenticationModalActions authModalActions, UnityEngine.Events.UnityAction<string> transitionToScene) {
             var authStatus = FacebookHelper.GetAuthStatus();
             this.activeEvent = activeEvent;
             // The tab callbacks pass true so only user clicks are logged.

@@ -44,7 +44,7 @@ namespace View {
         }
 
         private void UpdateDisplayForAuthStatus(FacebookAuthStatus fbAuthStatus) {
-            if (fbAuthStatus == FacebookAuthStatus.AUTHED) {
+            if (fbAuthStatus == FacebookAuthStatus.FullyAuthorized) {
                 ShowAuthorizedView();
             } else {
                 facebookSignInButton.SetRewardStateForIncentivizedConnect();
@@ -77,7 +77,7 @@ namespace View {
         private void DoAfterAuthStatusChanged() {
             FacebookAuthStatus fbAuthStatus = FacebookHelper.GetAuthStatus();
             UpdateDisplayForAuthStatus(fbAuthStatus);
-            if (fbAuthStatus == FacebookAuthStatus.AUTHED) {
+            if (fbAuthStatus == FacebookAuthStatus.FullyAuthorized) {
                 eventLeaderboard.TryToLoad();
             }
         }

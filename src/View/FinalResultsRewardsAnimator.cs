@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Game.Logic;
+using static Game.Logic;
 using Model;
 using DarkTonic.MasterAudio;
 

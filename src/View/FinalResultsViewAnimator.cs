@@ -231,7 +231,7 @@ namespace View
         replayButton.PopIn(BUTTON_POP_IN_SCALE, BUTTON_POP_IN_DURATION);
       }
 
-      if (data.FinalResultsData.ChallengePromptType != ChallengePromptTypeEnum.None)
+      if (data.FinalResultsData.ChallengePromptType != FinalResultsChallengePromptType.None)
       {
         JeopardyLogger.ChallengeCreateButtonAppear();
         challengePrompt.SetActive(true);

@@ -10,26 +10,26 @@ namespace View
   /// </summary>
   public static class GameThemeHelper
   {
-    public static void SetFloorSprite(Stage stage, Image floor){
+    public static void SetFloorSprite(Model.Stage stage, Image floor){
       floor.sprite = stage.InGameFloor();
     }
 
-    public static void SetBackground(Stage stage, Image background){
+    public static void SetBackground(Model.Stage stage, Image background){
       background.sprite = stage.ThemedBackground();
     }
 
     /// <summary>
     /// Some stages have no additions, so nothing is parented then.
     /// </summary>
-    public static void SetBackgroundAdditions(Stage stage, Transform container){
+    public static void SetBackgroundAdditions(Model.Stage stage, Transform container){
       GameObject additions = stage.InstantiateThemedBackgroundAdditions();
       if(additions)
       {
-        PrefabHelper.SetParent(additions, container.gameObject);
+        PrefabHelper.SetParent(additions, container.gameObject, false, false);
       }
     }
 
-    public static GameObject SetupThemedCategoryBorder(Stage stage, GameObject borderContainer){
+    public static GameObject SetupThemedCategoryBorder(Model.Stage stage, GameObject borderContainer){
       var themedBorder = stage.InstantiateThemedCategoryBorder();
       // SetParent with false keeps the border's local layout instead of its world position.
       themedBorder.transform.SetParent(borderContainer.transform, false);

@@ -1,5 +1,4 @@
 using Model;
-using UI;
 using UnityEngine;
 using Utilities;
 

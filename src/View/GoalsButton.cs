@@ -16,7 +16,7 @@ namespace View {
       }
       SetActive(true);
       SetNotification(PlayerGoalStore.NumberOfUnclaimedCompletedGoals,
-        SettingsStore.GetInt("unclaimed_goals_notification_bubble_max", fallback: 10));
+        SettingsStore.GetInt("unclaimed_goals_notification_bubble_max", defaultValue: 10));
     }
 
     void Start() {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utility;
 using View;
 using Model;
 
@@ -20,7 +19,7 @@ namespace View
 		/// <summary>
 		/// The callback receives the unlocked Stage once the unlock display finishes.
 		/// </summary>
-		void ShowRecentlyUnlockedStage(String stageReference, UnityAction<Stage> onUnlockComplete);
+		void ShowRecentlyUnlockedStage(String stageReference, UnityAction<Model.Stage> onUnlockComplete);
 		void ShowRecentlyUnlockedStageContent(UnityAction onComplete);
 		void PrepareToFocusOnStage();
 		void FocusOnStage(string reference, bool animate);

@@ -1,4 +1,3 @@
-using Data;
 using Model;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,8 +42,8 @@ namespace View
         /// The index arguments let a theme vary cells by position; defaultSprite is the fallback
         /// image.
         /// </summary>
-        void SetCategoryCellBackground(Category category, int index, Sprite defaultSprite, Image background);
-        void SetQuestionCellBackground(Category category, int categoryIndex, int questionIndex, Sprite defaultSprite, Image background);
+        void SetCategoryCellBackground(Model.Category category, int index, Sprite defaultSprite, Image background);
+        void SetQuestionCellBackground(Model.Category category, int categoryIndex, int questionIndex, Sprite defaultSprite, Image background);
         void SetQuestionCounterSprite(Counter questionCounter);
         void SetupQuestionWager(Image background, Sprite defaultSprite);
         void SetupQuestionEventPoints(GameObject container, Image eventPointsIcon, TextMeshProUGUI themeMultiplierText);
@@ -53,6 +52,6 @@ namespace View
         /// <summary>
         /// Returns the image settings for revealing a subject within the given category.
         /// </summary>
-        ImageProperties SubjectRevealProperties(string subject, Category category);
+        ImageProperties SubjectRevealProperties(string subject, Model.Category category);
     }
 }

@@ -28,8 +28,8 @@ namespace View
       inviteButton.UIEventName = inviteButtonUiEventName;
       FacebookHelper.SetUpInviteFriendsButton(inviteButton);
 
-      InviteReward nextReward = Controller.InviteRewardStore.GetNext(currentFriendCount);
-      InviteReward previousReward = Controller.InviteRewardStore.GetPrevious(currentFriendCount);
+      InviteReward nextReward = InviteRewardStore.GetNext(currentFriendCount);
+      InviteReward previousReward = InviteRewardStore.GetPrevious(currentFriendCount);
 
       // With no earlier reward the slider starts at zero; otherwise it starts at the friend count
       // of the last reward reached.
@@ -55,13 +55,13 @@ namespace View
 
       if (nextReward == null)
       {
-        friendCountForNextReward.text = Controller.TranslationStore.GetTranslation("na");
-        overallFriendRewardProgressLabel.text = Controller.TranslationStore.GetTranslation("invite_friend_reward.all_rewards_granted");
+        friendCountForNextReward.text = TranslationStore.GetTranslation("na");
+        overallFriendRewardProgressLabel.text = TranslationStore.GetTranslation("invite_friend_reward.all_rewards_granted");
       } 
       else
       {
         friendCountForNextReward.text = nextReward.Friends.ToString();
-        overallFriendRewardProgressLabel.text = Controller.TranslationStore.GetTranslation("invite_friend_reward.progress", currentFriendCount, nextReward.Friends);
+        overallFriendRewardProgressLabel.text = TranslationStore.GetTranslation("invite_friend_reward.progress", currentFriendCount, nextReward.Friends);
       }
     }
 
@@ -81,7 +81,7 @@ namespace View
       if (nextReward == null)
       {
         rewardIcon.gameObject.SetActive(false);
-        rewardAmount.text = Controller.TranslationStore.GetTranslation("na");
+        rewardAmount.text = TranslationStore.GetTranslation("na");
       }
       else
       {

@@ -1,4 +1,3 @@
-using LazyTweenExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -224,7 +223,7 @@ namespace View
           handle,
           0f,
           FADE_OUT_TIME,
-          delay: null
+          fromAlpha: null
         );
       }
 
@@ -236,7 +235,7 @@ namespace View
           handle,
           1f,
           FADE_IN_TIME,
-          delay: null
+          fromAlpha: null
         );
       }
     }

@@ -26,7 +26,7 @@ namespace View {
       payoutLabel.SetPayoutAmount(maxPayout);
     }
 
-    public void SetWinStreakLabel(User user, Stage relatedStage) {
+    public void SetWinStreakLabel(User user, Model.Stage relatedStage) {
       var eligibleForWinStreak = WinStreakStore.EligibleForWinStreak(relatedStage, user);
       winStreakLabel.SetActive(eligibleForWinStreak);
     }

@@ -143,14 +143,14 @@ public class PregamePowerUpView : MonoBehaviour {
     /// their reference first.
     /// </summary>
     private IEnumerator Hide() {
-        var waitTime = Transitioner.Begin(Transitioner.It.Out);
+        var waitTime = Transitioner.Begin(1);
         yield return new WaitForSeconds(waitTime);
 
         gameObject.SetActive(false);
 
         PlayButtonAction();
 
-        waitTime = Transitioner.Begin(Transitioner.It.In);
+        waitTime = Transitioner.Begin(0);
         yield return new WaitForSeconds(waitTime);
 
         destroyAction();

@@ -1,4 +1,3 @@
-using Controls;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

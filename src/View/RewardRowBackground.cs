@@ -1,4 +1,3 @@
-using UI.Table;
 using UnityEngine;
 using UnityEngine.Events;
 

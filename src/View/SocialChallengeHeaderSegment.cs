@@ -35,7 +35,7 @@ namespace View
     public void PopulatePostAuth()
     {
       infoButton.Interactable = true;
-      inviteFriendsSegment.Initialize(Controller.FriendTracker.LatestFriendCount, INVITE_BUTTON_LOG_EVENT_NAME);
+      inviteFriendsSegment.Initialize(FriendTracker.LatestFriendCount, INVITE_BUTTON_LOG_EVENT_NAME);
     }
   }
 }

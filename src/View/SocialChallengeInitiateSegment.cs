@@ -13,7 +13,7 @@ namespace View
     [SerializeField] private Image set;
     [SerializeField] private Text costText;
 
-    public void Initialize(UnityAction playButtonAction, Stage stage, User user)
+    public void Initialize(UnityAction playButtonAction, Model.Stage stage, User user)
     {
       set.sprite = stage.Icon("set");
 

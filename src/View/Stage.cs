@@ -1,4 +1,3 @@
-using Jeopardy;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

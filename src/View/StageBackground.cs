@@ -39,7 +39,7 @@ namespace View
         [SerializeField]
         private Image background;
 
-        private JeopardySet jeopardySet;
+        private DalsalioSet jeopardySet;
         private Func<bool> getParentPanelIsFocused;
         private bool currentStageResourcesLoaded;
         private bool backgroundResourcesLoaded;
@@ -81,7 +81,7 @@ namespace View
 
             jeopardySetPrefabber.gameObject.transform.localPosition = stage.Special ? jeopardySetContainerLocalPositionSpecial : jeopardySetContainerLocalPositionDefault;
             jeopardySetPrefabber.gameObject.transform.localScale = stage.Special ? jeopardySetContainerScaleSpecial : jeopardySetContainerScaleDefault;
-            jeopardySet = jeopardySetPrefabber.Instantiate<JeopardySet>();
+            jeopardySet = jeopardySetPrefabber.Instantiate<DalsalioSet>();
             jeopardySet.Initialize();
         }
 

@@ -16,10 +16,10 @@ namespace View
 
     public struct StageAndContainingCarousel
     {
-      public readonly Stage Stage;
+      public readonly Model.Stage Stage;
       public readonly Carousel Carousel;
 
-      public StageAndContainingCarousel(Stage stage, Carousel carousel)
+      public StageAndContainingCarousel(Model.Stage stage, Carousel carousel)
       {
         Stage = stage;
         Carousel = carousel;
@@ -32,21 +32,21 @@ namespace View
     /// </summary>
     private const int FINAL_RESULT_TIER_COUNT = 4;
 
-    public static bool ShouldShowNewIconForStage(Stage stage, User user)
+    public static bool ShouldShowNewIconForStage(Model.Stage stage, User user)
     {
       if (stage.IsTournamentStage)
         return stage.IsNewForUser && stage.Tournament.Active && stage.IsUnlocked(user);
       return stage.IsNewForUser && stage.IsUnlocked(user);
     }
 
-    public static bool IsCategoryThemed(Category category, Stage stage)
+    public static bool IsCategoryThemed(Model.Category category, Model.Stage stage)
     {
       if (!stage.Special)
         return false;
       return category.IsThemed(stage.PackReference);
     }
 
-    public static int EventRewardMultiplier(EventReward r, int userLevel)
+    public static int EventRewardMultiplier(Model.EventReward r, int userLevel)
     {
       // Soft currency rewards scale by the cost of the last unlocked stage at this level; every
       // other reward counts as one.
@@ -60,7 +60,7 @@ namespace View
     /// tier the last four are used; otherwise it starts at the first tier whose threshold covers
     /// the points, e.g. with 10 tiers and a match at 2 it returns 2 to 5.
     /// </summary>
-    public static Pair<int, int> RewardRangeForPoints(System.Collections.Generic.List<EventReward> rewards, int points)
+    public static Pair<int, int> RewardRangeForPoints(System.Collections.Generic.List<Model.EventReward> rewards, int points)
     {
       if (points > rewards[rewards.Count - FINAL_RESULT_TIER_COUNT].PointThreshold)
       {
@@ -101,7 +101,7 @@ namespace View
 
     public static string FirstSpecialStageReference()
     {
-      var list = new List<Stage>(StageStore.All()).Filter(stg => stg.Special);
+      var list = new List<Model.Stage>(StageStore.All()).Filter(stg => stg.Special);
       if(list.IsDefinedAndHasElements())
       {
         return list.First().Reference;
@@ -109,19 +109,19 @@ namespace View
       return null;
     }
 
-    public static List<Stage> SortedStagesForCarousel(Stage[] allStages, Carousel carousel)
+    public static List<Model.Stage> SortedStagesForCarousel(Model.Stage[] allStages, Carousel carousel)
     {
       return SortedStagesByCarousel(allStages).Filter(stageAndCarousel => stageAndCarousel.Carousel == carousel).Map(stageAndCarousel => stageAndCarousel.Stage);
     }
 
-    public static Carousel CarouselForStage(Stage[] allStages, Stage stage)
+    public static Carousel CarouselForStage(Model.Stage[] allStages, Model.Stage stage)
     {
       // Find returns a default struct when the stage is absent, which yields Journey, the first
       // enum value.
       return SortedStagesByCarousel(allStages).Find(stageAndCarousel => stageAndCarousel.Stage == stage).Carousel;
     }
 
-    private static List<StageAndContainingCarousel> SortedStagesByCarousel(Stage[] allStages)
+    private static List<StageAndContainingCarousel> SortedStagesByCarousel(Model.Stage[] allStages)
     {
       var list = new List<StageAndContainingCarousel>();
 

@@ -2,7 +2,6 @@ using Model;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Controller;
 using System.Collections.Generic;
 
 namespace View

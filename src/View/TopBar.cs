@@ -402,7 +402,7 @@ namespace View
 				{
 					afterTween.SafeInvoke();
 					this.Consume();
-				}, this.softCurrencyBar.Currency.RectTransform, false, null, null);
+				}, this.softCurrencyBar.Currency.RectTransform, false);
 			});
 		}
 
@@ -419,7 +419,7 @@ namespace View
 				{
 					afterTween.SafeInvoke();
 					this.Consume();
-				}, this.softCurrencyBar.Currency.RectTransform, true, null, null);
+				}, this.softCurrencyBar.Currency.RectTransform, true);
 			});
 		}
 
@@ -439,7 +439,7 @@ namespace View
 				{
 					afterTween.SafeInvoke();
 					this.Consume();
-				}, this.hardCurrencyBar.Currency.RectTransform, false, null, null);
+				}, this.hardCurrencyBar.Currency.RectTransform, false);
 			});
 		}
 
@@ -457,7 +457,7 @@ namespace View
 				{
 					afterTween.SafeInvoke();
 					this.Consume();
-				}, this.hardCurrencyBar.Currency.RectTransform, true, null, null);
+				}, this.hardCurrencyBar.Currency.RectTransform, true);
 			});
 		}
 

@@ -68,7 +68,7 @@ namespace View
 		    // Entries are loaded and shown each time the tab opens; the visit is then logged with
 		    // the player's own entry.
 		    this.entries.ShowSlowly(this.store, LEADERBOARD_TYPE, this.active);
-		    LeaderboardEntry playerEntry = this.store.GetPlayerEntry();
+		    Model.LeaderboardEntry playerEntry = this.store.GetPlayerEntry();
 		    JeopardyLogger.VisitedLeaderboard(LEADERBOARD_TYPE, playerEntry, null);
 	    }
 

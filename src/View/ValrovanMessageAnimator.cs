@@ -60,9 +60,9 @@ namespace View
             // waiting from the last one.
             q = new Queue<UnityAction>();
             q.Enqueue(() => { LeanTween.scale(congratulatoryMessageContainer.gameObject, Vector3.zero, 0.5f); });
-            q.Enqueue(() => { AudioController.Play("whooshSoundEffect"); });
+            q.Enqueue(() => { DarkTonic.MasterAudio.MasterAudio.FireCustomEvent("whooshSoundEffect", Vector3.zero); });
             q.Enqueue(() => { LeanTween.scale(messageContainer.gameObject, Vector3.one, 0.5f); });
-            q.Enqueue(() => { AudioController.Play("whooshSoundEffect"); });
+            q.Enqueue(() => { DarkTonic.MasterAudio.MasterAudio.FireCustomEvent("whooshSoundEffect", Vector3.zero); });
             // Uses the parameter, not the stored parent field, so BeginAnimation need not have run
             // first.
             q.Enqueue(() => { parent.Continue(); });

@@ -15,7 +15,7 @@ namespace View
     {
         public readonly IGameTheme Theme;
         public readonly List<GamePlayer> SortedPlayers;
-        public readonly Category Category;
+        public readonly Model.Category Category;
         public readonly int TotalQuestionsInRound;
         public readonly RoundQuestionAnswerRecord QuestionAnswerRecord;
         public readonly int CurrentQuestion;
@@ -30,7 +30,7 @@ namespace View
         public WageringViewData(
            IGameTheme theme,
            List<GamePlayer> sortedPlayers,
-           Category category,
+           Model.Category category,
            RoundQuestionAnswerRecord questionAnswerRecord,
            int currentQuestion,
            int totalQuestionsInRound,

@@ -1,4 +1,3 @@
-using Module.DataMigration.Steps;
 using Utilities;
 
 namespace Game.Journey

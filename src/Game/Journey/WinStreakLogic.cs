@@ -1,6 +1,5 @@
 using Model;
 using Utilities;
-using Mode;
 
 namespace Game.Journey
 {

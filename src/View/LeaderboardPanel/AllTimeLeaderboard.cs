@@ -27,7 +27,7 @@ namespace View.LeaderboardPanel
       InstantiatePrefabs();
 
       this.store = new LeaderboardStoreHelper(LEADERBOARD_TYPE);
-      LeaderboardEntry playerEntry = this.store.GetPlayerEntry();
+      Model.LeaderboardEntry playerEntry = this.store.GetPlayerEntry();
 
       // A player without a stored entry reports a score of 0.
       var playerScore = playerEntry == null ? 0 : playerEntry.Score;

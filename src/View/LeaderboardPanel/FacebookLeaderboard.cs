@@ -96,7 +96,7 @@ namespace View.LeaderboardPanel
         ValrovanEmotion.TwoThumbsUp,
         authModalActions,
         transitionToScene,
-        OnAuthUpdate
+        OnAuthUpdate, false
       );
     }
 
@@ -127,7 +127,7 @@ namespace View.LeaderboardPanel
       {
         entries.gameObject.SetActive(false);
         authRequiredOverlay.Show();
-        authRequiredOverlay.AddActionToAuthButton(DalsalioLogger.FbLoginButtonClickLeaderboards);
+        authRequiredOverlay.AddActionToAuthButton(JeopardyLogger.FbLoginButtonClickLeaderboards);
       }
     }
 
@@ -165,7 +165,7 @@ namespace View.LeaderboardPanel
         }
       }
 
-      DalsalioLogger.VisitedLeaderboard(LEADERBOARD_TYPE, playerEntry, numEntries);
+      JeopardyLogger.VisitedLeaderboard(LEADERBOARD_TYPE, playerEntry, numEntries);
     }
   }
 }

@@ -37,7 +37,7 @@ namespace View.LeaderboardPanel
             // Loading and display of the entries belong to the entries view; this tab only passes
             // its store and board type.
             entries.ShowSlowly(store, store.LeaderboardType);
-            LeaderboardEntry playerEntry = store.GetPlayerEntry();
+            Model.LeaderboardEntry playerEntry = store.GetPlayerEntry();
             // The player entry may be null here, for example before the board has loaded.
             JeopardyLogger.VisitedLeaderboard(store.LeaderboardType, playerEntry);
         }

@@ -18,7 +18,7 @@ namespace View.Leaderboards
     [SerializeField] private PositionedSprite[] softCurrencySprites;
     [SerializeField] private PositionedSprite[] hardCurrencySprites;
 
-    public void Initialize(LeaderboardRewardHelper rewardHelper, RewardTier rewardTier, List<StageLeaderboardReward> rewards)
+    public void Initialize(LeaderboardRewardHelper rewardHelper, Model.RewardTier rewardTier, List<StageLeaderboardReward> rewards)
     {
       // Only the first reward of the tier is shown; the list must not be empty.
       var reward = rewards.First();

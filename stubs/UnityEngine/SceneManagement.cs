@@ -1,0 +1,104 @@
+// Stand-in for the Unity engine's UnityEngine.SceneManagement (not the real engine): scenes by name.
+// Loading one (at the start of the next frame, or once an async load may activate) destroys every
+// root object not kept by DontDestroyOnLoad, then builds the scene: one root object carrying the
+// game's component named "<scene>Controller" where the game has one, its fields filled as the scene
+// would fill them (see SceneData); other scenes are empty. The sceneUnloaded and sceneLoaded events
+// follow.
+using System;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    public struct Scene
+    {
+        private readonly string sceneName;
+
+        internal Scene(string name)
+        {
+            sceneName = name;
+        }
+
+        public string name
+        {
+            get { return sceneName; }
+        }
+
+        internal bool IsValid()
+        {
+            return sceneName != null;
+        }
+    }
+
+    public static class SceneManager
+    {
+        private static Scene activeScene;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        public static event UnityAction<Scene> sceneUnloaded;
+
+        public static Scene GetActiveScene()
+        {
+            return activeScene;
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            new AsyncOperation(() => LoadNow(sceneName));
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            return new AsyncOperation(() => LoadNow(sceneName));
+        }
+
+        /// <summary>Replaces the scene at once.</summary>
+        internal static void LoadNow(string sceneName)
+        {
+            Scene previous = activeScene;
+            foreach (GameObject root in Engine.RootObjects())
+            {
+                if (!root.keptOnLoad)
+                {
+                    root.DestroyNow();
+                }
+            }
+            if (previous.IsValid() && sceneUnloaded != null)
+            {
+                sceneUnloaded(previous);
+            }
+            activeScene = new Scene(sceneName);
+            Type controller = FindControllerType(sceneName + "Controller");
+            if (controller != null)
+            {
+                // The scene's data fills the controller's fields before anything wakes up.
+                GameObject root = new GameObject(controller.Name);
+                SceneData.AddFilled(root, controller);
+                root.ActivateNewTree();
+            }
+            if (sceneLoaded != null)
+            {
+                sceneLoaded(activeScene, LoadSceneMode.Single);
+            }
+        }
+
+        private static Type FindControllerType(string typeName)
+        {
+            foreach (Type type in typeof(SceneManager).Assembly.GetTypes())
+            {
+                if (type.Name == typeName && typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && !type.IsGenericTypeDefinition)
+                {
+                    return type;
+                }
+            }
+            return null;
+        }
+    }
+}
