@@ -24,6 +24,13 @@ namespace UnityEngine
         /// </summary>
         internal readonly bool isAsset;
 
+        /// <summary>
+        /// An object that a GameObject field was filled with stands for scene or prefab data that is
+        /// not here (often a prefab to instantiate): a component that the game asks of it, or of a copy
+        /// of it, is added then, filled like the others.
+        /// </summary>
+        internal bool standsForData;
+
         public GameObject(string name) : this(name, true)
         {
         }
@@ -221,7 +228,30 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            return (T)(object)GetComponent(typeof(T));
+            return (T)(object)(GetComponent(typeof(T)) ?? AddForData(typeof(T)));
+        }
+
+        private Component AddForData(Type type)
+        {
+            if (!standsForData || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
+            {
+                return null;
+            }
+            int oldComponents = components.Count;
+            int oldChildren = ownTransform.childCount;
+            Component added = SceneData.AddFilled(this, type);
+            if (activeInHierarchy)
+            {
+                foreach (Component component in components.GetRange(oldComponents, components.Count - oldComponents))
+                {
+                    component.OnGameObjectActivated();
+                }
+                for (int i = oldChildren; i < ownTransform.childCount; i++)
+                {
+                    ownTransform.GetChild(i).gameObject.Activate(false);
+                }
+            }
+            return added;
         }
 
         internal Component GetComponent(Type type)

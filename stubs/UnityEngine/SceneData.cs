@@ -3,8 +3,10 @@
 // [SerializeField] or public field of it that is still null is filled: a component type gets a child
 // object named after the field carrying a new component of that type, filled the same way (a type that
 // already stands on the path up to the root is reused, which ends cycles); a GameObject field gets an
-// empty child named after the field; sprites, textures, materials and fonts get a blank placeholder;
-// arrays and lists stay empty; abstract types and interfaces stay null; values keep their C# defaults.
+// empty child named after the field (a component later asked of it is added then, see
+// GameObject.standsForData); sprites, textures, materials and fonts get a blank placeholder;
+// arrays and lists stay empty; an abstract component type gets one of the game's concrete kinds of it,
+// interfaces stay null; values keep their C# defaults.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
 using System.Collections.Generic;
@@ -40,13 +42,46 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    object value = MakeValue(field.FieldType, field.Name, component.gameObject);
+                    object value = MakeValue(Concrete(field.FieldType, component.GetType()), field.Name, component.gameObject);
                     if (value != null)
                     {
                         field.SetValue(component, value);
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// An abstract component type stands for one of the game's concrete kinds of it: the one whose
+        /// name starts most like the owner's (a SoftCurrencyBar's TopBarCurrency is a SoftCurrency),
+        /// else the first by name.
+        /// </summary>
+        private static Type Concrete(Type type, Type ownerType)
+        {
+            if (!type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
+            {
+                return type;
+            }
+            Type best = type;
+            int bestShared = -1;
+            foreach (Type candidate in type.Assembly.GetTypes())
+            {
+                if (candidate.IsAbstract || candidate.ContainsGenericParameters || !type.IsAssignableFrom(candidate))
+                {
+                    continue;
+                }
+                int shared = 0;
+                while (shared < candidate.Name.Length && shared < ownerType.Name.Length && candidate.Name[shared] == ownerType.Name[shared])
+                {
+                    shared++;
+                }
+                if (shared > bestShared || (shared == bestShared && string.CompareOrdinal(candidate.Name, best.Name) < 0))
+                {
+                    best = candidate;
+                    bestShared = shared;
+                }
+            }
+            return best;
         }
 
         private static bool IsEngineBase(Type type)
@@ -76,7 +111,9 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject))
             {
-                return NewChild(owner, fieldName);
+                GameObject data = NewChild(owner, fieldName);
+                data.standsForData = true;
+                return data;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {

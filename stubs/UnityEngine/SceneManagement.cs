@@ -2,8 +2,8 @@
 // Loading one (at the start of the next frame, or once an async load may activate) destroys every
 // root object not kept by DontDestroyOnLoad, then builds the scene: one root object carrying the
 // game's component named "<scene>Controller" where the game has one, its fields filled as the scene
-// would fill them (see SceneData); other scenes are empty. The sceneUnloaded and sceneLoaded events
-// follow.
+// would fill them (see SceneData), beside the EventSystem object every UI scene has; other scenes are
+// empty. The sceneUnloaded and sceneLoaded events follow.
 using System;
 using System.Reflection;
 using UnityEngine.Events;
@@ -78,7 +78,11 @@ namespace UnityEngine.SceneManagement
             Type controller = FindControllerType(sceneName + "Controller");
             if (controller != null)
             {
-                // The scene's data fills the controller's fields before anything wakes up.
+                // A UI scene carries the event system (the game reads its input module), then its controller,
+                // whose fields the scene's data fills before anything wakes up.
+                GameObject eventSystem = new GameObject("EventSystem", false);
+                eventSystem.AddComponent<EventSystems.EventSystem>();
+                eventSystem.AddComponent<EventSystems.StandaloneInputModule>();
                 GameObject root = new GameObject(controller.Name);
                 SceneData.AddFilled(root, controller);
                 root.ActivateNewTree();
