@@ -65,6 +65,8 @@ namespace Host
                 return null;
             }
             GameServer server = new GameServer(port);
+            // The server's accounts last beside the data folder, so the next start signs in from the saved token.
+            server.StateFile = Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
             server.Start();
             Console.WriteLine("host: game server at " + server.BaseUrl);
             return server;
@@ -254,7 +256,10 @@ namespace Host
             }
         }
 
-        /// <summary>Presses the active, interactable button whose object has that name.</summary>
+        /// <summary>
+        /// Presses the active, interactable button whose object has that name, or whose path ends in it
+        /// ("cells1/questions2/button": the object's parents named before it, nearest last).
+        /// </summary>
         private static void Tap(string name)
         {
             if (string.IsNullOrEmpty(name))
@@ -264,13 +269,26 @@ namespace Host
             }
             foreach (Button button in Object.FindObjectsOfType<Button>())
             {
-                if (button.gameObject.name == name && button.isActiveAndEnabled && button.interactable)
+                if (PathEndsWith(button.transform, name) && button.isActiveAndEnabled && button.interactable)
                 {
                     button.onClick.Invoke();
                     return;
                 }
             }
             Console.WriteLine("host: no active, interactable button named " + name);
+        }
+
+        private static bool PathEndsWith(Transform transform, string path)
+        {
+            string[] names = path.Split('/');
+            for (int i = names.Length - 1; i >= 0; i--, transform = transform.parent)
+            {
+                if (transform == null || transform.gameObject.name != names[i])
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>Unity's SendMessage to the active component of that type name.</summary>

@@ -68,6 +68,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Check some quantity of an item")]
     public static void ItemCheckQuantity([Autocomplete(typeof(ItemStore), "AllReferences")] string reference)
     {
+        Debug.Log(reference + ": " + PlayerItemStore.Get(reference).Quantity);
     }
 
     [CommandHandler(Description = "Remove some quantity of an item")]
@@ -228,6 +229,7 @@ public static class ConsoleCommands
     public static void EventCheckProgress([Autocomplete(typeof(EventStore), "AllReferences")]string eventReference)
     {
         var participation = PlayerEventParticipationStore.Get(eventReference);
+        Debug.Log(eventReference + ": " + participation.PointsEarned + " points earned, last seen " + participation.LastPointsSeen + ", last tier claimed " + participation.LastTierClaimed);
     }
 
     [CommandHandler(Description = "Add event points")]
@@ -395,6 +397,7 @@ public static class ConsoleCommands
     {
         PlayerAchievement playerAchievement = PlayerAchievementStore.Get(reference);
         if (playerAchievement == null) { return; }
+        Debug.Log(reference + ": progress " + playerAchievement.Progress + ", completed " + playerAchievement.Completed + ", claimed " + playerAchievement.Claimed);
     }
 
     [CommandHandler(Description = "Reset all achievements to incomplete.")]
@@ -689,6 +692,7 @@ public static class ConsoleCommands
     {
         Stage stage = StageStore.Get(stageReference);
         if (String.IsNullOrEmpty(stage.AssetBundleName)) { return; }
+        Debug.Log(stage.AssetBundleName + " v" + stage.AssetBundleVersion + " from " + stage.AssetBundleUrl + ": " + AssetBundles.AssetBundleManager.GetAssetBundleState(stage.AssetBundleName));
     }
 
     [CommandHandler(Description = "Print features.")]
@@ -696,12 +700,14 @@ public static class ConsoleCommands
     {
         foreach (string feature in SettingsStore.AllFeatures())
         {
+            Debug.Log(feature);
         }
     }
 
     [CommandHandler(Description = "Checks whether or not a feature is enabled")]
     public static void FeatureEnabled([Autocomplete(typeof(SettingsStore), "AllFeatures")] string feature)
     {
+        Debug.Log(feature + ": " + Feature.Enabled(feature));
     }
 
     [CommandHandler(Description = "Deletes Authentication Data")]

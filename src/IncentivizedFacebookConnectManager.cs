@@ -13,7 +13,7 @@ public static class IncentivizedFacebookConnectManager
   {
     get
     {
-      return UserDataStore.GetBool(FB_CONNECTED_IN_LIFETIME_USERDATA);
+      return UserDataStore.GetBool(FB_CONNECTED_IN_LIFETIME_USERDATA, false);
     }
     private set
     {

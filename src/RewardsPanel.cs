@@ -53,7 +53,7 @@ public class RewardsPanel : Panel
   /// </summary>
   private void Update()
   {
-    UpdateNotificationIcon(UserDataStore.GetBool("unseen_titles"));
+    UpdateNotificationIcon(UserDataStore.GetBool("unseen_titles", false));
   }
 
   #endregion

@@ -2,7 +2,8 @@
 // the routes the client calls (/api/create_account, /services/v1/time,
 // /services/v1/notification_tokens, /api/client_event) plus the analytics intake /analog/events.
 // It keeps in memory what clients send (accounts, tokens, uploaded remote data, scores, challenges,
-// queued commands) and answers from it. Self-contained: it uses none of the game's classes.
+// queued commands) and answers from it; the accounts also last in a file when StateFile is set
+// (GameServer.State.cs). Self-contained: it uses none of the game's classes.
 namespace GameServerStandIn
 {
     using System;
@@ -56,6 +57,7 @@ namespace GameServerStandIn
         public void Start()
         {
             if (IsRunning) return;
+            lock (gate) { LoadState(); }
             for (int attempt = 0; ; attempt++)
             {
                 int port = requestedPort != 0 ? requestedPort : FreePort();
@@ -212,7 +214,12 @@ namespace GameServerStandIn
                     body = reader.ReadToEnd();
                 }
                 string method = context.Request.Headers["X-HTTP-Method-Override"] ?? context.Request.HttpMethod;
-                lock (gate) { reply = Route(method.ToUpperInvariant(), context.Request.Url.AbsolutePath.TrimEnd('/'), context.Request.Headers, body); }
+                string path = context.Request.Url.AbsolutePath.TrimEnd('/');
+                lock (gate)
+                {
+                    reply = Route(method.ToUpperInvariant(), path, context.Request.Headers, body);
+                    if (path.StartsWith("/api/", StringComparison.Ordinal) || path == "/services/v1/notification_tokens") SaveState();
+                }
             }
             catch (Exception e)
             {

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's animation, particle and audio components (not the real engine):
 // UnityEngine.Animator (keeps the parameters the game sets: triggers, bools, floats, ints), its
 // RuntimeAnimatorController with AnimationClips, AnimatorStateInfo, ParticleSystem and AudioSource.
-// Nothing plays; clip lengths are what the controller holds (none unless given).
+// Nothing plays; clip lengths are what the controller holds (none unless given). The animation events
+// that end the scenes' clips and that the game waits on are sent (ClipEndEvents).
 using System.Collections.Generic;
 using System.Text;
 
@@ -28,6 +29,74 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             parameters[id] = true;
+            PlayClip(id, string.Empty);
+        }
+
+        /// <summary>Queues the end events of the clip that a trigger (value "") or a bool's new value plays.</summary>
+        private void PlayClip(int id, string value)
+        {
+            foreach (MonoBehaviour component in gameObject.GetComponents<MonoBehaviour>())
+            {
+                for (System.Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+                {
+                    foreach (string[] clip in ClipEndEvents)
+                    {
+                        string[] parameter = clip[1].Split('=');
+                        if (clip[0] == type.FullName && StringToHash(parameter[0]) == id && (parameter.Length > 1 ? parameter[1] : string.Empty) == value)
+                        {
+                            pendingEvents.Add(new PendingEvent { animator = this, target = component, method = clip[2], time = Time.time + ClipSeconds / (speed > 0f ? speed : 1f) });
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The clips of the scenes that end in an animation event the game waits on: the component type
+        /// on the animator's object, the trigger (or "bool=value") that plays the clip, the method the
+        /// event calls.
+        /// </summary>
+        private static readonly string[][] ClipEndEvents =
+        {
+            new[] { "View.RoundHeaderAnimator", "PopIn", "FinishedAnimating" },
+            new[] { "View.QuestionCounterAnimator", "PopIn", "FinishedAnimating" },
+            new[] { "View.GamePlayerAnimator", "Start", "FinishedAnimating" },
+            new[] { "View.GamePlayerAnimator", "PopIn", "FinishedAnimating" },
+            new[] { "View.ValrovanMessageAnimator", "Start", "FinishedAnimating" },
+            new[] { "View.ValrovanMessageAnimator", "SlideIn", "FinishedAnimating" },
+            new[] { "View.FinalResultsRewardsAnimator", "Start", "IntroAnimationFinished" },
+            new[] { "View.ResultsCollectibleTierAnimator", "Visible=true", "FinishedShowing" },
+            new[] { "View.ResultsCollectibleTierAnimator", "Visible=false", "FinishedHiding" },
+        };
+
+        /// <summary>How long a clip plays at speed 1 (simulated seconds).</summary>
+        private const float ClipSeconds = 0.5f;
+
+        private sealed class PendingEvent
+        {
+            public Animator animator;
+            public MonoBehaviour target;
+            public string method;
+            public float time;
+        }
+
+        private static readonly List<PendingEvent> pendingEvents = new List<PendingEvent>();
+
+        /// <summary>Sends the animation events whose clip has ended; a clip waits while its animator is off.</summary>
+        internal static void PlayClips()
+        {
+            foreach (PendingEvent pending in pendingEvents.ToArray())
+            {
+                if (Object.IsNull(pending.animator) || Object.IsNull(pending.target))
+                {
+                    pendingEvents.Remove(pending);
+                }
+                else if (pending.time <= Time.time && pending.animator.isActiveAndEnabled)
+                {
+                    pendingEvents.Remove(pending);
+                    Engine.SendMessage(pending.target, pending.method);
+                }
+            }
         }
 
         public void ResetTrigger(string name)
@@ -42,7 +111,12 @@ namespace UnityEngine
 
         public void SetBool(int id, bool value)
         {
+            bool changed = GetBool(id) != value;
             parameters[id] = value;
+            if (changed)
+            {
+                PlayClip(id, value ? "true" : "false");
+            }
         }
 
         public bool GetBool(int id)

@@ -65,6 +65,7 @@ namespace UnityEngine
             RunUpdates();
             RunCoroutines();
             RunInvokes();
+            Animator.PlayClips();
             try
             {
                 LeanTween.Advance(Time.deltaTime);

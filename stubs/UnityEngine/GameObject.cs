@@ -31,6 +31,12 @@ namespace UnityEngine
         /// </summary>
         internal bool standsForData;
 
+        /// <summary>
+        /// An object the stand-in built as scene or prefab data: the engine's own components that the
+        /// game asks of it (a Canvas, a CanvasGroup) are part of that data, so they are added then too.
+        /// </summary>
+        internal bool builtFromData;
+
         public GameObject(string name) : this(name, true)
         {
         }
@@ -233,7 +239,7 @@ namespace UnityEngine
 
         private Component AddForData(Type type)
         {
-            if (!standsForData || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
+            if (!(standsForData || (builtFromData && SceneData.IsEngineType(type))) || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
             {
                 return null;
             }

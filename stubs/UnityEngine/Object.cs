@@ -199,6 +199,7 @@ namespace UnityEngine
             GameObject copy = new GameObject(original.name, original.transform is RectTransform);
             copy.SetActiveFlagOnly(original.activeSelf);
             copy.standsForData = original.standsForData;
+            copy.builtFromData = original.builtFromData;
             copy.tag = original.tag;
             copy.layer = original.layer;
             map[original] = copy;

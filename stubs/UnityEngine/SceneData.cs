@@ -2,11 +2,16 @@
 // There are none, so when the stand-in creates a component for a scene root or a prefab, every
 // [SerializeField] or public field of it that is still null is filled: a component type gets a child
 // object named after the field carrying a new component of that type, filled the same way (a type that
-// already stands on the path up to the root is reused, which ends cycles); a GameObject field gets an
+// already stands on the path up to the root, that very type, is reused, which ends cycles; an Animator is added to the
+// component's own object; a modal's object starts inactive; a base class's field whose type a
+// subclass's field refines holds the same component); a GameObject field gets an
 // empty child named after the field (a component later asked of it is added then, see
-// GameObject.standsForData); sprites, textures, materials and fonts get a blank placeholder;
-// arrays and lists stay empty; an abstract component type gets one of the game's concrete kinds of it,
-// interfaces stay null; values keep their C# defaults.
+// GameObject.standsForData); sprites, textures, materials and fonts get a blank placeholder, and so
+// does the sprite of an Image;
+// arrays and lists stay empty but for the few laid out by index (ListSizes); a data asset (ScriptableObject) is a blank one with empty arrays and
+// lists; an abstract component type gets one of the game's concrete kinds of it,
+// interfaces stay null; strings are empty as the engine serializes them; other values keep their C#
+// defaults.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
 using System.Collections.Generic;
@@ -21,6 +26,7 @@ namespace UnityEngine
         /// <summary>Adds a component (and those it requires) to a new object and fills their fields.</summary>
         public static Component AddFilled(GameObject owner, Type componentType)
         {
+            owner.builtFromData = true;
             Component component = owner.AddComponentWithoutMessages(componentType);
             foreach (Component added in owner.ComponentList.ToArray())
             {
@@ -32,22 +38,77 @@ namespace UnityEngine
             return component;
         }
 
+        /// <summary>
+        /// The lists of components that the scenes lay out with a fixed number of elements and the game
+        /// fills by index ("Type.field": count; a board of categories and their clues, a stage card's
+        /// text and shadow colours, the sparkles a sparkle effect picks from). Others stay empty.
+        /// </summary>
+        private static readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>
+        {
+            ["View.Categories.cells"] = 3,
+            ["View.CategoryCell.questions"] = 5,
+            ["View.PowerUps.powerUps"] = 3,
+            ["View.Stage.activeTextAndShadowColor"] = 2,
+            ["View.Stage.inactiveTextAndShadowColor"] = 2,
+            ["View.Sparkles.sparkles"] = 1,
+        };
+
+        /// <summary>A list or array of new components, each on its own child named after the field and its index (values: their defaults).</summary>
+        private static object MakeList(Type type, string fieldName, GameObject owner, int size)
+        {
+            Type elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            System.Collections.IList list = type.IsArray ? Array.CreateInstance(elementType, size) : (System.Collections.IList)Activator.CreateInstance(type);
+            for (int i = 0; i < size; i++)
+            {
+                object element = typeof(Component).IsAssignableFrom(elementType) ? AddFilled(NewChild(owner, fieldName + i), elementType) : Activator.CreateInstance(elementType);
+                if (type.IsArray)
+                {
+                    list[i] = element;
+                }
+                else
+                {
+                    list.Add(element);
+                }
+            }
+            return list;
+        }
+
         private static void Fill(Component component)
         {
+            // An Image in a scene shows its art: the sprite it holds is blank here.
+            if (component is UI.Image image && Object.IsNull(image.sprite))
+            {
+                image.sprite = (Sprite)Placeholder(typeof(Sprite), component.gameObject.name);
+            }
+            // What a subclass's fields hold: a base class's field of a base type of one of them (a
+            // controller's view, held again by the subclass as its own kind of view) is the same object.
+            List<Component> subclassValues = new List<Component>();
             for (Type type = component.GetType(); type != null && !IsEngineBase(type); type = type.BaseType)
             {
+                List<Component> declaredHere = new List<Component>();
                 foreach (FieldInfo field in type.GetFields(InstanceFields))
                 {
                     if (!IsSerialized(field) || field.GetValue(component) != null)
                     {
                         continue;
                     }
-                    object value = MakeValue(Concrete(field.FieldType, component.GetType()), field.Name, component.gameObject);
+                    object value = subclassValues.Find(made => field.FieldType.IsInstanceOfType(made) && made.GetType() != field.FieldType);
+                    value = value ?? MakeValue(Concrete(field.FieldType, component.GetType()), field.Name, component.gameObject);
+                    if (value is Component made && !IsEngineType(made.GetType()))
+                    {
+                        declaredHere.Add(made);
+                    }
+                    int size;
+                    if (ListSizes.TryGetValue(type.FullName + "." + field.Name, out size))
+                    {
+                        value = MakeList(field.FieldType, field.Name, component.gameObject, size);
+                    }
                     if (value != null)
                     {
                         field.SetValue(component, value);
                     }
                 }
+                subclassValues.AddRange(declaredHere);
             }
         }
 
@@ -84,6 +145,12 @@ namespace UnityEngine
             return best;
         }
 
+        /// <summary>A type of the engine or its UI packages, not of the game.</summary>
+        internal static bool IsEngineType(Type type)
+        {
+            return type.Namespace != null && (type.Namespace.StartsWith("UnityEngine") || type.Namespace.StartsWith("TMPro"));
+        }
+
         private static bool IsEngineBase(Type type)
         {
             return type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component) || type == typeof(Object);
@@ -109,6 +176,11 @@ namespace UnityEngine
             {
                 return Activator.CreateInstance(type);
             }
+            if (type == typeof(string))
+            {
+                // The engine serializes a string it was given none for as an empty one.
+                return string.Empty;
+            }
             if (type == typeof(GameObject))
             {
                 GameObject data = NewChild(owner, fieldName);
@@ -119,7 +191,29 @@ namespace UnityEngine
             {
                 return MakeComponent(type, fieldName, owner);
             }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ScriptableObject))
+            {
+                return MakeDataAsset(type, fieldName);
+            }
             return Placeholder(type, fieldName);
+        }
+
+        /// <summary>A data asset (a ScriptableObject the scene points at) with its lists and arrays empty.</summary>
+        private static Object MakeDataAsset(Type type, string fieldName)
+        {
+            Object asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = fieldName;
+            for (Type t = type; t != null && t != typeof(ScriptableObject); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(InstanceFields))
+                {
+                    if (IsSerialized(field) && field.GetValue(asset) == null && (field.FieldType.IsArray || (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
+                    {
+                        field.SetValue(asset, MakeValue(field.FieldType, field.Name, null));
+                    }
+                }
+            }
+            return asset;
         }
 
         private static Component MakeComponent(Type type, string fieldName, GameObject owner)
@@ -133,15 +227,31 @@ namespace UnityEngine
                 // Every object has its own transform: the child named after the field is the one meant.
                 return NewChild(owner, fieldName).transform;
             }
+            if (type == typeof(Animator))
+            {
+                // An animator sits on the object of the component that drives it: its clips' events
+                // reach only the components there.
+                return owner.GetComponent(type) ?? owner.AddComponentWithoutMessages(type);
+            }
             for (Transform t = owner.transform; t != null; t = t.parent)
             {
+                // Only the same type: a kind of it on the path (a StageListSubViewInstantiator where a
+                // PrefabInstantiator is asked) is another object in the scenes.
                 Component onPath = t.gameObject.GetComponent(type);
-                if (onPath != null)
+                if (onPath != null && onPath.GetType() == type)
                 {
                     return onPath;
                 }
             }
             GameObject child = NewChild(owner, fieldName);
+            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating).
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                if (t.Name == "Modal")
+                {
+                    child.SetActiveFlagOnly(false);
+                }
+            }
             return AddFilled(child, type);
         }
 
