@@ -23,7 +23,7 @@ namespace Host
     {
         private const string Usage =
             "Actions, one a line: a debug console command (as typed into the in-game console); " +
-            "tap NAME; send COMPONENT METHOD [ARG]; screen; wait SECONDS; back; quit.";
+            "tap NAME [N]; send COMPONENT METHOD [ARG]; screen; wait SECONDS; back; quit.";
 
         /// <summary>Simulated seconds the frames go on after the last line of a piped input.</summary>
         private const float DrainSeconds = 1f;
@@ -217,7 +217,7 @@ namespace Host
                 switch (words[0].ToLowerInvariant())
                 {
                     case "tap":
-                        Tap(words.Length > 1 ? words[1] : null);
+                        Tap(words.Length > 1 ? words[1] : null, words.Length > 2 ? words[2] : "1");
                         return true;
                     case "send":
                         Send(words);
@@ -258,18 +258,21 @@ namespace Host
 
         /// <summary>
         /// Presses the active, interactable button whose object has that name, or whose path ends in it
-        /// ("cells1/questions2/button": the object's parents named before it, nearest last).
+        /// ("cells1/questions2/button": the object's parents named before it, nearest last); an index N
+        /// after it picks the Nth such button in the order `screen` lists them.
         /// </summary>
-        private static void Tap(string name)
+        private static void Tap(string name, string index)
         {
+            int n;
+            int.TryParse(index, out n);
             if (string.IsNullOrEmpty(name))
             {
-                Console.WriteLine("host: tap NAME");
+                Console.WriteLine("host: tap NAME [N]");
                 return;
             }
             foreach (Button button in Object.FindObjectsOfType<Button>())
             {
-                if (PathEndsWith(button.transform, name) && button.isActiveAndEnabled && button.interactable)
+                if (PathEndsWith(button.transform, name) && button.isActiveAndEnabled && button.interactable && --n <= 0)
                 {
                     button.onClick.Invoke();
                     return;

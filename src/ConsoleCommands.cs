@@ -489,6 +489,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Displays system time")]
     public static void ServerTimeDisplay()
     {
+        Debug.Log("System time: " + SystemTime.Now.ToString("o"));
     }
 
     /////////////////////////////////////////////////
@@ -523,6 +524,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Display the user's current win streak")]
     public static void WinStreakCheck()
     {
+        Debug.Log("Win streak: " + Valrovan.Instance.User.WinStreak);
     }
 
     /////////////////////////////////////////////////
@@ -537,7 +539,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Check if interstitial ad loaded.")]
     public static void AdCheckInterstitialLoaded()
     {
-
+        Debug.Log("Interstitial ad loaded: " + AdManager.InterstitialAdReady);
     }
 
     [CommandHandler(Description = "Show interstitial ad.")]
@@ -561,13 +563,13 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Check if rewarded ad loaded.")]
     public static void AdCheckRewardedLoaded()
     {
-
+        Debug.Log("Rewarded ad loaded: " + AdManager.RewardedAdReady);
     }
 
     [CommandHandler(Description = "Check whether we already asked to load a rewarded ad.")]
     public static void AdCheckRewardedAdLoading()
     {
-        
+        Debug.Log("Rewarded ad loading: " + AdManager.LoadingRewardedAd);
     }
 
     [CommandHandler(Description = "Show rewarded ad.")]
@@ -731,6 +733,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Print the user's currencies.")]
     public static void PrintCurrencies()
     {
+        Debug.Log("Soft currency: " + Valrovan.Instance.User.SoftCurrency + ", hard currency: " + Valrovan.Instance.User.HardCurrency);
     }
 
     [CommandHandler(Description = "Print the user's last unlocked stage stats")]
@@ -751,6 +754,7 @@ public static class ConsoleCommands
     {
         User user = Valrovan.Instance.User;
         if (user == null) { return; }
+        Debug.Log("User id: " + user.Id);
     }
 
     [CommandHandler(Description = "print user's correct rate for a subject")]
@@ -862,6 +866,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "Get memory statistics for the current scene.")]
     public static void DebugGetMemoryStats()
     {
+        Debug.Log("Mono heap " + ProfilerHelper.GetMonoHeapSize() + ", mono used " + ProfilerHelper.GetMonoUsedSize() + ", allocated " + ProfilerHelper.GetTotalAllocatedMemory() + ", reserved " + ProfilerHelper.GetTotalReservedMemory());
     }
 
     [CommandHandler(Description = "Send memory snapshot details for the current scene to InfluxDB")]

@@ -4,6 +4,10 @@
 /// </summary>
 public static class TranslateableExtensions {
     public static string Translate(this Translateable translateable, params object[] extraParameters) {
+        // A text left unset (default(Translateable), as ModalData keeps it) is no text.
+        if (translateable.Key == null) {
+            return string.Empty;
+        }
         if (extraParameters.Length == 0) {
             return TranslationStore.GetTranslation(translateable.Key, translateable.Parameters);
         }

@@ -5,14 +5,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    public class EngineTests
+    public class EngineTests : SceneTest
     {
-        static void RunFrames(int count)
-        {
-            for (int i = 0; i < count; i++)
-                Engine.RunFrame();
-        }
-
         static T[] Live<T>() where T : Object
         {
             return Object.FindObjectsOfType<T>();

@@ -21,77 +21,13 @@ namespace Game.Tests
     /// Sign-in, sync, server commands and analytics against a server stand-in of the test's own, and the
     /// splash's choice of the next scene.
     /// </summary>
-    public class SignInAndLobbyTests : IDisposable
+    public class SignInAndLobbyTests : SceneTest
     {
-        private readonly GameServer server = new GameServer(0);
-
-        public SignInAndLobbyTests()
-        {
-            server.Start();
-            // As Valrovan's Awake does with the active environment, pointed at this server.
-            EnvironmentStore.Load();
-            Model.Environment environment = EnvironmentStore.ActiveEnvironment;
-            environment.Port = server.Port;
-            environment.AnalogEndpoint = server.BaseUrl + "/analog/events";
-            Settings.Instance.Endpoint = environment.Url;
-            NetworkManager.Initialize("/api/client_event");
-            AnalogAnalytics.Instance.Init(environment);
-            // A fresh device: no saved token, no local data.
-            Gilbert.DeleteAllLocalData();
-            if (Valrovan.Instance != null)
-            {
-                Valrovan.Instance.ForceReload();
-            }
-        }
-
-        public void Dispose()
-        {
-            server.Stop();
-        }
-
-        private static void RunUntil(Func<bool> done, string what, float seconds = 20f)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out waiting for " + what);
-                Engine.RunFrame();
-                Thread.Sleep(2);
-            }
-        }
-
-        private static void Tap(string name)
-        {
-            Button button = Object.FindObjectsOfType<Button>().First(b => b.gameObject.name == name && b.isActiveAndEnabled);
-            button.onClick.Invoke();
-        }
-
-        /// <summary>The Splash scene, as at launch.</summary>
-        private static SplashController StartSplash()
-        {
-            SceneManager.LoadScene("Splash");
-            Engine.RunFrame();
-            return Object.FindObjectOfType<SplashController>();
-        }
-
-        /// <summary>Until the splash has loaded the player's data and shows its welcome and play button.</summary>
-        private static void WaitForWelcome()
-        {
-            RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.gameObject.name == "welcomeBlurbText" && t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)), "the welcome screen");
-            Engine.RunFrame();
-        }
-
         private void SignInAsGuest()
         {
             StartSplash().TryGuestLogin();
             WaitForWelcome();
             Assert.Equal(server.UserIds.Single(), Valrovan.Instance.User.Id);
-        }
-
-        private static void EnterGame(string expectedScene)
-        {
-            Tap("enterGameButton");
-            RunUntil(() => SceneManager.GetActiveScene().name == expectedScene, "scene " + expectedScene);
         }
 
         /// <summary>
@@ -104,14 +40,14 @@ namespace Game.Tests
             SignInAsGuest();
             int userId = server.UserIds[0];
             Assert.Equal(server.TokenFor(userId), PlayerPrefs.GetString("auth_token"));
-            EnterGame("Game");
+            EnterFrom("Game");
 
             CommandHandlers.Execute("AchievementCompleteTut");
             int eventsBefore = server.EventsFrom(userId).Count;
             StartSplash();
             WaitForWelcome();
             Assert.True(server.EventsFrom(userId).Count > eventsBefore);
-            EnterGame("Lobby");
+            EnterFrom("Lobby");
 
             Assert.Equal(new[] { userId }, server.UserIds);
             Assert.Equal(userId, Valrovan.Instance.User.Id);

@@ -67,6 +67,13 @@ namespace UnityEngine
             new[] { "View.FinalResultsRewardsAnimator", "Start", "IntroAnimationFinished" },
             new[] { "View.ResultsCollectibleTierAnimator", "Visible=true", "FinishedShowing" },
             new[] { "View.ResultsCollectibleTierAnimator", "Visible=false", "FinishedHiding" },
+            new[] { "ModalContentAnimator", "Hide", "FinishedAnimating" },
+            new[] { "View.TopBarAnimator", "Visible=true", "OnSlideDown" },
+            new[] { "View.TopBarAnimator", "Visible=false", "OnSlideUp" },
+            new[] { "View.CurrencyBarAnimator", "ExpandSoftCurrency", "OnFinishedExpandingSoftCurrency" },
+            new[] { "View.CurrencyBarAnimator", "ContractSoftCurrency", "OnFinishedContractingSoftCurrency" },
+            new[] { "View.CurrencyBarAnimator", "ExpandHardCurrency", "OnFinishedExpandingHardCurrency" },
+            new[] { "View.CurrencyBarAnimator", "ContractHardCurrency", "OnFinishedContractingHardCurrency" },
         };
 
         /// <summary>How long a clip plays at speed 1 (simulated seconds).</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UnityEngine.Debug and UnityEngine.LogType (not the real engine):
-// log lines go to the console (errors and exceptions to standard error) and to
-// Application.logMessageReceived.
+// log lines go to the console (errors and exceptions to standard error; an exception already shown is
+// not shown again, as the Unity console's Collapse does) and to Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -16,6 +16,8 @@ namespace UnityEngine
 
     public static class Debug
     {
+        private static readonly System.Collections.Generic.HashSet<string> exceptionsShown = new System.Collections.Generic.HashSet<string>();
+
         public static bool isDebugBuild
         {
             get { return Environment.GetEnvironmentVariable("GAME_DEBUG_BUILD") == "1"; }
@@ -49,7 +51,7 @@ namespace UnityEngine
             {
                 Console.Out.WriteLine(text);
             }
-            else
+            else if (type != LogType.Exception || exceptionsShown.Add(text))
             {
                 Console.Error.WriteLine(type + ": " + text);
             }

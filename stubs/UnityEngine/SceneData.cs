@@ -3,12 +3,12 @@
 // [SerializeField] or public field of it that is still null is filled: a component type gets a child
 // object named after the field carrying a new component of that type, filled the same way (a type that
 // already stands on the path up to the root, that very type, is reused, which ends cycles; an Animator is added to the
-// component's own object; a modal's object starts inactive; a base class's field whose type a
+// component's own object; a view the scene holds once is one object for all its fields (SharedInScene); a modal's object starts inactive; a base class's field whose type a
 // subclass's field refines holds the same component); a GameObject field gets an
 // empty child named after the field (a component later asked of it is added then, see
 // GameObject.standsForData); sprites, textures, materials and fonts get a blank placeholder, and so
 // does the sprite of an Image;
-// arrays and lists stay empty but for the few laid out by index (ListSizes); a data asset (ScriptableObject) is a blank one with empty arrays and
+// arrays and lists stay empty (a list of art holds one blank piece) but for the few laid out by index (ListSizes); the few strings the game keys on hold the scenes' values (SceneStrings); a data asset (ScriptableObject) is a blank one with empty arrays and
 // lists; an abstract component type gets one of the game's concrete kinds of it,
 // interfaces stay null; strings are empty as the engine serializes them; other values keep their C#
 // defaults.
@@ -51,6 +51,21 @@ namespace UnityEngine
             ["View.Stage.activeTextAndShadowColor"] = 2,
             ["View.Stage.inactiveTextAndShadowColor"] = 2,
             ["View.Sparkles.sparkles"] = 1,
+        };
+
+        /// <summary>
+        /// The views a scene holds once, that its controllers, modals and flows all point at (the top bar
+        /// whose animation queue the controller starts): every field of such a type in the scene is that one object.
+        /// </summary>
+        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar" };
+
+        /// <summary>
+        /// The strings the scenes set that the game keys on ("Type.field": value; the Lobby's purchase
+        /// flow registers its store callbacks under the name the LobbyController removes them by).
+        /// </summary>
+        private static readonly Dictionary<string, string> SceneStrings = new Dictionary<string, string>
+        {
+            ["PurchaseFlow.identifier"] = "lobby",
         };
 
         /// <summary>A list or array of new components, each on its own child named after the field and its index (values: their defaults).</summary>
@@ -102,6 +117,11 @@ namespace UnityEngine
                     if (ListSizes.TryGetValue(type.FullName + "." + field.Name, out size))
                     {
                         value = MakeList(field.FieldType, field.Name, component.gameObject, size);
+                    }
+                    string text;
+                    if (SceneStrings.TryGetValue(type.FullName + "." + field.Name, out text))
+                    {
+                        value = text;
                     }
                     if (value != null)
                     {
@@ -168,13 +188,26 @@ namespace UnityEngine
 
         private static object MakeValue(Type type, string fieldName, GameObject owner)
         {
+            // A list of art (sprites for tiers, icons) holds one blank piece; other lists are empty.
+            Type elementType = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            Object art = elementType != null ? Placeholder(elementType, fieldName) : null;
             if (type.IsArray)
             {
-                return Array.CreateInstance(type.GetElementType(), 0);
+                Array array = Array.CreateInstance(elementType, art != null ? 1 : 0);
+                if (art != null)
+                {
+                    array.SetValue(art, 0);
+                }
+                return array;
             }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            if (elementType != null)
             {
-                return Activator.CreateInstance(type);
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+                if (art != null)
+                {
+                    list.Add(art);
+                }
+                return list;
             }
             if (type == typeof(string))
             {
@@ -230,10 +263,23 @@ namespace UnityEngine
             if (type == typeof(Animator))
             {
                 // An animator sits on the object of the component that drives it: its clips' events
-                // reach only the components there.
-                return owner.GetComponent(type) ?? owner.AddComponentWithoutMessages(type);
+                // reach only the components there. A scene's animator carries its controller (no clips).
+                Animator animator = (Animator)(owner.GetComponent(type) ?? owner.AddComponentWithoutMessages(type));
+                animator.runtimeAnimatorController = animator.runtimeAnimatorController ?? new RuntimeAnimatorController();
+                return animator;
             }
-            for (Transform t = owner.transform; t != null; t = t.parent)
+            Transform top = owner.transform;
+            while (top.parent != null && !top.gameObject.standsForData)
+            {
+                top = top.parent;
+            }
+            Component shared = SharedInScene.Contains(type.FullName) ? Array.Find(top.gameObject.GetComponentsInChildren<Component>(true), c => c.GetType() == type) : null;
+            if (shared != null)
+            {
+                return shared;
+            }
+            // A prefab's data points only inside the prefab: the path ends at the object standing for it.
+            for (Transform t = owner.transform; t != null; t = t.gameObject.standsForData ? null : t.parent)
             {
                 // Only the same type: a kind of it on the path (a StageListSubViewInstantiator where a
                 // PrefabInstantiator is asked) is another object in the scenes.
@@ -244,10 +290,11 @@ namespace UnityEngine
                 }
             }
             GameObject child = NewChild(owner, fieldName);
-            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating).
+            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating; an
+            // animated one, IAnimatableModal, is activated by the AnimatedModal that opens it).
             for (Type t = type; t != null; t = t.BaseType)
             {
-                if (t.Name == "Modal")
+                if (t.Name == "Modal" || t.GetInterface("IAnimatableModal") != null)
                 {
                     child.SetActiveFlagOnly(false);
                 }

@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using GameServerStandIn;
+using RaltaRa;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A stage against AI opponents, played through the Game scene's own buttons as the engine runs it.
+    /// </summary>
+    public class GameTests : SceneTest
+    {
+        /// <summary>The active, interactable button whose object path ends in the given names.</summary>
+        private static Button Find(params string[] path)
+        {
+            return Object.FindObjectsOfType<Button>().FirstOrDefault(button =>
+            {
+                Transform t = button.transform;
+                for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+                {
+                    if (t == null || t.gameObject.name != path[i]) return false;
+                }
+                return button.isActiveAndEnabled && button.interactable;
+            });
+        }
+
+        /// <summary>Whether an object of that name holds the component (the stand-in names objects after fields).</summary>
+        private static bool Under(Component component, string name)
+        {
+            for (Transform t = component.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.name == name) return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// What a player taps next: the results' level-up button, the right answer, the next round, a wager,
+        /// else a clue. The views stand ready before the game hides them, so the round and wager
+        /// buttons count only once the first clue was picked.
+        /// </summary>
+        private static Button NextTap(bool pickedAClue)
+        {
+            View.Answer correct = Object.FindObjectsOfType<View.Answer>().FirstOrDefault(a => a.isActiveAndEnabled && a.AnswerModel.Correct);
+            return Find("finalResultsController", "levelUpModal", "actionButton")
+                ?? correct?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.isActiveAndEnabled && b.interactable)
+                ?? (pickedAClue ? Find("resultsView", "continueButton") ?? Find("respinView", "submitButton") : null)
+                ?? Object.FindObjectsOfType<View.CategoryQuestion>().Where(q => !q.Selected).Select(q => q.Button.ButtonComponent).FirstOrDefault(b => b.isActiveAndEnabled && b.interactable);
+        }
+
+        /// <summary>
+        /// The first show: a new guest enters the Game scene, picks clues, wagers, answers each clue
+        /// right while the AI opponents play, and sees the round results, then the final results count
+        /// up the stage's XP and the winner's coins, applied to the player, and level them up.
+        /// </summary>
+        [Fact]
+        public void WholeGameEndsInFinalResultsWithRewardsApplied()
+        {
+            StartSplash().TryGuestLogin();
+            EnterFrom("Game");
+            // Matchmaking over, the board comes in and the round results view is put away.
+            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+
+            Model.User user = Valrovan.Instance.User;
+            long xpBefore = user.CumulativeXp;
+            long coinsBefore = user.SoftCurrency;
+            bool sawInterim = false, sawLevelUp = false;
+            bool pickedAClue = false;
+            RunUntil(() =>
+            {
+                if (sawLevelUp) return true;
+                Button tap = NextTap(pickedAClue);
+                if (tap != null)
+                {
+                    sawInterim |= tap.gameObject.name == "continueButton";
+                    sawLevelUp |= Under(tap, "levelUpModal");
+                    pickedAClue |= Under(tap, "categories");
+                    tap.onClick.Invoke();
+                    for (int i = 0; i < 30; i++) Engine.RunFrame();
+                }
+                return false;
+            }, "a whole game and its final results", 120f);
+
+            Assert.True(sawInterim && sawLevelUp);
+            Assert.Equal(xpBefore + Valrovan.Instance.CurrentStage.XpReward, user.CumulativeXp);
+            Assert.True(user.SoftCurrency > coinsBefore, "the winner's coins");
+            Assert.Equal(2, user.Level);
+        }
+    }
+}
