@@ -83,7 +83,7 @@ public class WinStreakModal : Modal<WinStreakModalData>
         queue.Enqueue(() => topBar.TweenCurrencyByAmount(CurrencyHelper.SOFT_CURRENCY, modalData.Wins,
             header.WinBarCoin.GetComponent<CurrencyAnimator>(), null, () =>
                 topBar.TweenCurrencyByAmount(CurrencyHelper.SOFT_CURRENCY, modalData.Wins,
-                    header.ResultsCoin.GetComponent<CurrencyAnimator>())));
+                    header.ResultsCoin.GetComponent<CurrencyAnimator>(), null, null, null, queue.Consume)));
         queue.Enqueue(() => TweenTierChange(queue.Consume));
         if (modalData.GrantReward)
         {

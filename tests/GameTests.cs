@@ -58,7 +58,8 @@ namespace Game.Tests
         /// <summary>
         /// The first show: a new guest enters the Game scene, picks clues, wagers, answers each clue
         /// right while the AI opponents play, and sees the round results, then the final results count
-        /// up the stage's XP and the winner's coins, applied to the player, and level them up.
+        /// up the stage's XP and the winner's coins, applied to the player, level them up, and lead back to
+        /// the Lobby.
         /// </summary>
         [Fact]
         public void WholeGameEndsInFinalResultsWithRewardsApplied()
@@ -92,6 +93,9 @@ namespace Game.Tests
             Assert.Equal(xpBefore + Valrovan.Instance.CurrentStage.XpReward, user.CumulativeXp);
             Assert.True(user.SoftCurrency > coinsBefore, "the winner's coins");
             Assert.Equal(2, user.Level);
+
+            Tap("lobbyButton");
+            RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", "the way back to the Lobby", 60f);
         }
     }
 }

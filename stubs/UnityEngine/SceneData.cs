@@ -1,17 +1,19 @@
 // Part of the Unity engine stand-in (not the real engine): what the scene and prefab files would hold.
 // There are none, so when the stand-in creates a component for a scene root or a prefab, every
-// [SerializeField] or public field of it that is still null is filled: a component type gets a child
-// object named after the field carrying a new component of that type, filled the same way (a type that
-// already stands on the path up to the root, that very type, is reused, which ends cycles; an Animator is added to the
-// component's own object; a view the scene holds once is one object for all its fields (SharedInScene); a modal's object starts inactive; a base class's field whose type a
-// subclass's field refines holds the same component); a GameObject field gets an
-// empty child named after the field (a component later asked of it is added then, see
-// GameObject.standsForData); sprites, textures, materials and fonts get a blank placeholder, and so
-// does the sprite of an Image;
-// arrays and lists stay empty (a list of art holds one blank piece) but for the few laid out by index (ListSizes); the few strings the game keys on hold the scenes' values (SceneStrings); a data asset (ScriptableObject) is a blank one with empty arrays and
-// lists; an abstract component type gets one of the game's concrete kinds of it,
-// interfaces stay null; strings are empty as the engine serializes them; other values keep their C#
-// defaults.
+// [SerializeField] or public field of it that is still null is filled:
+// - a component type gets a child object named after the field carrying a new component of that type,
+//   filled the same way; that very type already standing on the path up to the root is reused, which
+//   ends cycles; an Animator goes on the component's own object; a view the scene holds once is one
+//   object for all its fields (SharedInScene); a modal's object starts inactive; a base class's field
+//   whose type a subclass's field refines holds the same component; an abstract component type gets
+//   one of the game's concrete kinds of it; interfaces stay null;
+// - a GameObject field gets an empty child named after the field (a component later asked of it is
+//   added then, see GameObject.standsForData);
+// - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
+// - arrays and lists stay empty, but for the few laid out by index (ListSizes); a list of art holds one
+//   blank piece; a data asset (ScriptableObject) is a blank one with empty arrays and lists;
+// - strings are empty as the engine serializes them, but for the few the game keys on, which hold the
+//   scenes' values (SceneStrings); other values keep their C# defaults.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
 using System.Collections.Generic;
