@@ -21,14 +21,14 @@ public class AchievementProgressCommandProcessor : ICommandProcessor
     }
 
     string action = command.Data["action"].GetString();
-    JsonData progress = DataValue(command, "progress");
+    JsonData progress = command.Data.SafeGet("progress");
     Utilities.AchievementHelper.AddProgress(action, progress == null ? 1 : (int) progress.GetNatural());
   }
 
   private bool Validate(Command command)
   {
-    JsonData action = DataValue(command, "action");
-    JsonData progress = DataValue(command, "progress");
+    JsonData action = command.Data.SafeGet("action");
+    JsonData progress = command.Data.SafeGet("progress");
 
     if (action == null || !action.IsString || string.IsNullOrEmpty(action.GetString()))
     {
@@ -43,17 +43,5 @@ public class AchievementProgressCommandProcessor : ICommandProcessor
     }
 
     return true;
-  }
-
-  /// <summary>
-  /// The value under key, or null when the data is not an object, has no such key or holds null.
-  /// </summary>
-  private static JsonData DataValue(Command command, string key)
-  {
-    if (command.Data == null || command.Data.GetJsonType() != JsonType.Object || !command.Data.Keys.Contains(key))
-    {
-      return null;
-    }
-    return command.Data[key];
   }
 }

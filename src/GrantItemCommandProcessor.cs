@@ -26,8 +26,8 @@ public class GrantItemCommandProcessor : ICommandProcessor
 
   private bool Validate(Command command)
   {
-    JsonData reference = DataValue(command, "reference");
-    JsonData quantity = DataValue(command, "quantity");
+    JsonData reference = command.Data.SafeGet("reference");
+    JsonData quantity = command.Data.SafeGet("quantity");
 
     if (reference == null || !reference.IsString)
     {
@@ -49,17 +49,5 @@ public class GrantItemCommandProcessor : ICommandProcessor
     }
 
     return true;
-  }
-
-  /// <summary>
-  /// The value under key, or null when the data is not an object or has no such key.
-  /// </summary>
-  private static JsonData DataValue(Command command, string key)
-  {
-    if (command.Data == null || command.Data.GetJsonType() != JsonType.Object || !command.Data.Keys.Contains(key))
-    {
-      return null;
-    }
-    return command.Data[key];
   }
 }

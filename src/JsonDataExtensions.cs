@@ -3,6 +3,13 @@ using RaltaRa.LitJson;
 public static class JsonDataExtensions {
 
     /// <summary>
+    /// The value under key, or null when the data is null, not an object or has no such key.
+    /// </summary>
+    public static JsonData SafeGet(this JsonData data, string key) {
+        return (data != null && data.GetJsonType() == JsonType.Object && data.Keys.Contains(key)) ? data[key] : null;
+    }
+
+    /// <summary>
     /// Missing keys and null values both give defaultVal.
     /// </summary>
     public static long SafeGetNatural(this JsonData data, string key, long defaultVal = 0) {
