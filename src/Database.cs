@@ -172,15 +172,16 @@ public static class Database
         return Command("SELECT * FROM " + Table<T>(), new object[0]).ExecuteReader();
     }
 
-    /// <summary>A new T from the reader's current row; columns without a mapped member are skipped.</summary>
+    /// <summary>A new T from the reader's current row; columns without a mapped member are skipped, and of a name a join selects twice the first (the selected table's own) is read.</summary>
     public static T ReadRow<T>(SqliteDataReader reader)
     {
         var row = (T)Activator.CreateInstance(typeof(T), true);
         var columns = Columns(typeof(T));
+        var read = new HashSet<string>();
         for (int i = 0; i < reader.FieldCount; i++)
         {
             var column = columns.FirstOrDefault(c => c.Name == reader.GetName(i));
-            if (column != null)
+            if (column != null && read.Add(column.Name))
                 column.Set(row, FromDb(reader.GetValue(i), column.Type));
         }
         return row;

@@ -53,6 +53,8 @@ namespace UnityEngine
             ["View.Stage.activeTextAndShadowColor"] = 2,
             ["View.Stage.inactiveTextAndShadowColor"] = 2,
             ["View.Sparkles.sparkles"] = 1,
+            ["PregamePowerUpSlotsView.powerUpSlots"] = 3,
+            ["PregamePowerUpSlotsView.powerUpInfoHolders"] = 3,
         };
 
         /// <summary>
