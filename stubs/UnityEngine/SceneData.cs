@@ -61,7 +61,7 @@ namespace UnityEngine
         /// The views a scene holds once, that its controllers, modals and flows all point at (the top bar
         /// whose animation queue the controller starts): every field of such a type in the scene is that one object.
         /// </summary>
-        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar" };
+        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar", "PanelView" };
 
         /// <summary>
         /// The strings the scenes set that the game keys on ("Type.field": value; the Lobby's purchase
@@ -71,6 +71,50 @@ namespace UnityEngine
         {
             ["PurchaseFlow.identifier"] = "lobby",
         };
+
+        /// <summary>
+        /// The other values the scenes set on a component of that very type ("Type.field": value): each
+        /// Lobby panel's name (its nav cell and the PanelView's lookup), the Home panel first in view
+        /// (the nav bar's order is the names' order), a name's length in the conflict modal, the hidden
+        /// reset's taps; null: a field the scene leaves empty (the Splash has no top bar).
+        /// </summary>
+        private static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>
+        {
+            ["ShopPanel.panelName"] = View.LobbyPanelName.Store,
+            ["RewardsPanel.panelName"] = View.LobbyPanelName.Rewards,
+            ["HomePanel.panelName"] = View.LobbyPanelName.Home,
+            ["SocialChallengesPanel.panelName"] = View.LobbyPanelName.SocialChallenges,
+            ["EventsPanel.panelName"] = View.LobbyPanelName.Events,
+            ["PanelView.initialPanelIndex"] = 2,
+            ["AuthConflictModal.numCharactersAllowedInName"] = 15,
+            ["View.SettingsView.tapsToShowResetUserButton"] = 3,
+            ["View.SettingsView.thresholdBetweenTaps"] = 1f,
+            ["SplashController.topBar"] = null,
+        };
+
+        /// <summary>
+        /// What a scene lays out beyond its components' fields: the pages of its PanelView (the Panels the
+        /// scene names) are the PanelView's children in their names' order, and the objects made for the
+        /// PanelView's own fields (layout group, container, nav bar) stand beside it.
+        /// </summary>
+        internal static void LayOut(GameObject root)
+        {
+            PanelView pages = root.GetComponentInChildren<PanelView>(true);
+            if (pages == null)
+            {
+                return;
+            }
+            while (pages.transform.childCount > 0)
+            {
+                pages.transform.GetChild(0).SetParent(pages.transform.parent, false);
+            }
+            List<Panel> named = new List<Panel>(Array.FindAll(root.GetComponentsInChildren<Panel>(true), panel => panel.GetName() != View.LobbyPanelName.None));
+            named.Sort((a, b) => a.GetName().CompareTo(b.GetName()));
+            foreach (Panel panel in named)
+            {
+                panel.transform.SetParent(pages.transform, false);
+            }
+        }
 
         /// <summary>A list or array of new components, each on its own child named after the field and its index (values: their defaults).</summary>
         private static object MakeList(Type type, string fieldName, GameObject owner, int size)
@@ -107,6 +151,12 @@ namespace UnityEngine
                 List<Component> declaredHere = new List<Component>();
                 foreach (FieldInfo field in type.GetFields(InstanceFields))
                 {
+                    object sceneValue;
+                    if (IsSerialized(field) && SceneValues.TryGetValue(component.GetType().FullName + "." + field.Name, out sceneValue))
+                    {
+                        field.SetValue(component, sceneValue);
+                        continue;
+                    }
                     if (!IsSerialized(field) || field.GetValue(component) != null)
                     {
                         continue;
@@ -294,11 +344,11 @@ namespace UnityEngine
                 }
             }
             GameObject child = NewChild(owner, fieldName);
-            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating; an
-            // animated one, IAnimatableModal, is activated by the AnimatedModal that opens it).
+            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating; one
+            // that is an IModal is activated by the wrapper that opens it: AnimatedModal, SimpleModal).
             for (Type t = type; t != null; t = t.BaseType)
             {
-                if (t.Name == "Modal" || t.GetInterface("IAnimatableModal") != null)
+                if (t.Name == "Modal" || t.GetInterface("IModal") != null)
                 {
                     child.SetActiveFlagOnly(false);
                 }

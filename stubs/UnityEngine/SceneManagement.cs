@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's UnityEngine.SceneManagement (not the real engine): scenes by name.
 // Loading one (at the start of the next frame, or once an async load may activate) destroys every
 // root object not kept by DontDestroyOnLoad, then builds the scene: one root object carrying the
-// game's component named "<scene>Controller" where the game has one, its fields filled as the scene
-// would fill them (see SceneData), beside the EventSystem object every UI scene has; other scenes are
-// empty. The sceneUnloaded and sceneLoaded events follow.
+// game's component named "<scene>Controller" where the game has one, its fields filled and laid out as
+// the scene would (see SceneData), beside the EventSystem and the main camera every UI scene has; other
+// scenes are empty. The sceneUnloaded and sceneLoaded events follow.
 using System;
 using System.Reflection;
 using UnityEngine.Events;
@@ -83,8 +83,12 @@ namespace UnityEngine.SceneManagement
                 GameObject eventSystem = new GameObject("EventSystem", false);
                 eventSystem.AddComponent<EventSystems.EventSystem>();
                 eventSystem.AddComponent<EventSystems.StandaloneInputModule>();
+                GameObject mainCamera = new GameObject("Main Camera", false);
+                mainCamera.tag = "MainCamera";
+                mainCamera.AddComponent<Camera>();
                 GameObject root = new GameObject(controller.Name);
                 SceneData.AddFilled(root, controller);
+                SceneData.LayOut(root);
                 root.ActivateNewTree();
             }
             if (sceneLoaded != null)
