@@ -4,16 +4,21 @@
 // - a component type gets a child object named after the field carrying a new component of that type,
 //   filled the same way; that very type already standing on the path up to the root is reused, which
 //   ends cycles; an Animator goes on the component's own object; a view the scene holds once is one
-//   object for all its fields (SharedInScene); a modal's object starts inactive; a base class's field
-//   whose type a subclass's field refines holds the same component; an abstract component type gets
-//   one of the game's concrete kinds of it; interfaces stay null;
+//   object for all its fields (SharedInScene: the top bar, the PanelView, the modal stack); a modal's
+//   object (a Modal or an IModal) starts inactive; a base class's field whose type a subclass's field
+//   refines holds the same component; an abstract component type gets one of the game's concrete
+//   kinds of it; interfaces stay null; a transform field's child is scene data like the others;
 // - a GameObject field gets an empty child named after the field (a component later asked of it is
 //   added then, see GameObject.standsForData);
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
-// - arrays and lists stay empty, but for the few laid out by index (ListSizes); a list of art holds one
-//   blank piece; a data asset (ScriptableObject) is a blank one with empty arrays and lists;
+//   a ScrollRect gets a content child;
+// - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
+//   (one); a list of art holds one blank piece; a data asset (ScriptableObject) is a blank one with
+//   empty arrays and lists;
 // - strings are empty as the engine serializes them, but for the few the game keys on, which hold the
-//   scenes' values (SceneStrings); other values keep their C# defaults.
+//   scenes' values (SceneStrings); other values keep their C# defaults, but for the few the scenes set
+//   (SceneValues, which also names a field a scene leaves empty).
+// Once the scene's tree is filled, LayOut puts the Lobby's panels under their PanelView.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
 using System.Collections.Generic;
@@ -43,7 +48,8 @@ namespace UnityEngine
         /// <summary>
         /// The lists of components that the scenes lay out with a fixed number of elements and the game
         /// fills by index ("Type.field": count; a board of categories and their clues, a stage card's
-        /// text and shadow colours, the sparkles a sparkle effect picks from). Others stay empty.
+        /// text and shadow colours, the sparkles a sparkle effect picks from, a title's art for each of
+        /// its three tiers, the collectibles bank's seven subjects). A list of buttons (the ways a modal closes) holds one. Others stay empty.
         /// </summary>
         private static readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>
         {
@@ -55,13 +61,17 @@ namespace UnityEngine
             ["View.Sparkles.sparkles"] = 1,
             ["PregamePowerUpSlotsView.powerUpSlots"] = 3,
             ["PregamePowerUpSlotsView.powerUpInfoHolders"] = 3,
+            ["View.AchievementTitleButton.disabledTieredPlaques"] = 3,
+            ["View.AchievementTitleButton.enabledTieredPlaques"] = 3,
+            ["View.AchievementTitleButton.infoPlaqueTieredIcons"] = 3,
+            ["JDBankModal.subjectInstantiators"] = 7,
         };
 
         /// <summary>
         /// The views a scene holds once, that its controllers, modals and flows all point at (the top bar
         /// whose animation queue the controller starts): every field of such a type in the scene is that one object.
         /// </summary>
-        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar", "PanelView" };
+        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar", "PanelView", "NewModalView" };
 
         /// <summary>
         /// The strings the scenes set that the game keys on ("Type.field": value; the Lobby's purchase
@@ -123,7 +133,7 @@ namespace UnityEngine
             System.Collections.IList list = type.IsArray ? Array.CreateInstance(elementType, size) : (System.Collections.IList)Activator.CreateInstance(type);
             for (int i = 0; i < size; i++)
             {
-                object element = typeof(Component).IsAssignableFrom(elementType) ? AddFilled(NewChild(owner, fieldName + i), elementType) : Activator.CreateInstance(elementType);
+                object element = typeof(Component).IsAssignableFrom(elementType) ? AddFilled(NewChild(owner, fieldName + i), elementType) : elementType.IsValueType ? Activator.CreateInstance(elementType) : MakeValue(elementType, fieldName + i, owner);
                 if (type.IsArray)
                 {
                     list[i] = element;
@@ -142,6 +152,11 @@ namespace UnityEngine
             if (component is UI.Image image && Object.IsNull(image.sprite))
             {
                 image.sprite = (Sprite)Placeholder(typeof(Sprite), component.gameObject.name);
+            }
+            // A ScrollRect in a scene scrolls a content object of its own.
+            if (component is UI.ScrollRect scrollRect && scrollRect.content == null)
+            {
+                scrollRect.content = (RectTransform)NewChild(component.gameObject, "content").transform;
             }
             // What a subclass's fields hold: a base class's field of a base type of one of them (a
             // controller's view, held again by the subclass as its own kind of view) is the same object.
@@ -168,7 +183,11 @@ namespace UnityEngine
                         declaredHere.Add(made);
                     }
                     int size;
-                    if (ListSizes.TryGetValue(type.FullName + "." + field.Name, out size))
+                    if (!ListSizes.TryGetValue(type.FullName + "." + field.Name, out size) && field.FieldType == typeof(JButton[]))
+                    {
+                        size = 1;
+                    }
+                    if (size > 0)
                     {
                         value = MakeList(field.FieldType, field.Name, component.gameObject, size);
                     }
@@ -311,8 +330,11 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(type))
             {
-                // Every object has its own transform: the child named after the field is the one meant.
-                return NewChild(owner, fieldName).transform;
+                // Every object has its own transform: the child named after the field is the one meant,
+                // built as scene data (a CanvasGroup asked of it is there).
+                GameObject placed = NewChild(owner, fieldName);
+                placed.builtFromData = true;
+                return placed.transform;
             }
             if (type == typeof(Animator))
             {
