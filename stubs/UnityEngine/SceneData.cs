@@ -9,7 +9,8 @@
 //   refines holds the same component; an abstract component type gets one of the game's concrete
 //   kinds of it; interfaces stay null; a transform field's child is scene data like the others;
 // - a GameObject field gets an empty child named after the field (a component later asked of it is
-//   added then, see GameObject.standsForData);
+//   added then, see GameObject.standsForData); a field named after another plus "Container" holds
+//   that other field's object;
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
 //   a ScrollRect gets a content child;
 // - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
@@ -202,7 +203,31 @@ namespace UnityEngine
                     }
                 }
                 subclassValues.AddRange(declaredHere);
+                PutInContainers(component, type);
             }
+        }
+
+        /// <summary>
+        /// An object the scene names after another field with "Container" holds that field's object (the
+        /// reset button inside the container that hides it until revealed, an info text in its box).
+        /// </summary>
+        private static void PutInContainers(Component component, Type type)
+        {
+            foreach (FieldInfo container in type.GetFields(InstanceFields))
+            {
+                FieldInfo held = container.Name.EndsWith("Container") ? type.GetField(container.Name.Substring(0, container.Name.Length - "Container".Length), InstanceFields) : null;
+                GameObject box = held != null ? ObjectOf(container.GetValue(component)) : null;
+                GameObject part = box != null ? ObjectOf(held.GetValue(component)) : null;
+                if (part != null && part.transform.parent == component.transform)
+                {
+                    part.transform.SetParent(box.transform, false);
+                }
+            }
+        }
+
+        private static GameObject ObjectOf(object value)
+        {
+            return value is Component held ? held.gameObject : value as GameObject;
         }
 
         /// <summary>
