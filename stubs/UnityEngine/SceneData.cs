@@ -12,7 +12,7 @@
 //   added then, see GameObject.standsForData); a field named after another plus "Container" holds
 //   that other field's object;
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
-//   a ScrollRect gets a content child;
+//   a ScrollRect gets a viewport child holding a content child;
 // - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
 //   (one); a list of art holds one blank piece; a data asset (ScriptableObject) is a blank one with
 //   empty arrays and lists;
@@ -154,10 +154,11 @@ namespace UnityEngine
             {
                 image.sprite = (Sprite)Placeholder(typeof(Sprite), component.gameObject.name);
             }
-            // A ScrollRect in a scene scrolls a content object of its own.
+            // A ScrollRect in a scene scrolls a content object in a viewport of its own.
             if (component is UI.ScrollRect scrollRect && scrollRect.content == null)
             {
-                scrollRect.content = (RectTransform)NewChild(component.gameObject, "content").transform;
+                scrollRect.viewport = (RectTransform)NewChild(component.gameObject, "viewport").transform;
+                scrollRect.content = (RectTransform)NewChild(scrollRect.viewport.gameObject, "content").transform;
             }
             // What a subclass's fields hold: a base class's field of a base type of one of them (a
             // controller's view, held again by the subclass as its own kind of view) is the same object.
