@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using GameServerStandIn;
+using Opencoding.CommandHandlerSystem;
 using RaltaRa;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,22 +57,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The first show: a new guest enters the Game scene, picks clues, wagers, answers each clue
-        /// right while the AI opponents play, and sees the round results, then the final results count
-        /// up the stage's XP and the winner's coins, applied to the player, level them up, and lead back to
-        /// the Lobby.
+        /// Plays the board on screen until the final results' level-up modal was pressed: whether the round
+        /// results came between rounds, and whether the level-up came.
         /// </summary>
-        [Fact]
-        public void WholeGameEndsInFinalResultsWithRewardsApplied()
+        private static bool PlayToFinalResults()
         {
-            StartSplash().TryGuestLogin();
-            EnterFrom("Game");
-            // Matchmaking over, the board comes in and the round results view is put away.
-            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
-
-            Model.User user = Valrovan.Instance.User;
-            long xpBefore = user.CumulativeXp;
-            long coinsBefore = user.SoftCurrency;
             bool sawInterim = false, sawLevelUp = false;
             bool pickedAClue = false;
             RunUntil(() =>
@@ -88,14 +78,62 @@ namespace Game.Tests
                 }
                 return false;
             }, "a whole game and its final results", 120f);
+            return sawInterim && sawLevelUp;
+        }
 
-            Assert.True(sawInterim && sawLevelUp);
+        /// <summary>
+        /// The first show: a new guest enters the Game scene, picks clues, wagers, answers each clue
+        /// right while the AI opponents play, and sees the round results, then the final results count
+        /// up the stage's XP and the winner's coins, applied to the player, level them up, and lead back to
+        /// the Lobby.
+        /// </summary>
+        [Fact]
+        public void WholeGameEndsInFinalResultsWithRewardsApplied()
+        {
+            StartSplash().TryGuestLogin();
+            EnterFrom("Game");
+            // Matchmaking over, the board comes in and the round results view is put away.
+            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+
+            Model.User user = Valrovan.Instance.User;
+            long xpBefore = user.CumulativeXp;
+            long coinsBefore = user.SoftCurrency;
+            Assert.True(PlayToFinalResults());
             Assert.Equal(xpBefore + Valrovan.Instance.CurrentStage.XpReward, user.CumulativeXp);
             Assert.True(user.SoftCurrency > coinsBefore, "the winner's coins");
             Assert.Equal(2, user.Level);
 
             Tap("lobbyButton");
             RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", "the way back to the Lobby", 60f);
+        }
+
+        /// <summary>
+        /// A player past the tutorial starts the first stage from the Lobby's stage list: its cost is
+        /// charged, its categories come from the database, the power-up slots spin before the board, and
+        /// the game ends in its final results with the stage's stats and the best score written.
+        /// </summary>
+        [Fact]
+        public void StageFromTheLobbyPastTheTutorialReachesItsBoardAndFinalResults()
+        {
+            StartSplash().TryGuestLogin();
+            WaitForWelcome();
+            CommandHandlers.Execute("AchievementCompleteTut");
+            StartSplash();
+            EnterFrom("Lobby");
+            Model.User user = Valrovan.Instance.User;
+            long coins = user.SoftCurrency;
+            RunFrames(300);
+            Tap("enterStageListButton");
+            Tap("journeyPlayButtonGold");
+            RunUntil(() => SceneManager.GetActiveScene().name == "Game", "the Game scene");
+            RunUntil(() => user.SoftCurrency == coins - Valrovan.Instance.CurrentStage.Cost(1).Amount, "the stage's cost");
+
+            Transform slots = Object.FindObjectOfType<PregamePowerUpSlotsView>().transform;
+            Tap("spinButton", slots);
+            Tap("playButton", slots);
+            Assert.True(PlayToFinalResults());
+            Assert.True(StageStatsStore.Get("stg_001").CorrectlyAnsweredClues > 0);
+            Assert.True(user.BestScore > 0);
         }
     }
 }
