@@ -54,7 +54,7 @@ namespace UnityEngine
         /// <summary>
         /// The clips of the scenes that end in an animation event the game waits on: the component type
         /// on the animator's object, the trigger (or "bool=value") that plays the clip, the method the
-        /// event calls.
+        /// event calls (a clip with an event before its end too, the slot reveal, the category shuffle, lists it first).
         /// </summary>
         private static readonly string[][] ClipEndEvents =
         {
@@ -74,6 +74,11 @@ namespace UnityEngine
             new[] { "View.CurrencyBarAnimator", "ContractSoftCurrency", "OnFinishedContractingSoftCurrency" },
             new[] { "View.CurrencyBarAnimator", "ExpandHardCurrency", "OnFinishedExpandingHardCurrency" },
             new[] { "View.CurrencyBarAnimator", "ContractHardCurrency", "OnFinishedContractingHardCurrency" },
+            new[] { "PowerUpSlot", "RevealTrigger", "OnRevealAnimationStart" },
+            new[] { "PowerUpSlot", "RevealTrigger", "OnRevealAnimationComplete" },
+            new[] { "PowerUpSlot", "MatchTrigger", "OnMatchAnimationComplete" },
+            new[] { "View.CategoryViewAnimator", "ShuffleTrigger", "ShuffleAnimationRefreshCategories" },
+            new[] { "View.CategoryViewAnimator", "ShuffleTrigger", "ShuffleAnimationEnded" },
         };
 
         /// <summary>How long a clip plays at speed 1 (simulated seconds).</summary>

@@ -50,7 +50,7 @@ namespace UnityEngine
         /// The lists of components that the scenes lay out with a fixed number of elements and the game
         /// fills by index ("Type.field": count; a board of categories and their clues, a stage card's
         /// text and shadow colours, the sparkles a sparkle effect picks from, a title's art for each of
-        /// its three tiers, the collectibles bank's seven subjects). A list of buttons (the ways a modal closes) holds one. Others stay empty.
+        /// its three tiers, the collectibles bank's seven subjects, the power-up slots and the seven rows of each slot's strip). A list of buttons (the ways a modal closes) holds one. Others stay empty.
         /// </summary>
         private static readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>
         {
@@ -62,6 +62,8 @@ namespace UnityEngine
             ["View.Sparkles.sparkles"] = 1,
             ["PregamePowerUpSlotsView.powerUpSlots"] = 3,
             ["PregamePowerUpSlotsView.powerUpInfoHolders"] = 3,
+            ["PowerUpSlot.powerUpImages"] = 7,
+            ["PowerUpSlot.powerUpBonusInfos"] = 7,
             ["View.AchievementTitleButton.disabledTieredPlaques"] = 3,
             ["View.AchievementTitleButton.enabledTieredPlaques"] = 3,
             ["View.AchievementTitleButton.infoPlaqueTieredIcons"] = 3,
