@@ -65,8 +65,9 @@ namespace Host
                 return null;
             }
             GameServer server = new GameServer(port);
-            // The server's accounts last beside the data folder, so the next start signs in from the saved token.
-            server.StateFile = Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
+            // The server's accounts last beside the data folder, so the next start signs in from the saved token;
+            // the setting GAME_SERVER_STATE names another file, so that devices with their own data folders share one server.
+            server.StateFile = Environment.GetEnvironmentVariable("GAME_SERVER_STATE") ?? Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
             server.Start();
             Console.WriteLine("host: game server at " + server.BaseUrl);
             return server;

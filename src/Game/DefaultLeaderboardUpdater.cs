@@ -46,7 +46,7 @@ namespace Game
 		{
 			foreach (var p in allParams)
 			{
-				if (LeaderboardTypesToGetFacebookRankChangesFor.Contains(p.LeaderboardType))
+				if (p != null && LeaderboardTypesToGetFacebookRankChangesFor.Contains(p.LeaderboardType))
 				{
 					// Facebook ids from the adjust response are written only into the "all_time"
 					// parameters, and only after the callback runs.

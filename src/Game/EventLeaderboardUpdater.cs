@@ -50,7 +50,7 @@ namespace Game
 		{
 			foreach (var p in allParams)
 			{
-				if (LeaderboardTypesToGetFacebookRankChangesFor.Contains(p.LeaderboardType))
+				if (p != null && LeaderboardTypesToGetFacebookRankChangesFor.Contains(p.LeaderboardType))
 				{
 					p.FacebookIds = idList.ToArray();
 				}

@@ -1,9 +1,9 @@
 // Stand-in for the Facebook SDK for Unity's Facebook.Unity (not the real SDK): FB, FB.Mobile,
 // AccessToken, the result interfaces, FacebookDelegate<T>, InitDelegate, HideUnityDelegate and
 // HttpMethod, with the members the game uses. There is no Facebook service: Init succeeds, a login
-// signs in one local test identity (a fixed user id and an access token made once per process),
-// and Graph API calls are answered from that identity with empty but well-formed results. Each
-// callback runs before the call returns.
+// signs in one local test identity (the user the setting FB_TEST_USER names, else a fixed one, and an
+// access token made once per process), and Graph API calls are answered from that identity and its
+// friends who use the app (the setting FB_TEST_FRIENDS, else none). Each callback runs before the call returns.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -71,11 +71,33 @@ namespace Facebook.Unity
     public sealed class FB
     {
         /// <summary>
-        /// The local test identity that a login signs in.
+        /// The local test identity that a login signs in when the settings name none.
         /// </summary>
         internal const string TestUserId = "100000000000001";
         internal const string TestUserFirstName = "Test";
         internal const string TestUserLastName = "User";
+
+        /// <summary>
+        /// The test user a login signs in and its friends who use the app, as the settings FB_TEST_USER and
+        /// FB_TEST_FRIENDS (comma-separated) name them, each "id" or "id:First Last" (the name defaults to Test User).
+        /// </summary>
+        private static string[] TestUser
+        {
+            get { return Person(Environment.GetEnvironmentVariable("FB_TEST_USER") ?? TestUserId); }
+        }
+
+        private static List<string[]> Friends
+        {
+            get { return (Environment.GetEnvironmentVariable("FB_TEST_FRIENDS") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(Person).ToList(); }
+        }
+
+        /// <summary>id, first name, last name.</summary>
+        private static string[] Person(string setting)
+        {
+            var parts = setting.Split(':');
+            var names = (parts.Length > 1 ? parts[1].Trim() : TestUserFirstName + " " + TestUserLastName).Split(' ', 2);
+            return new[] { parts[0].Trim(), names[0], names.Length > 1 ? names[1] : string.Empty };
+        }
 
         private static readonly string testAccessToken = "EAA" + Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
 
@@ -111,7 +133,7 @@ namespace Facebook.Unity
                     }
                 }
             }
-            var token = new AccessToken(testAccessToken, TestUserId, DateTime.UtcNow.AddDays(60), granted);
+            var token = new AccessToken(testAccessToken, TestUser[0], DateTime.UtcNow.AddDays(60), granted);
             AccessToken.CurrentAccessToken = token;
 
             var raw = JsonSerializer.Serialize(new Dictionary<string, object>
@@ -133,8 +155,8 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Answers a Graph API request from the local test identity: its own profile (only the
-        /// fields asked for), an empty friend list, and a profile picture with no image. Other
+        /// Answers a Graph API request from the local test identity: its own and its friends' profiles
+        /// (only the fields asked for), its friend list, and a profile picture with no image. Other
         /// users are unknown, and a request with no access token is refused, both as Graph errors.
         /// </summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
@@ -160,25 +182,26 @@ namespace Facebook.Unity
 
             var path = (query ?? string.Empty).Split('?')[0].Trim('/');
             var parts = path.Split('/');
-            var node = parts[0];
-            bool isTestUser = node == TestUserId || (node == "me" && IsLoggedIn);
-            if (!isTestUser)
+            var node = parts[0] == "me" && IsLoggedIn ? AccessToken.CurrentAccessToken.UserId : parts[0];
+            var friends = Friends;
+            var person = friends.Prepend(TestUser).FirstOrDefault(p => p[0] == node);
+            if (person == null)
             {
                 return GraphError("Unsupported get request. Object with ID '" + node + "' does not exist, cannot be loaded due to missing permissions, or does not support this operation.", "GraphMethodException", 100);
             }
 
             if (parts.Length == 1)
             {
-                return new Result(JsonSerializer.Serialize(TestUserProfile(formData)), null, null);
+                return new Result(JsonSerializer.Serialize(Profile(person, formData)), null, null);
             }
-            if (parts.Length == 2 && parts[1] == "friends")
+            if (parts.Length == 2 && parts[1] == "friends" && person[0] == TestUser[0])
             {
-                var friends = new Dictionary<string, object>
+                var friendList = new Dictionary<string, object>
                 {
-                    { "data", new object[0] },
-                    { "summary", new Dictionary<string, object> { { "total_count", 0 } } }
+                    { "data", friends.Select(f => Profile(f, formData)).ToArray() },
+                    { "summary", new Dictionary<string, object> { { "total_count", friends.Count } } }
                 };
-                return new Result(JsonSerializer.Serialize(friends), null, null);
+                return new Result(JsonSerializer.Serialize(friendList), null, null);
             }
             if (parts.Length == 2 && parts[1] == "picture")
             {
@@ -188,14 +211,14 @@ namespace Facebook.Unity
             return GraphError("Unknown path components: /" + string.Join("/", parts.Skip(1)), "OAuthException", 2500);
         }
 
-        private static Dictionary<string, object> TestUserProfile(IDictionary<string, string> formData)
+        private static Dictionary<string, object> Profile(string[] person, IDictionary<string, string> formData)
         {
             var all = new Dictionary<string, object>
             {
-                { "id", TestUserId },
-                { "name", TestUserFirstName + " " + TestUserLastName },
-                { "first_name", TestUserFirstName },
-                { "last_name", TestUserLastName }
+                { "id", person[0] },
+                { "name", (person[1] + " " + person[2]).Trim() },
+                { "first_name", person[1] },
+                { "last_name", person[2] }
             };
             string fields;
             if (formData == null || !formData.TryGetValue("fields", out fields) || string.IsNullOrEmpty(fields))
@@ -226,7 +249,7 @@ namespace Facebook.Unity
         public sealed class Mobile
         {
             /// <summary>
-            /// Opens the app invite dialog, a native screen that is not shown headless.
+            /// Opens the app invite dialog, a native screen that is not shown headless: it is logged.
             /// </summary>
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null)
             {
@@ -234,6 +257,7 @@ namespace Facebook.Unity
                 {
                     throw new ArgumentNullException("appLinkUrl");
                 }
+                Debug.Log("FB.Mobile.AppInvite: the app invite dialog for " + appLinkUrl + " (preview " + previewImageUrl + ")");
             }
         }
 

@@ -1,5 +1,7 @@
-// Stand-in for the game's server (not the real one): keeps the accounts in a file between runs, as the
-// real server keeps them between the client's starts, so a client that saved its token signs in again.
+// Stand-in for the game's server (not the real one): keeps the accounts, the friend challenges and their
+// results and the leaderboard scores in a file between runs, as the real server keeps them between the
+// client's starts, so a client that saved its token signs in again and a challenge sent before a restart
+// can be answered after it.
 namespace GameServerStandIn
 {
     using System.Collections.Generic;
@@ -10,8 +12,9 @@ namespace GameServerStandIn
     {
         /// <summary>
         /// When set before Start, the accounts (ids, tokens, credentials, names, remote data, queued
-        /// commands, push tokens) are read from this file at Start and written to it after each
-        /// client request. Null keeps them in memory only.
+        /// commands, push tokens), the challenges, their results and the leaderboard scores are read
+        /// from this file at Start and written to it after each client request. Null keeps them in
+        /// memory only.
         /// </summary>
         public string StateFile { get; set; }
 
@@ -44,6 +47,16 @@ namespace GameServerStandIn
                 accounts.Add(account);
                 accountsByToken[account.Token] = account;
             }
+            foreach (JsonNode node in state["challenges"] as JsonArray ?? new JsonArray()) challenges.Add(node.DeepClone().AsObject());
+            foreach (JsonNode node in state["challenge_results"] as JsonArray ?? new JsonArray()) results.Add(node.DeepClone().AsObject());
+            scoreSequence = Long(state, "score_sequence");
+            foreach (JsonNode node in state["scores"] as JsonArray ?? new JsonArray())
+            {
+                string key = Str(node, "board");
+                if (!boards.TryGetValue(key, out Dictionary<int, BoardScore> board)) boards[key] = board = new Dictionary<int, BoardScore>();
+                Account account = RequireAccount((int)Long(node, "user_id"));
+                board[account.Id] = new BoardScore(account, Long(node, "score"), Long(node, "sequence"));
+            }
         }
 
         private void SaveState()
@@ -72,7 +85,21 @@ namespace GameServerStandIn
                     ["credentials"] = credentials, ["tables"] = tables, ["commands"] = commands, ["validated_transactions"] = transactions
                 });
             }
-            var state = new JsonObject { ["last_command_id"] = lastCommandId, ["last_sync_ticks"] = lastSyncTicks, ["accounts"] = list };
+            var scores = new JsonArray();
+            foreach (KeyValuePair<string, Dictionary<int, BoardScore>> board in boards)
+            {
+                foreach (BoardScore score in board.Value.Values)
+                {
+                    scores.Add(new JsonObject { ["board"] = board.Key, ["user_id"] = score.Account.Id, ["score"] = score.Value, ["sequence"] = score.Sequence });
+                }
+            }
+            var state = new JsonObject
+            {
+                ["last_command_id"] = lastCommandId, ["last_sync_ticks"] = lastSyncTicks, ["accounts"] = list,
+                ["challenges"] = new JsonArray(challenges.ConvertAll(c => c.DeepClone()).ToArray()),
+                ["challenge_results"] = new JsonArray(results.ConvertAll(r => r.DeepClone()).ToArray()),
+                ["score_sequence"] = scoreSequence, ["scores"] = scores
+            };
             File.WriteAllText(StateFile, state.ToJsonString());
         }
     }
