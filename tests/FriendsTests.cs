@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using Model;
+using Opencoding.CommandHandlerSystem;
+using RaltaRa;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Two Facebook friends, one device after the other against one server: a challenge sent from one
+    /// player's final results is accepted, played and answered by the other, and the first sees the result.
+    /// </summary>
+    public class FriendsTests : SceneTest
+    {
+        /// <summary>The active, interactable button named so under an object of the given name.</summary>
+        private static Button Find(string parent, string name)
+        {
+            return Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name && b.transform.parent.gameObject.name == parent
+                && b.isActiveAndEnabled && b.interactable);
+        }
+
+        /// <summary>Plays the board on screen, each clue answered right, until done (told whether the final results' level-up was pressed).</summary>
+        private static void Play(Func<bool, bool> done)
+        {
+            // Matchmaking over, the board comes in and the round results view is put away.
+            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+            bool picked = false, leveledUp = false;
+            RunUntil(() =>
+            {
+                if (done(leveledUp)) return true;
+                View.Answer correct = Object.FindObjectsOfType<View.Answer>().FirstOrDefault(a => a.isActiveAndEnabled && a.AnswerModel.Correct);
+                Button tap = Find("levelUpModal", "actionButton")
+                    ?? correct?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.isActiveAndEnabled && b.interactable)
+                    ?? (picked ? Find("resultsView", "continueButton") ?? Find("respinView", "submitButton") : null)
+                    ?? Object.FindObjectsOfType<View.CategoryQuestion>().Where(q => !q.Selected).Select(q => q.Button.ButtonComponent).FirstOrDefault(b => b.isActiveAndEnabled && b.interactable);
+                if (tap != null)
+                {
+                    picked |= tap.GetComponentInParent<View.CategoryQuestion>() != null;
+                    leveledUp |= tap.transform.parent.gameObject.name == "levelUpModal";
+                    tap.onClick.Invoke();
+                    RunFrames(30);
+                }
+                return false;
+            }, "a whole game", 120f);
+        }
+
+        /// <summary>A fresh device signed in with Facebook as the given test user and friends.</summary>
+        private void SignIn(string user, string friends)
+        {
+            System.Environment.SetEnvironmentVariable("FB_TEST_USER", user);
+            System.Environment.SetEnvironmentVariable("FB_TEST_FRIENDS", friends);
+            Gilbert.DeleteAllLocalData();
+            Valrovan.Instance?.ForceReload();
+            StartSplash().TryFacebookLogin();
+            WaitForWelcome();
+        }
+
+        [Fact]
+        public void ChallengeBetweenTwoFriendsIsSentAcceptedAndAnswered()
+        {
+            try
+            {
+                SignIn("200:Anna Able", "300:Bert Baker");
+                EnterFrom("Game");
+                Play(leveledUp => leveledUp);
+                Tap("button", Object.FindObjectOfType<View.ChallengePrompt>().transform);
+                Tap("selectProfileButton", Object.FindObjectsOfType<ChallengeFriendProfile>().First(p => p.gameObject.name.EndsWith("(Clone)")).transform);
+                Tap("challengeFriendsButton");
+                RunUntil(() => server.AllEvents.Any(e => e.Name == "ChallengesCreate"), "the challenge sent");
+
+                SignIn("300:Bert Baker", "200:Anna Able");
+                CommandHandlers.Execute("AchievementCompleteTut");
+                StartSplash();
+                EnterFrom("Lobby");
+                Tap("acceptChallengeButton");
+                RunUntil(() => SceneManager.GetActiveScene().name == "Game", "the challenge's game");
+                Play(_ => server.AllEvents.Any(e => e.Name == "ChallengesRespond"));
+
+                SignIn("200:Anna Able", "300:Bert Baker");
+                ChallengeStore.LoadChallenges();
+                RunUntil(() => ChallengeStore.PreviousLoadPayload != null && ChallengeStore.PreviousLoadPayload.CompletedChallenges.Length == 1, "the result");
+                ChallengeResult result = ChallengeStore.PreviousLoadPayload.CompletedChallenges[0];
+                Assert.Equal(new[] { "200", "300" }, new[] { result.WinnerFbId, result.LoserFbId }.OrderBy(id => id));
+                Assert.Single(ChallengeStore.PreviousLoadPayload.ChallengeHistories);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("FB_TEST_USER", null);
+                System.Environment.SetEnvironmentVariable("FB_TEST_FRIENDS", null);
+            }
+        }
+    }
+}
