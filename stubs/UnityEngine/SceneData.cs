@@ -18,7 +18,8 @@
 //   empty arrays and lists;
 // - strings are empty as the engine serializes them, but for the few the game keys on, which hold the
 //   scenes' values (SceneStrings); other values keep their C# defaults, but for the few the scenes set
-//   (SceneValues, which also names a field a scene leaves empty).
+//   (SceneValues, which also names a field a scene leaves empty); a field the game asks for as a kind of
+//   its type holds that kind (SceneKinds).
 // Once the scene's tree is filled, LayOut puts the Lobby's panels under their PanelView.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
@@ -106,6 +107,15 @@ namespace UnityEngine
         };
 
         /// <summary>
+        /// The components a scene gives a field as a kind of its type that the game then asks for by that
+        /// kind ("Type.field": kind; the save-streak modal charges through its own content animator).
+        /// </summary>
+        private static readonly Dictionary<string, Type> SceneKinds = new Dictionary<string, Type>
+        {
+            ["SaveWinStreakModal.modalContentAnimator"] = typeof(SaveWinStreakModalContentAnimator),
+        };
+
+        /// <summary>
         /// What a scene lays out beyond its components' fields: the pages of its PanelView (the Panels the
         /// scene names) are the PanelView's children in their names' order, and the objects made for the
         /// PanelView's own fields (layout group, container, nav bar) stand beside it.
@@ -181,7 +191,8 @@ namespace UnityEngine
                         continue;
                     }
                     object value = subclassValues.Find(made => field.FieldType.IsInstanceOfType(made) && made.GetType() != field.FieldType);
-                    value = value ?? MakeValue(Concrete(field.FieldType, component.GetType()), field.Name, component.gameObject);
+                    Type kind;
+                    value = value ?? MakeValue(SceneKinds.TryGetValue(component.GetType().FullName + "." + field.Name, out kind) ? kind : Concrete(field.FieldType, component.GetType()), field.Name, component.gameObject);
                     if (value is Component made && !IsEngineType(made.GetType()))
                     {
                         declaredHere.Add(made);
