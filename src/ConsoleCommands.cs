@@ -624,7 +624,7 @@ public static class ConsoleCommands
     {
         AuthenticatedUserSocialDataManager.FetchFbFriendsIds(friendIds =>
         {
-            friendIds.ForEach(friendId => { });
+            Debug.Log("Facebook friend ids: " + string.Join(", ", friendIds));
         }, failMsg =>
         {
         });
@@ -635,6 +635,7 @@ public static class ConsoleCommands
     {
         AuthenticatedUserSocialDataManager.FetchFbFriendsCount(count =>
         {
+            Debug.Log("Facebook friends: " + count);
         }, failMsg =>
         {
         });
@@ -747,6 +748,7 @@ public static class ConsoleCommands
     public static void PrintStageStats([Autocomplete(typeof(StageStore), "AllReferences")] string stageReference)
     {
         StageStats stageStats = StageStatsStore.Get(stageReference);
+        Debug.Log(stageStats.StageReference + ": games played " + stageStats.GamesPlayed + ", win rate " + stageStats.WinRate + ", average score " + stageStats.AverageScore + ", average rtp " + stageStats.AverageRtp + ", win/loss streak " + stageStats.WinLossStreak + ", correct answers " + stageStats.CorrectlyAnsweredClues);
     }
 
     [CommandHandler(Description = "Prints the current user's ID.")]
@@ -760,7 +762,7 @@ public static class ConsoleCommands
     [CommandHandler(Description = "print user's correct rate for a subject")]
     public static void PrintCorrectRateForSubject([Autocomplete(typeof(CollectibleStore), "AllReferences")] string subject)
     {
-
+        Debug.Log(subject + " correct rate: " + SubjectStatsHelper.GetCorrectRateForSubject(subject));
     }
 
     [CommandHandler(Description = "Prints the active environment.")]
@@ -769,6 +771,7 @@ public static class ConsoleCommands
         EnvironmentStore.Load();
         Model.Environment env = EnvironmentStore.ActiveEnvironment;
         if (env == null) { return; }
+        Debug.Log("Environment: " + env.Name + " (" + env.Url + ")");
     }
 
     [CommandHandler(Description = "Prints all the AB test choices on this client.")]
@@ -776,6 +779,7 @@ public static class ConsoleCommands
     {
         foreach (KeyValuePair<string, string> pair in ReferenceDataStore.RefData.ABTestChoices)
         {
+            Debug.Log(pair.Key + ": " + pair.Value);
         }
     }
 
@@ -815,6 +819,7 @@ public static class ConsoleCommands
         {
             sb.Append(reason + " ");
         }
+        Debug.Log("Input block reasons: " + sb);
     }
 
     [CommandHandler(Description = "Load a scene (Game, Lobby)")]
@@ -860,6 +865,7 @@ public static class ConsoleCommands
 
         foreach (GameObject go in matchingObjects)
         {
+            Debug.Log(go.name + " active: " + go.activeSelf + ", active in hierarchy: " + go.activeInHierarchy);
         }
     }
 
@@ -901,6 +907,7 @@ public static class ConsoleCommands
 
         foreach (FieldInfo member in type.GetFields(InterestingFlags))
         {
+            Debug.Log(member.FieldType.Name + " " + member.Name);
         }
     }
 
@@ -915,6 +922,7 @@ public static class ConsoleCommands
 
         foreach (PropertyInfo member in type.GetProperties(InterestingFlags))
         {
+            Debug.Log(member.PropertyType.Name + " " + member.Name);
         }
     }
 
@@ -937,10 +945,11 @@ public static class ConsoleCommands
 
             var field = component.GetType().GetField(fieldName, InterestingFlags);
             var property = component.GetType().GetProperty(fieldName, InterestingFlags);
-            if (property == null)
+            if (field == null && property == null)
             {
                 continue;
             }
+            Debug.Log(go.name + "." + componentName + "." + fieldName + ": " + (field != null ? field.GetValue(component) : property.GetValue(component, null)));
         }
     }
 
@@ -1174,12 +1183,14 @@ public static class ConsoleCommands
     public static void TournamentCheckStartTime([Autocomplete(typeof(TournamentStore), "AllReferences")] string tournamentReference)
     {
         Tournament tournament = TournamentStore.Get(tournamentReference);
+        Debug.Log(tournamentReference + " starts in " + (tournament.StartDate - SystemTime.Now));
     }
 
     [CommandHandler(Description = "Check how long until the tournament ends.")]
     public static void TournamentCheckEndTime([Autocomplete(typeof(TournamentStore), "AllReferences")] string tournamentReference)
     {
         Tournament tournament = TournamentStore.Get(tournamentReference);
+        Debug.Log(tournamentReference + " ends in " + (tournament.EndDate - SystemTime.Now));
     }
 
     [CommandHandler(Description = "Check tournament participation details.")]
@@ -1187,6 +1198,7 @@ public static class ConsoleCommands
     {
         Tournament tournament = TournamentStore.Get(tournamentReference);
         PlayerTournamentParticipation participation = PlayerTournamentParticipationStore.Get(tournament);
+        Debug.Log(tournamentReference + ": iteration " + participation.TournamentIteration + ", bucket " + participation.TournamentBucketReference + " #" + participation.TournamentBucketNumber + ", matches played " + participation.NumMatchesPlayed + ", stage " + participation.LastUnlockedStageReference);
     }
 
     [CommandHandler(Description = "Sets User's Best Score")]
@@ -1200,6 +1212,7 @@ public static class ConsoleCommands
     {
         User user = Valrovan.Instance.User;
         if (user == null) { return; }
+        Debug.Log("Best score: " + user.BestScore);
     }
 
     [CommandHandler(Description = "Reset existing tournament participation.")]
@@ -1257,6 +1270,7 @@ public static class ConsoleCommands
         {
             return;
         }
+        Debug.Log(key + ": " + UserDataStore.GetString(key));
     }
 
     [CommandHandler(Description = "Sets a value in UserDataStore")]

@@ -316,6 +316,7 @@ public class Valrovan : MonoBehaviour
 			IAPManager.Instance.RegisterCallback(IAPCallbackType.OnBeforePurchase, "valrovan", OnBeforePurchase);
 			IAPManager.Instance.RegisterCallback(IAPCallbackType.OnPurchaseSuccess, "valrovan", OnPurchaseSuccess);
 			IAPManager.Instance.RegisterCallback(IAPCallbackType.OnPurchaseFailure, "valrovan", OnPurchaseFailure);
+			IAPManager.Instance.RegisterCallback(IAPCallbackType.OnPurchaseValidationFailure, "valrovan", OnPurchaseValidationFailure);
 
 			// True when the game starts in any scene but "Splash"; in that case this object loads
 			// the game data itself.
