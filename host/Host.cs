@@ -6,6 +6,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -23,7 +24,7 @@ namespace Host
     {
         private const string Usage =
             "Actions, one a line: a debug console command (as typed into the in-game console); " +
-            "tap NAME [N]; send COMPONENT METHOD [ARG]; screen; wait SECONDS; back; quit.";
+            "tap NAME [N]; send COMPONENT METHOD [ARG]; server METHOD [ARGS]; screen; wait SECONDS; back; quit.";
 
         /// <summary>Simulated seconds the frames go on after the last line of a piped input.</summary>
         private const float DrainSeconds = 1f;
@@ -32,10 +33,12 @@ namespace Host
 
         private static volatile bool inputEnded;
 
+        private static GameServer server;
+
         private static int Main(string[] args)
         {
             Console.OutputEncoding = Encoding.UTF8;
-            GameServer server = StartServer();
+            server = StartServer();
             Console.WriteLine("host: " + Usage);
 
             SceneManager.LoadScene("Splash");
@@ -222,6 +225,9 @@ namespace Host
                     case "send":
                         Send(words);
                         return true;
+                    case "server":
+                        Steer(line);
+                        return true;
                     case "screen":
                         Screen();
                         return true;
@@ -315,6 +321,31 @@ namespace Host
                 }
             }
             Console.WriteLine("host: no active component " + words[1]);
+        }
+
+        /// <summary>
+        /// The server operator's part: calls the game server stand-in's public method of that name with the
+        /// arguments after it, one a word, the last taking the rest of the line (e.g. a command's JSON data).
+        /// </summary>
+        private static void Steer(string line)
+        {
+            string[] words = line.Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+            MethodInfo method = words.Length < 2 || server == null ? null : typeof(GameServer).GetMethod(words[1]);
+            if (method == null)
+            {
+                Console.WriteLine("host: server METHOD [ARGS], METHOD a public method of the game server stand-in");
+                return;
+            }
+            ParameterInfo[] parameters = method.GetParameters();
+            string[] given = words.Length < 3 ? new string[0] : words[2].Split((char[])null, Math.Max(1, parameters.Length), StringSplitOptions.RemoveEmptyEntries);
+            object[] arguments = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                Type type = Nullable.GetUnderlyingType(parameters[i].ParameterType) ?? parameters[i].ParameterType;
+                arguments[i] = i < given.Length ? Convert.ChangeType(given[i], type, CultureInfo.InvariantCulture) : parameters[i].DefaultValue;
+            }
+            object result = method.Invoke(server, arguments);
+            Console.WriteLine("host: " + words[1] + (method.ReturnType == typeof(void) ? " done" : " returned " + result));
         }
 
         /// <summary>The active scene's visible texts and buttons, in the order their objects were made.</summary>

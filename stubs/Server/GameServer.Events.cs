@@ -60,6 +60,7 @@ namespace GameServerStandIn
                 case "ChallengesCreate": replies.Add(ChallengesCreate(account, payload)); break;
                 case "ChallengesRespond": replies.Add(ChallengesRespond(account, payload)); break;
                 case "PlayerProfile": replies.Add(PlayerProfile(payload)); break;
+                case "PacksLoad": replies.Add(PacksLoad(payload)); break;
                 case "LinkCredential": replies.Add(LinkCredential(account, payload)); break;
                 case "LinkCredentialExisting": replies.Add(LinkCredentialExisting(account, payload)); break;
                 case "UnlinkCredential": replies.Add(Event(Unlink(account, Str(payload, "credential_type")) ? "UnlinkedCredential" : "UnlinkCredentialFailure")); break;
@@ -84,9 +85,10 @@ namespace GameServerStandIn
             {
                 replies.Add(Event("EventsLoad", eventData.DeepClone()));
             }
-            if (tournamentLeaderboards != null)
+            JsonArray leaderboards = tournamentLeaderboards ?? RunningTournamentLeaderboards();
+            if (leaderboards != null)
             {
-                replies.Add(Event("TournamentLeaderboardsLoad", new JsonObject { ["tournament_leaderboards"] = tournamentLeaderboards.DeepClone() }));
+                replies.Add(Event("TournamentLeaderboardsLoad", new JsonObject { ["tournament_leaderboards"] = leaderboards.DeepClone() }));
             }
             // Sent last: the client's handlers for these two run its completion callback.
             long version = Long(referenceData, "reference_data_version");
@@ -288,7 +290,7 @@ namespace GameServerStandIn
             {
                 ["name"] = target.DisplayName,
                 ["number_of_games_completed"] = gamesPlayed.ToString(),
-                ["longest_win_streak"] = target.Data("win_streak_high") ?? "0",
+                ["longest_win_streak"] = target.Data("longest_win_streak") ?? "0",
                 ["best_score"] = target.Data("best_score") ?? "0",
                 ["equipped_title"] = target.Data("equipped_title") ?? string.Empty,
                 ["all_time_leaderboard_score"] = ScoreOf(target, BoardKey(new JsonObject { ["leaderboard_type"] = "all_time" })),

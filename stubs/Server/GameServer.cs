@@ -1,6 +1,6 @@
 // Stand-in for the game's server (not the real one): a small HTTP server on 127.0.0.1 that answers
 // the routes the client calls (/api/create_account, /services/v1/time,
-// /services/v1/notification_tokens, /api/client_event) plus the analytics intake /analog/events.
+// /services/v1/notification_tokens, /api/client_event, /asset_bundles/...) plus the analytics intake /analog/events.
 // It keeps in memory what clients send (accounts, tokens, uploaded remote data, scores, challenges,
 // queued commands) and answers from it; the accounts also last in a file when StateFile is set
 // (GameServer.State.cs). Self-contained: it uses none of the game's classes.
@@ -57,7 +57,7 @@ namespace GameServerStandIn
         public void Start()
         {
             if (IsRunning) return;
-            lock (gate) { LoadState(); }
+            lock (gate) { LoadState(); LoadContent(); }
             for (int attempt = 0; ; attempt++)
             {
                 int port = requestedPort != 0 ? requestedPort : FreePort();
@@ -243,6 +243,7 @@ namespace GameServerStandIn
         private Reply Route(string method, string path, System.Collections.Specialized.NameValueCollection headers, string body)
         {
             if (method == "POST" && path == "/api/create_account") return CreateAccount(ParseObject(body));
+            if (method == "GET" && path.StartsWith("/asset_bundles/", StringComparison.Ordinal)) return AssetBundle(path);
             if (method == "GET" && path == "/services/v1/time") return new Reply(200, "text/plain; charset=utf-8", Iso(DateTime.UtcNow));
             if (method == "POST" && path == "/analog/events")
             {
