@@ -325,7 +325,7 @@ namespace Host
 
         /// <summary>
         /// The server operator's part: calls the game server stand-in's public method of that name with the
-        /// arguments after it, one a word, the last taking the rest of the line (e.g. a command's JSON data).
+        /// arguments after it, one a word ("null" for none), the last taking the rest of the line (e.g. a command's JSON data).
         /// </summary>
         private static void Steer(string line)
         {
@@ -342,7 +342,7 @@ namespace Host
             for (int i = 0; i < parameters.Length; i++)
             {
                 Type type = Nullable.GetUnderlyingType(parameters[i].ParameterType) ?? parameters[i].ParameterType;
-                arguments[i] = i < given.Length ? Convert.ChangeType(given[i], type, CultureInfo.InvariantCulture) : parameters[i].DefaultValue;
+                arguments[i] = i >= given.Length ? parameters[i].DefaultValue : given[i] == "null" ? null : Convert.ChangeType(given[i], type, CultureInfo.InvariantCulture);
             }
             object result = method.Invoke(server, arguments);
             Console.WriteLine("host: " + words[1] + (method.ReturnType == typeof(void) ? " done" : " returned " + result));
