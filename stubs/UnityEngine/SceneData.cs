@@ -4,16 +4,22 @@
 // - a component type gets a child object named after the field carrying a new component of that type,
 //   filled the same way; that very type already standing on the path up to the root is reused, which
 //   ends cycles; an Animator goes on the component's own object; a view the scene holds once is one
-//   object for all its fields (SharedInScene); a modal's object starts inactive; a base class's field
-//   whose type a subclass's field refines holds the same component; an abstract component type gets
-//   one of the game's concrete kinds of it; interfaces stay null;
+//   object for all its fields (SharedInScene: the top bar, the PanelView, the modal stack); a modal's
+//   object (a Modal or an IModal) starts inactive; a base class's field whose type a subclass's field
+//   refines holds the same component; an abstract component type gets one of the game's concrete
+//   kinds of it; interfaces stay null; a transform field's child is scene data like the others;
 // - a GameObject field gets an empty child named after the field (a component later asked of it is
-//   added then, see GameObject.standsForData);
+//   added then, see GameObject.standsForData); a field named after another plus "Container" holds
+//   that other field's object;
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
-// - arrays and lists stay empty, but for the few laid out by index (ListSizes); a list of art holds one
-//   blank piece; a data asset (ScriptableObject) is a blank one with empty arrays and lists;
+//   a ScrollRect gets a viewport child holding a content child;
+// - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
+//   (one); a list of art holds one blank piece; a data asset (ScriptableObject) is a blank one with
+//   empty arrays and lists;
 // - strings are empty as the engine serializes them, but for the few the game keys on, which hold the
-//   scenes' values (SceneStrings); other values keep their C# defaults.
+//   scenes' values (SceneStrings); other values keep their C# defaults, but for the few the scenes set
+//   (SceneValues, which also names a field a scene leaves empty).
+// Once the scene's tree is filled, LayOut puts the Lobby's panels under their PanelView.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
 using System.Collections.Generic;
@@ -43,7 +49,8 @@ namespace UnityEngine
         /// <summary>
         /// The lists of components that the scenes lay out with a fixed number of elements and the game
         /// fills by index ("Type.field": count; a board of categories and their clues, a stage card's
-        /// text and shadow colours, the sparkles a sparkle effect picks from). Others stay empty.
+        /// text and shadow colours, the sparkles a sparkle effect picks from, a title's art for each of
+        /// its three tiers, the collectibles bank's seven subjects). A list of buttons (the ways a modal closes) holds one. Others stay empty.
         /// </summary>
         private static readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>
         {
@@ -55,13 +62,17 @@ namespace UnityEngine
             ["View.Sparkles.sparkles"] = 1,
             ["PregamePowerUpSlotsView.powerUpSlots"] = 3,
             ["PregamePowerUpSlotsView.powerUpInfoHolders"] = 3,
+            ["View.AchievementTitleButton.disabledTieredPlaques"] = 3,
+            ["View.AchievementTitleButton.enabledTieredPlaques"] = 3,
+            ["View.AchievementTitleButton.infoPlaqueTieredIcons"] = 3,
+            ["JDBankModal.subjectInstantiators"] = 7,
         };
 
         /// <summary>
         /// The views a scene holds once, that its controllers, modals and flows all point at (the top bar
         /// whose animation queue the controller starts): every field of such a type in the scene is that one object.
         /// </summary>
-        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar" };
+        private static readonly HashSet<string> SharedInScene = new HashSet<string> { "View.TopBar", "PanelView", "NewModalView" };
 
         /// <summary>
         /// The strings the scenes set that the game keys on ("Type.field": value; the Lobby's purchase
@@ -72,6 +83,50 @@ namespace UnityEngine
             ["PurchaseFlow.identifier"] = "lobby",
         };
 
+        /// <summary>
+        /// The other values the scenes set on a component of that very type ("Type.field": value): each
+        /// Lobby panel's name (its nav cell and the PanelView's lookup), the Home panel first in view
+        /// (the nav bar's order is the names' order), a name's length in the conflict modal, the hidden
+        /// reset's taps; null: a field the scene leaves empty (the Splash has no top bar).
+        /// </summary>
+        private static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>
+        {
+            ["ShopPanel.panelName"] = View.LobbyPanelName.Store,
+            ["RewardsPanel.panelName"] = View.LobbyPanelName.Rewards,
+            ["HomePanel.panelName"] = View.LobbyPanelName.Home,
+            ["SocialChallengesPanel.panelName"] = View.LobbyPanelName.SocialChallenges,
+            ["EventsPanel.panelName"] = View.LobbyPanelName.Events,
+            ["PanelView.initialPanelIndex"] = 2,
+            ["AuthConflictModal.numCharactersAllowedInName"] = 15,
+            ["View.SettingsView.tapsToShowResetUserButton"] = 3,
+            ["View.SettingsView.thresholdBetweenTaps"] = 1f,
+            ["SplashController.topBar"] = null,
+        };
+
+        /// <summary>
+        /// What a scene lays out beyond its components' fields: the pages of its PanelView (the Panels the
+        /// scene names) are the PanelView's children in their names' order, and the objects made for the
+        /// PanelView's own fields (layout group, container, nav bar) stand beside it.
+        /// </summary>
+        internal static void LayOut(GameObject root)
+        {
+            PanelView pages = root.GetComponentInChildren<PanelView>(true);
+            if (pages == null)
+            {
+                return;
+            }
+            while (pages.transform.childCount > 0)
+            {
+                pages.transform.GetChild(0).SetParent(pages.transform.parent, false);
+            }
+            List<Panel> named = new List<Panel>(Array.FindAll(root.GetComponentsInChildren<Panel>(true), panel => panel.GetName() != View.LobbyPanelName.None));
+            named.Sort((a, b) => a.GetName().CompareTo(b.GetName()));
+            foreach (Panel panel in named)
+            {
+                panel.transform.SetParent(pages.transform, false);
+            }
+        }
+
         /// <summary>A list or array of new components, each on its own child named after the field and its index (values: their defaults).</summary>
         private static object MakeList(Type type, string fieldName, GameObject owner, int size)
         {
@@ -79,7 +134,7 @@ namespace UnityEngine
             System.Collections.IList list = type.IsArray ? Array.CreateInstance(elementType, size) : (System.Collections.IList)Activator.CreateInstance(type);
             for (int i = 0; i < size; i++)
             {
-                object element = typeof(Component).IsAssignableFrom(elementType) ? AddFilled(NewChild(owner, fieldName + i), elementType) : Activator.CreateInstance(elementType);
+                object element = typeof(Component).IsAssignableFrom(elementType) ? AddFilled(NewChild(owner, fieldName + i), elementType) : elementType.IsValueType ? Activator.CreateInstance(elementType) : MakeValue(elementType, fieldName + i, owner);
                 if (type.IsArray)
                 {
                     list[i] = element;
@@ -99,6 +154,12 @@ namespace UnityEngine
             {
                 image.sprite = (Sprite)Placeholder(typeof(Sprite), component.gameObject.name);
             }
+            // A ScrollRect in a scene scrolls a content object in a viewport of its own.
+            if (component is UI.ScrollRect scrollRect && scrollRect.content == null)
+            {
+                scrollRect.viewport = (RectTransform)NewChild(component.gameObject, "viewport").transform;
+                scrollRect.content = (RectTransform)NewChild(scrollRect.viewport.gameObject, "content").transform;
+            }
             // What a subclass's fields hold: a base class's field of a base type of one of them (a
             // controller's view, held again by the subclass as its own kind of view) is the same object.
             List<Component> subclassValues = new List<Component>();
@@ -107,6 +168,12 @@ namespace UnityEngine
                 List<Component> declaredHere = new List<Component>();
                 foreach (FieldInfo field in type.GetFields(InstanceFields))
                 {
+                    object sceneValue;
+                    if (IsSerialized(field) && SceneValues.TryGetValue(component.GetType().FullName + "." + field.Name, out sceneValue))
+                    {
+                        field.SetValue(component, sceneValue);
+                        continue;
+                    }
                     if (!IsSerialized(field) || field.GetValue(component) != null)
                     {
                         continue;
@@ -118,7 +185,11 @@ namespace UnityEngine
                         declaredHere.Add(made);
                     }
                     int size;
-                    if (ListSizes.TryGetValue(type.FullName + "." + field.Name, out size))
+                    if (!ListSizes.TryGetValue(type.FullName + "." + field.Name, out size) && field.FieldType == typeof(JButton[]))
+                    {
+                        size = 1;
+                    }
+                    if (size > 0)
                     {
                         value = MakeList(field.FieldType, field.Name, component.gameObject, size);
                     }
@@ -133,7 +204,31 @@ namespace UnityEngine
                     }
                 }
                 subclassValues.AddRange(declaredHere);
+                PutInContainers(component, type);
             }
+        }
+
+        /// <summary>
+        /// An object the scene names after another field with "Container" holds that field's object (the
+        /// reset button inside the container that hides it until revealed, an info text in its box).
+        /// </summary>
+        private static void PutInContainers(Component component, Type type)
+        {
+            foreach (FieldInfo container in type.GetFields(InstanceFields))
+            {
+                FieldInfo held = container.Name.EndsWith("Container") ? type.GetField(container.Name.Substring(0, container.Name.Length - "Container".Length), InstanceFields) : null;
+                GameObject box = held != null ? ObjectOf(container.GetValue(component)) : null;
+                GameObject part = box != null ? ObjectOf(held.GetValue(component)) : null;
+                if (part != null && part.transform.parent == component.transform)
+                {
+                    part.transform.SetParent(box.transform, false);
+                }
+            }
+        }
+
+        private static GameObject ObjectOf(object value)
+        {
+            return value is Component held ? held.gameObject : value as GameObject;
         }
 
         /// <summary>
@@ -261,8 +356,11 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(type))
             {
-                // Every object has its own transform: the child named after the field is the one meant.
-                return NewChild(owner, fieldName).transform;
+                // Every object has its own transform: the child named after the field is the one meant,
+                // built as scene data (a CanvasGroup asked of it is there).
+                GameObject placed = NewChild(owner, fieldName);
+                placed.builtFromData = true;
+                return placed.transform;
             }
             if (type == typeof(Animator))
             {
@@ -294,11 +392,11 @@ namespace UnityEngine
                 }
             }
             GameObject child = NewChild(owner, fieldName);
-            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating; an
-            // animated one, IAnimatableModal, is activated by the AnimatedModal that opens it).
+            // The scenes keep their modals hidden until one is shown (a modal hides by deactivating; one
+            // that is an IModal is activated by the wrapper that opens it: AnimatedModal, SimpleModal).
             for (Type t = type; t != null; t = t.BaseType)
             {
-                if (t.Name == "Modal" || t.GetInterface("IAnimatableModal") != null)
+                if (t.Name == "Modal" || t.GetInterface("IModal") != null)
                 {
                     child.SetActiveFlagOnly(false);
                 }
