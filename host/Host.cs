@@ -71,6 +71,8 @@ namespace Host
             // The server's accounts last beside the data folder, so the next start signs in from the saved token.
             server.StateFile = Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
             server.Start();
+            // It serves the content of its own data files, as the real server holds its events, tournaments and packs.
+            server.LoadContent(System.IO.Path.Combine(AppContext.BaseDirectory, "Server"));
             Console.WriteLine("host: game server at " + server.BaseUrl);
             return server;
         }

@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         /// <summary>Whether an object of that name holds the component (the stand-in names objects after fields).</summary>
-        private static bool Under(Component component, string name)
+        internal static bool Under(Component component, string name)
         {
             for (Transform t = component.transform; t != null; t = t.parent)
             {
@@ -47,7 +47,7 @@ namespace Game.Tests
         /// else a clue. The views stand ready before the game hides them, so the round and wager
         /// buttons count only once the first clue was picked.
         /// </summary>
-        private static Button NextTap(bool pickedAClue)
+        internal static Button NextTap(bool pickedAClue)
         {
             View.Answer correct = Object.FindObjectsOfType<View.Answer>().FirstOrDefault(a => a.isActiveAndEnabled && a.AnswerModel.Correct);
             return Find("finalResultsController", "levelUpModal", "actionButton")

@@ -1,6 +1,6 @@
-// Stand-in for the game's server (not the real one): the content it holds and serves, read at Start
-// from its own data files (content.json and packs.json, copied beside the program under Server/):
-// the events, dated from the server's start; the running tournament leaderboards, their iterations
+// Stand-in for the game's server (not the real one): the content it holds and serves, read by
+// LoadContent from its own data files (content.json and packs.json, copied beside the program under Server/):
+// the events, dated from their loading; the running tournament leaderboards, their iterations
 // from its clock; the question packs; and a placeholder for each asset bundle it names.
 namespace GameServerStandIn
 {
@@ -15,14 +15,14 @@ namespace GameServerStandIn
         private JsonArray packs;
         private List<string> assetBundles = new List<string>();
 
-        /// <summary>The folder of the data files read at Start; null leaves the server without content.</summary>
-        public string ContentFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Server");
-
-        private void LoadContent()
+        /// <summary>
+        /// Serves the content of the data files in that folder (content.json, packs.json): the events,
+        /// dated from now, the running tournaments, the packs and the bundles they name.
+        /// </summary>
+        public void LoadContent(string folder) => Locked(() =>
         {
-            if (ContentFolder == null) return;
             DateTime now = DateTime.UtcNow;
-            JsonObject content = ParseObject(File.ReadAllText(Path.Combine(ContentFolder, "content.json")));
+            JsonObject content = ParseObject(File.ReadAllText(Path.Combine(folder, "content.json")));
             var events = new JsonArray();
             foreach (JsonNode node in content["events"].AsArray())
             {
@@ -34,8 +34,8 @@ namespace GameServerStandIn
             eventData = new JsonObject { ["last_update"] = new DateTimeOffset(now).ToUnixTimeSeconds(), ["events"] = events };
             runningTournaments = content["tournament_leaderboards"].AsArray();
             assetBundles = Strings(content, "asset_bundles");
-            packs = ParseObject(File.ReadAllText(Path.Combine(ContentFolder, "packs.json")))["packs"].AsArray();
-        }
+            packs = ParseObject(File.ReadAllText(Path.Combine(folder, "packs.json")))["packs"].AsArray();
+        });
 
         /// <summary>Each tournament's current iteration: the number of whole periods of its days since 1970-01-01.</summary>
         private JsonArray RunningTournamentLeaderboards()

@@ -57,7 +57,7 @@ namespace GameServerStandIn
         public void Start()
         {
             if (IsRunning) return;
-            lock (gate) { LoadState(); LoadContent(); }
+            lock (gate) { LoadState(); }
             for (int attempt = 0; ; attempt++)
             {
                 int port = requestedPort != 0 ? requestedPort : FreePort();

@@ -498,6 +498,11 @@ namespace UnityEngine
                 return;
             }
             object current = coroutine.routine.Current;
+            // A yielded routine runs nested, as a coroutine of the same owner that this one waits for.
+            if (current is IEnumerator)
+            {
+                current = StartCoroutine(coroutine.owner, (IEnumerator)current);
+            }
             coroutine.waitingOn = current;
             coroutine.resumeFrame = Time.frameCount + 1;
             WaitForSeconds wait = current as WaitForSeconds;

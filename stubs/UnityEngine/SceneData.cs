@@ -12,7 +12,7 @@
 //   added then, see GameObject.standsForData); a field named after another plus "Container" holds
 //   that other field's object;
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
-//   a ScrollRect gets a viewport child holding a content child;
+//   a ScrollRect gets a viewport child holding a content child, a Slider a fill area holding a fill;
 // - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
 //   (one); a list of art holds one blank piece; a data asset (ScriptableObject) is a blank one with
 //   empty arrays and lists;
@@ -50,7 +50,7 @@ namespace UnityEngine
         /// The lists of components that the scenes lay out with a fixed number of elements and the game
         /// fills by index ("Type.field": count; a board of categories and their clues, a stage card's
         /// text and shadow colours, the sparkles a sparkle effect picks from, a title's art for each of
-        /// its three tiers, the collectibles bank's seven subjects). A list of buttons (the ways a modal closes) holds one. Others stay empty.
+        /// its three tiers, the collectibles bank's seven subjects, an event room's three bet tiers). A list of buttons (the ways a modal closes) holds one. Others stay empty.
         /// </summary>
         private static readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>
         {
@@ -66,6 +66,7 @@ namespace UnityEngine
             ["View.AchievementTitleButton.enabledTieredPlaques"] = 3,
             ["View.AchievementTitleButton.infoPlaqueTieredIcons"] = 3,
             ["JDBankModal.subjectInstantiators"] = 7,
+            ["View.EventBetting.bettingButtons"] = 3,
         };
 
         /// <summary>
@@ -159,6 +160,11 @@ namespace UnityEngine
             {
                 scrollRect.viewport = (RectTransform)NewChild(component.gameObject, "viewport").transform;
                 scrollRect.content = (RectTransform)NewChild(scrollRect.viewport.gameObject, "content").transform;
+            }
+            // A Slider in a scene fills a fill object in a fill area of its own.
+            if (component is UI.Slider slider && slider.fillRect == null)
+            {
+                slider.fillRect = (RectTransform)NewChild(NewChild(component.gameObject, "Fill Area"), "Fill").transform;
             }
             // What a subclass's fields hold: a base class's field of a base type of one of them (a
             // controller's view, held again by the subclass as its own kind of view) is the same object.

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using AssetBundles;
+using Opencoding.CommandHandlerSystem;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// What the server stand-in holds of its own and serves: the event on its bundled stage, and the
+    /// question packs fetched in the background.
+    /// </summary>
+    public class ServerContentTests : SceneTest
+    {
+        /// <summary>The server serves the content of its own data files, as the start has it do.</summary>
+        public ServerContentTests()
+        {
+            server.LoadContent(System.IO.Path.Combine(AppContext.BaseDirectory, "Server"));
+        }
+
+        /// <summary>Plays the board on screen as GameTests does until done (the game is over by then).</summary>
+        private static void PlayUntil(Func<bool> done, string what)
+        {
+            bool pickedAClue = false;
+            RunUntil(() =>
+            {
+                Button tap = GameTests.NextTap(pickedAClue);
+                pickedAClue |= tap != null && GameTests.Under(tap, "categories");
+                tap?.onClick.Invoke();
+                RunFrames(30);
+                return done();
+            }, what, 120f);
+        }
+
+        /// <summary>
+        /// The served event shows in the Lobby once its bundle is in: its room's top bet tier starts a
+        /// game on the event stage that ends with event points, a tier reward, the participation row and
+        /// the event leaderboard's score on the server.
+        /// </summary>
+        [Fact]
+        public void EventGameFromItsRoomEndsWithPointsTierRewardAndLeaderboardScore()
+        {
+            StartSplash().TryGuestLogin();
+            WaitForWelcome();
+            CommandHandlers.Execute("AchievementComplete game_first_show_finished");
+            StartSplash();
+            WaitForWelcome();
+            // The content names its bundles on the start's port; this test's server has a port of its own.
+            CommandHandlers.Execute("SetSetting asset_bundle_base_url " + server.BaseUrl + "/asset_bundles");
+            EnterFrom("Lobby");
+            RunUntil(() => AssetBundleManager.GetAssetBundleState("evt_001") == AssetBundleState.Ready, "the event's bundle");
+            StartSplash();
+            EnterFrom("Lobby");
+            RunFrames(300);
+            Tap("specialPlayButton");
+            Transform room = null;
+            RunUntil(() => (room = Object.FindObjectOfType<EventRoomModal>()?.transform) != null, "the event room");
+            Tap("button", room.GetComponentsInChildren<View.BettingButton>()[2].transform);
+            Tap("playButton", room);
+            RunUntil(() => SceneManager.GetActiveScene().name == "Game", "the Game scene");
+            RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.isActiveAndEnabled && t.text == TranslationStore.GetTranslation("game.found_opponents")), "the opponents");
+            Transform slots = Object.FindObjectOfType<PregamePowerUpSlotsView>().transform;
+            Tap("spinButton", slots);
+            Tap("playButton", slots);
+            RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.isActiveAndEnabled && t.text == "200"), "the first board's values");
+            PlayUntil(() => PlayerEventParticipationStore.Get("quiz_week")?.PointsEarned > 0, "the event game's points");
+
+            Model.PlayerEventParticipation participation = PlayerEventParticipationStore.Get("quiz_week");
+            Assert.True(participation.PointsEarned >= EventStore.GetTierReward("quiz_week", 1).PointThreshold);
+            Assert.True(participation.LastTierClaimed > 0);
+            Assert.Contains(Database.All<Model.PlayerEventParticipation>(), p => p.EventReference == "quiz_week");
+            RunUntil(() => server.ScoreOf(Valrovan.Instance.User.Id, "stage_cumulative_earned", "evt_001") == participation.PointsEarned, "the event leaderboard's score");
+        }
+
+        /// <summary>After the first game, the background fetch imports the event stage's pack the server serves.</summary>
+        [Fact]
+        public void GameOverFetchImportsTheEventStagePack()
+        {
+            StartSplash().TryGuestLogin();
+            EnterFrom("Game");
+            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+            Assert.False(PackStore.HasPack("stage_evt_001"));
+            PlayUntil(() => PackStore.HasPack("stage_evt_001"), "the event stage's pack after the game");
+        }
+    }
+}
