@@ -17,38 +17,6 @@ namespace Game.Tests
     /// </summary>
     public class FriendsTests : SceneTest
     {
-        /// <summary>The active, interactable button named so under an object of the given name.</summary>
-        private static Button Find(string parent, string name)
-        {
-            return Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name && b.transform.parent.gameObject.name == parent
-                && b.isActiveAndEnabled && b.interactable);
-        }
-
-        /// <summary>Plays the board on screen, each clue answered right, until done (told whether the final results' level-up was pressed).</summary>
-        private static void Play(Func<bool, bool> done)
-        {
-            // Matchmaking over, the board comes in and the round results view is put away.
-            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
-            bool picked = false, leveledUp = false;
-            RunUntil(() =>
-            {
-                if (done(leveledUp)) return true;
-                View.Answer correct = Object.FindObjectsOfType<View.Answer>().FirstOrDefault(a => a.isActiveAndEnabled && a.AnswerModel.Correct);
-                Button tap = Find("levelUpModal", "actionButton")
-                    ?? correct?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.isActiveAndEnabled && b.interactable)
-                    ?? (picked ? Find("resultsView", "continueButton") ?? Find("respinView", "submitButton") : null)
-                    ?? Object.FindObjectsOfType<View.CategoryQuestion>().Where(q => !q.Selected).Select(q => q.Button.ButtonComponent).FirstOrDefault(b => b.isActiveAndEnabled && b.interactable);
-                if (tap != null)
-                {
-                    picked |= tap.GetComponentInParent<View.CategoryQuestion>() != null;
-                    leveledUp |= tap.transform.parent.gameObject.name == "levelUpModal";
-                    tap.onClick.Invoke();
-                    RunFrames(30);
-                }
-                return false;
-            }, "a whole game", 120f);
-        }
-
         /// <summary>A fresh device signed in with Facebook as the given test user and friends.</summary>
         private void SignIn(string user, string friends)
         {
@@ -67,7 +35,9 @@ namespace Game.Tests
             {
                 SignIn("200:Anna Able", "300:Bert Baker");
                 EnterFrom("Game");
-                Play(leveledUp => leveledUp);
+                // Matchmaking over, the board comes in and the round results view is put away.
+                RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+                GameTests.Play(leveledUp => leveledUp, "a whole game");
                 Tap("button", Object.FindObjectOfType<View.ChallengePrompt>().transform);
                 Tap("selectProfileButton", Object.FindObjectsOfType<ChallengeFriendProfile>().First(p => p.gameObject.name.EndsWith("(Clone)")).transform);
                 Tap("challengeFriendsButton");
@@ -79,7 +49,8 @@ namespace Game.Tests
                 EnterFrom("Lobby");
                 Tap("acceptChallengeButton");
                 RunUntil(() => SceneManager.GetActiveScene().name == "Game", "the challenge's game");
-                Play(_ => server.AllEvents.Any(e => e.Name == "ChallengesRespond"));
+                RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+                GameTests.Play(_ => server.AllEvents.Any(e => e.Name == "ChallengesRespond"), "a whole game");
 
                 SignIn("200:Anna Able", "300:Bert Baker");
                 ChallengeStore.LoadChallenges();

@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         /// <summary>Whether an object of that name holds the component (the stand-in names objects after fields).</summary>
-        internal static bool Under(Component component, string name)
+        private static bool Under(Component component, string name)
         {
             for (Transform t = component.transform; t != null; t = t.parent)
             {
@@ -47,7 +47,7 @@ namespace Game.Tests
         /// else a clue. The views stand ready before the game hides them, so the round and wager
         /// buttons count only once the first clue was picked.
         /// </summary>
-        internal static Button NextTap(bool pickedAClue)
+        private static Button NextTap(bool pickedAClue)
         {
             View.Answer correct = Object.FindObjectsOfType<View.Answer>().FirstOrDefault(a => a.isActiveAndEnabled && a.AnswerModel.Correct);
             return Find("finalResultsController", "levelUpModal", "actionButton")
@@ -57,16 +57,16 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Plays the board on screen until the final results' level-up modal was pressed: whether the round
-        /// results came between rounds, and whether the level-up came.
+        /// Plays the board on screen until done (told whether the final results' level-up modal was
+        /// pressed): whether the round results came between rounds.
         /// </summary>
-        private static bool PlayToFinalResults()
+        internal static bool Play(Func<bool, bool> done, string what)
         {
             bool sawInterim = false, sawLevelUp = false;
             bool pickedAClue = false;
             RunUntil(() =>
             {
-                if (sawLevelUp) return true;
+                if (done(sawLevelUp)) return true;
                 Button tap = NextTap(pickedAClue);
                 if (tap != null)
                 {
@@ -74,11 +74,17 @@ namespace Game.Tests
                     sawLevelUp |= Under(tap, "levelUpModal");
                     pickedAClue |= Under(tap, "categories");
                     tap.onClick.Invoke();
-                    for (int i = 0; i < 30; i++) Engine.RunFrame();
+                    RunFrames(30);
                 }
                 return false;
-            }, "a whole game and its final results", 120f);
-            return sawInterim && sawLevelUp;
+            }, what, 120f);
+            return sawInterim;
+        }
+
+        /// <summary>Plays until the final results' level-up modal was pressed: whether the round results came between rounds.</summary>
+        private static bool PlayToFinalResults()
+        {
+            return Play(sawLevelUp => sawLevelUp, "a whole game and its final results");
         }
 
         /// <summary>

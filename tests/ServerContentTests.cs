@@ -22,20 +22,6 @@ namespace Game.Tests
             server.LoadContent(System.IO.Path.Combine(AppContext.BaseDirectory, "Server"));
         }
 
-        /// <summary>Plays the board on screen as GameTests does until done (the game is over by then).</summary>
-        private static void PlayUntil(Func<bool> done, string what)
-        {
-            bool pickedAClue = false;
-            RunUntil(() =>
-            {
-                Button tap = GameTests.NextTap(pickedAClue);
-                pickedAClue |= tap != null && GameTests.Under(tap, "categories");
-                tap?.onClick.Invoke();
-                RunFrames(30);
-                return done();
-            }, what, 120f);
-        }
-
         /// <summary>
         /// The served event shows in the Lobby once its bundle is in: its room's top bet tier starts a
         /// game on the event stage that ends with event points, a tier reward, the participation row and
@@ -67,7 +53,7 @@ namespace Game.Tests
             Tap("spinButton", slots);
             Tap("playButton", slots);
             RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.isActiveAndEnabled && t.text == "200"), "the first board's values");
-            PlayUntil(() => PlayerEventParticipationStore.Get("quiz_week")?.PointsEarned > 0, "the event game's points");
+            GameTests.Play(_ => PlayerEventParticipationStore.Get("quiz_week")?.PointsEarned > 0, "the event game's points");
 
             Model.PlayerEventParticipation participation = PlayerEventParticipationStore.Get("quiz_week");
             Assert.True(participation.PointsEarned >= EventStore.GetTierReward("quiz_week", 1).PointThreshold);
@@ -84,7 +70,7 @@ namespace Game.Tests
             EnterFrom("Game");
             RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
             Assert.False(PackStore.HasPack("stage_evt_001"));
-            PlayUntil(() => PackStore.HasPack("stage_evt_001"), "the event stage's pack after the game");
+            GameTests.Play(_ => PackStore.HasPack("stage_evt_001"), "the event stage's pack after the game");
         }
     }
 }
