@@ -25,7 +25,7 @@ namespace Game.Tests
         /// <summary>
         /// The served event shows in the Lobby once its bundle is in: its room's top bet tier starts a
         /// game on the event stage that ends with event points, a tier reward, the participation row and
-        /// the event leaderboard's score on the server.
+        /// the event leaderboard's score on the server, then its final results lead back to the Lobby.
         /// </summary>
         [Fact]
         public void EventGameFromItsRoomEndsWithPointsTierRewardAndLeaderboardScore()
@@ -60,6 +60,9 @@ namespace Game.Tests
             Assert.True(participation.LastTierClaimed > 0);
             Assert.Contains(Database.All<Model.PlayerEventParticipation>(), p => p.EventReference == "quiz_week");
             RunUntil(() => server.ScoreOf(Valrovan.Instance.User.Id, "stage_cumulative_earned", "evt_001") == participation.PointsEarned, "the event leaderboard's score");
+
+            Tap("lobbyButton");
+            RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", "the way back to the Lobby", 60f);
         }
 
         /// <summary>After the first game, the background fetch imports the event stage's pack the server serves.</summary>
