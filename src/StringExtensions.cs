@@ -47,9 +47,10 @@ public static class StringExtensions {
     }
 
     /// <summary>
-    /// Parses the exact enum member name; an unknown name throws like Enum.Parse.
+    /// Parses the enum member name, ignoring case ("BonusCollectibleArtsliterature" gives
+    /// BonusCollectibleArtsLiterature); an unknown name throws like Enum.Parse.
     /// </summary>
     public static T ParseEnum<T>(this string str) where T : struct {
-        return (T)Enum.Parse(typeof(T), str);
+        return (T)Enum.Parse(typeof(T), str, true);
     }
 }
