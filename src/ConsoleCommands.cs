@@ -1198,6 +1198,7 @@ public static class ConsoleCommands
     {
         Tournament tournament = TournamentStore.Get(tournamentReference);
         PlayerTournamentParticipation participation = PlayerTournamentParticipationStore.Get(tournament);
+        if (participation == null) { Debug.Log(tournamentReference + ": no participation"); return; }
         Debug.Log(tournamentReference + ": iteration " + participation.TournamentIteration + ", bucket " + participation.TournamentBucketReference + " #" + participation.TournamentBucketNumber + ", matches played " + participation.NumMatchesPlayed + ", stage " + participation.LastUnlockedStageReference);
     }
 
