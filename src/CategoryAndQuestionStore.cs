@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Globalization;
+using System.Linq;
 using Utilities;
 using Model;
 using RaltaRa.LitJson;
@@ -137,7 +138,7 @@ public static class CategoryAndQuestionStore {
     // Get easy/hard categories from standard categories if necessary
     if (categories.Count < count && difficulty != ContentDifficultyFilter.None) {
       var remaining = count - categories.Count;
-      categories.AddRange(FetchCategories(packReference, minQuestions, remaining, excludedCategories));
+      categories.AddRange(FetchCategories(packReference, minQuestions, remaining, categories.Concat(excludedCategories ?? new Category[0]).ToArray()));
     }
 
     // Last resort: reset seen status and refetch without the difficulty filter. This replaces any
@@ -172,9 +173,8 @@ public static class CategoryAndQuestionStore {
     // Get easy/hard categories from standard categories if necessary
     if (categories.Count < count && difficulty != ContentDifficultyFilter.None && string.IsNullOrEmpty(packReference)) {
       var remaining = count - categories.Count;
-      // The earlier results are not passed as exclusions, so the same category can be returned
-      // twice.
-      categories.AddRange(FetchCategories(packReference, questionsRemaining, remaining, excludedCategories));
+      // The earlier results are excluded too, so no category is returned twice.
+      categories.AddRange(FetchCategories(packReference, questionsRemaining, remaining, categories.Concat(excludedCategories ?? new Category[0]).ToArray()));
     }
 
     if (categories.Count < count) {
