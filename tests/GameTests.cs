@@ -114,6 +114,30 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// What a game brought (XP and coins) is still the player's after the app quits and starts again,
+        /// also where the XP ends between two levels.
+        /// </summary>
+        [Fact]
+        public void GameProgressSurvivesARestart()
+        {
+            StartSplash().TryGuestLogin();
+            WaitForWelcome();
+            CommandHandlers.Execute("XpGrant 30");
+            EnterFrom("Game");
+            RunUntil(() => Object.FindObjectsOfType<InterimResultsView>().Length == 0, "the first board");
+            PlayToFinalResults();
+            Model.User user = Valrovan.Instance.User;
+            long xp = user.CumulativeXp;
+            long coins = user.SoftCurrency;
+
+            Engine.ApplicationQuit();
+            StartSplash();
+            WaitForWelcome();
+            Assert.Equal(xp, Valrovan.Instance.User.CumulativeXp);
+            Assert.Equal(coins, Valrovan.Instance.User.SoftCurrency);
+        }
+
+        /// <summary>
         /// A player past the tutorial starts the first stage from the Lobby's stage list: its cost is
         /// charged, its categories come from the database, the power-up slots spin before the board, and
         /// the game ends in its final results with the stage's stats and the best score written.

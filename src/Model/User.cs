@@ -94,7 +94,8 @@ namespace Model
 
     /// <summary>
     /// Adds the XP and raises the level for every level whose cumulative XP is reached, up to the
-    /// last level, granting each new level's currency rewards.
+    /// last level, granting each new level's currency rewards. The progress within the level is kept
+    /// with it, as XpCurveUpdater reads it at the next start (it would otherwise move the XP back).
     /// </summary>
     public void GrantXp(long amount) {
       long xp = CumulativeXp + amount;
@@ -108,6 +109,7 @@ namespace Model
       if (level != Level) {
         UserDataStore.Set("level", level);
       }
+      UserDataStore.Set("level_progress_percent", XpCurveUpdater.CalculateLevelProgressPercent(xp, XpForCurrentLevel, XpForNextLevel, true));
     }
     #endregion
 
