@@ -3,6 +3,7 @@
 // token and the client events received.
 namespace GameServerStandIn
 {
+    using System;
     using System.Collections.Generic;
     using System.Text.Json.Nodes;
 
@@ -40,7 +41,16 @@ namespace GameServerStandIn
 
         public int Level => int.TryParse(Data("level"), out int level) ? level : 1;
 
-        public string DisplayName => Name ?? Data("name") ?? string.Empty;
+        /// <summary>
+        /// The name the operator set, else the first the client wrote of its credentials' player names
+        /// (user_data "facebook_player_name" and the like), in the client's order of preference.
+        /// </summary>
+        public string DisplayName => Name ?? Array.Find(Array.ConvertAll(NameKeys, Data), n => !string.IsNullOrEmpty(n)) ?? string.Empty;
+
+        private static readonly string[] NameKeys =
+        {
+            "facebook_player_name", "play_games_player_name", "game_center_player_name", "unique_identifier_player_name"
+        };
 
         /// <summary>A player_data value (user_data row by reference), or null.</summary>
         public string Data(string reference) => GameServer.Str(Find("player_data", "reference", reference), "value");
