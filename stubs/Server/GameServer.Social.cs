@@ -53,7 +53,8 @@ namespace GameServerStandIn
                 Str(selector, "tournament_bucket_reference"), Str(selector, "tournament_bucket_number"));
         }
 
-        private static JsonObject BoardJson(JsonNode selector, bool active)
+        /// <summary>The running board of a tournament (the daily board's among them) carries its period's start and end.</summary>
+        private JsonObject BoardJson(JsonNode selector, bool active)
         {
             var board = new JsonObject { ["leaderboard_type"] = Str(selector, "leaderboard_type") };
             foreach (string key in new[] { "stage_reference", "tournament_reference", "tournament_bucket_reference", "tournament_bucket_number" })
@@ -61,6 +62,14 @@ namespace GameServerStandIn
                 if (Str(selector, key) != null) board[key] = selector[key].DeepClone();
             }
             board["active"] = active;
+            foreach (JsonNode running in tournamentLeaderboards ?? RunningTournamentLeaderboards() ?? new JsonArray())
+            {
+                if (active && Str(running, "tournament_reference") == Str(selector, "tournament_reference"))
+                {
+                    board["start_date"] = Str(running, "start_date");
+                    board["end_date"] = Str(running, "end_date");
+                }
+            }
             return board;
         }
 
