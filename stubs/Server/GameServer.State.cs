@@ -14,7 +14,7 @@ namespace GameServerStandIn
         /// When set before Start, the accounts (ids, tokens, credentials, names, remote data, queued
         /// commands, push tokens), the challenges, their results and the leaderboard scores are read
         /// from this file at Start and written to it after each client request. Null keeps them in
-        /// memory only.
+        /// memory only. Stop writes it too, with what the operator set since the last request.
         /// </summary>
         public string StateFile { get; set; }
 
@@ -23,6 +23,13 @@ namespace GameServerStandIn
             if (string.IsNullOrEmpty(StateFile) || !File.Exists(StateFile)) return;
             JsonObject state = ParseObject(File.ReadAllText(StateFile));
             if (state == null) return;
+            // The file holds the whole state: a Start after a Stop reads it anew in place of what is held.
+            accounts.Clear();
+            accountsByToken.Clear();
+            accountsByCredential.Clear();
+            challenges.Clear();
+            results.Clear();
+            boards.Clear();
             lastCommandId = (int)Long(state, "last_command_id");
             lastSyncTicks = Long(state, "last_sync_ticks");
             foreach (JsonNode node in state["accounts"] as JsonArray ?? new JsonArray())

@@ -89,6 +89,7 @@ namespace GameServerStandIn
             {
                 current.Close();
                 loop.Wait(2000);
+                lock (gate) { SaveState(); }
             }
         }
 
