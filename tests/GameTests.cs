@@ -121,6 +121,18 @@ namespace Game.Tests
         [Fact]
         public void StageFromTheLobbyPastTheTutorialReachesItsBoardAndFinalResults()
         {
+            Model.User user = StartStageFromTheLobby();
+            Assert.True(PlayToFinalResults());
+            Assert.True(StageStatsStore.Get("stg_001").CorrectlyAnsweredClues > 0);
+            Assert.True(user.BestScore > 0);
+        }
+
+        /// <summary>
+        /// A player past the tutorial starts the first stage from the Lobby's stage list, is charged its
+        /// cost and spins the power-up slots before the board (its store changed first, if asked).
+        /// </summary>
+        private static Model.User StartStageFromTheLobby(Action inLobby = null)
+        {
             StartSplash().TryGuestLogin();
             WaitForWelcome();
             CommandHandlers.Execute("AchievementCompleteTut");
@@ -129,6 +141,7 @@ namespace Game.Tests
             Model.User user = Valrovan.Instance.User;
             long coins = user.SoftCurrency;
             RunFrames(300);
+            inLobby?.Invoke();
             Tap("enterStageListButton");
             Tap("journeyPlayButtonGold");
             RunUntil(() => SceneManager.GetActiveScene().name == "Game", "the Game scene");
@@ -137,9 +150,30 @@ namespace Game.Tests
             Transform slots = Object.FindObjectOfType<PregamePowerUpSlotsView>().transform;
             Tap("spinButton", slots);
             Tap("playButton", slots);
-            Assert.True(PlayToFinalResults());
-            Assert.True(StageStatsStore.Get("stg_001").CorrectlyAnsweredClues > 0);
-            Assert.True(user.BestScore > 0);
+            return user;
+        }
+
+        /// <summary>
+        /// Double Chance used on a clue: the first pick is wrong, and the second, the right answer,
+        /// scores the clue's value.
+        /// </summary>
+        [Fact]
+        public void DoubleChancesSecondPickScores()
+        {
+            // The first games' rigged power-ups hold Double Chance; the clue picked is no daily double.
+            StartStageFromTheLobby(() => SettingsStore.Set("daily_double_probability", 0f));
+            RunUntil(() => Object.FindObjectOfType<View.Players>() != null, "the board's players");
+            Text score = Object.FindObjectOfType<View.Players>().UserPlayer.GetComponentsInChildren<Text>(true).First(t => t.gameObject.name == "cashText");
+            string before = score.text;
+            Tap("button", Object.FindObjectOfType<View.Categories>().transform);
+            View.Answer[] answers = null;
+            RunUntil(() => (answers = Object.FindObjectsOfType<View.Answer>().Where(a => a.isActiveAndEnabled && a.GetComponentsInChildren<Button>().First().interactable).ToArray()).Length > 1, "the clue's answers");
+            Tap("button", Object.FindObjectsOfType<View.PowerUp>().First(p => p.Type == Model.PowerUpType.DoubleChance).transform);
+            answers.First(a => !a.AnswerModel.Correct).GetComponentsInChildren<Button>().First().onClick.Invoke();
+            RunFrames(30);
+            Tap("button", answers.First(a => a.AnswerModel.Correct).transform);
+            RunUntil(() => score.text != before, "the clue's value scored");
+            Assert.DoesNotContain("-", score.text);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Model {
         public int QuestionNumber { get; set; }
         public int PointsEarned { get; set; }
         public bool WasThemedQuestion { get; set; }
-        public bool Correct => true;
-        public bool Incorrect => false;
+        public bool Correct => AnswerState == Logic.AnswerState.Correct;
+        public bool Incorrect => AnswerState == Logic.AnswerState.Wrong;
     }
 }
