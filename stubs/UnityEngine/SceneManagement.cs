@@ -3,7 +3,8 @@
 // root object not kept by DontDestroyOnLoad, then builds the scene: one root object carrying the
 // game's component named "<scene>Controller" where the game has one, its fields filled and laid out as
 // the scene would (see SceneData), beside the EventSystem and the main camera every UI scene has; other
-// scenes are empty. The sceneUnloaded and sceneLoaded events follow.
+// scenes are empty. The sceneUnloaded and sceneLoaded events follow. A name that is not a scene of the
+// build (BuildScenes) is refused with an error, and the current scene stays.
 using System;
 using System.Reflection;
 using UnityEngine.Events;
@@ -49,13 +50,21 @@ namespace UnityEngine.SceneManagement
             return activeScene;
         }
 
+        /// <summary>The scenes of the build: the game's controllers' scenes and the empty loading scene.</summary>
+        private static readonly string[] BuildScenes = { "Splash", "Loader", "Lobby", "Game", "ForceUpdate" };
+
         public static void LoadScene(string sceneName)
         {
-            new AsyncOperation(() => LoadNow(sceneName));
+            LoadSceneAsync(sceneName);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
+            if (Array.IndexOf(BuildScenes, sceneName) < 0)
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
             return new AsyncOperation(() => LoadNow(sceneName));
         }
 
