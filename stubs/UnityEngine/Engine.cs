@@ -50,7 +50,10 @@ namespace UnityEngine
 
         // ---- Frames ----
 
-        /// <summary>Runs one frame: Start, Update, coroutines, Invoke timers, tweens, then pending destroys.</summary>
+        /// <summary>
+        /// Runs one frame: Start, Update, tweens (LeanTween's own Update), coroutines, Invoke timers,
+        /// animation events, then pending destroys.
+        /// </summary>
         public static void RunFrame()
         {
             Time.frameCount++;
@@ -63,9 +66,6 @@ namespace UnityEngine
             CompleteOperations();
             RunStarts();
             RunUpdates();
-            RunCoroutines();
-            RunInvokes();
-            Animator.PlayClips();
             try
             {
                 LeanTween.Advance(Time.deltaTime);
@@ -75,6 +75,9 @@ namespace UnityEngine
                 // A tween's callback threw: logged, as the engine logs it; the frame goes on.
                 Debug.LogException(e);
             }
+            RunCoroutines();
+            RunInvokes();
+            Animator.PlayClips();
             RunDestroys();
         }
 
