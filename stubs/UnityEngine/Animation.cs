@@ -32,6 +32,14 @@ namespace UnityEngine
             PlayClip(id, string.Empty);
         }
 
+        /// <summary>The clip of the default state, which plays whenever the animator's object becomes active.</summary>
+        private const string DefaultState = "(default state)";
+
+        private void OnEnable()
+        {
+            PlayClip(StringToHash(DefaultState), string.Empty);
+        }
+
         /// <summary>Queues the end events of the clip that a trigger (value "") or a bool's new value plays.</summary>
         private void PlayClip(int id, string value)
         {
@@ -53,7 +61,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The clips of the scenes that end in an animation event the game waits on: the component type
-        /// on the animator's object, the trigger (or "bool=value") that plays the clip, the method the
+        /// on the animator's object, the trigger (or "bool=value", or DefaultState) that plays the clip, the method the
         /// event calls (a clip with an event before its end too, the slot reveal, the category shuffle, lists it first).
         /// </summary>
         private static readonly string[][] ClipEndEvents =
@@ -79,6 +87,18 @@ namespace UnityEngine
             new[] { "PowerUpSlot", "MatchTrigger", "OnMatchAnimationComplete" },
             new[] { "View.CategoryViewAnimator", "ShuffleTrigger", "ShuffleAnimationRefreshCategories" },
             new[] { "View.CategoryViewAnimator", "ShuffleTrigger", "ShuffleAnimationEnded" },
+            new[] { "View.StageLockIconAnimator", "Start", "FinishedAnimating" },
+            new[] { "View.StageContentAnimator", "Start", "FinishedAnimating" },
+            new[] { "StageFactModal", "Hide", "OnHideComplete" },
+            new[] { "CollectibleTierUnlockedModal", DefaultState, "ActivateButton" },
+            new[] { "View.ImpulsePurchaseModalAnimator", "Enter", "FinishedAnimating" },
+            new[] { "View.ImpulsePurchaseModalAnimator", "Leave", "FinishedAnimating" },
+            new[] { "SaveWinStreakModalContentAnimator", "Replay", "FinishedReplayAnimation" },
+            new[] { "View.WinStreakEndedModalAnimator", "Defeat", "WinStreakAnimationFinished" },
+            new[] { "StageMasteryProgress", "SlideIn", "FinishedAnimating" },
+            new[] { "View.EventProgressionAnimator", "Show", "OnShow" },
+            new[] { "View.EventProgressionAnimator", "FadeIn", "OnFadeComplete" },
+            new[] { "View.EventProgressionAnimator", "SlideOffToTheLeft", "OnSlideOffToTheLeftComplete" },
         };
 
         /// <summary>How long a clip plays at speed 1 (simulated seconds).</summary>
