@@ -19,7 +19,10 @@
 // - strings are empty as the engine serializes them, but for the few the game keys on, which hold the
 //   scenes' values (SceneStrings); other values keep their C# defaults, but for the few the scenes set
 //   (SceneValues, which also names a field a scene leaves empty); a field the game asks for as a kind of
-//   its type holds that kind (SceneKinds).
+//   its type holds that kind (SceneKinds); the component a field holds gets the values the scene sets
+//   on it there (HeldValues: the bonus power-up slot is of the bonus kind);
+// - the Splash's login buttons start hidden, and their clicks call the scene controller's methods the
+//   scene wires them to (LoginButtons).
 // Once the scene's tree is filled, LayOut puts the Lobby's panels under their PanelView.
 // Nothing is woken here: the caller sends Awake/OnEnable once the tree is complete.
 using System;
@@ -91,8 +94,8 @@ namespace UnityEngine
         /// <summary>
         /// The other values the scenes set on a component of that very type ("Type.field": value): each
         /// Lobby panel's name (its nav cell and the PanelView's lookup), the Home panel first in view
-        /// (the nav bar's order is the names' order), a name's length in the conflict modal, the hidden
-        /// reset's taps; null: a field the scene leaves empty (the Splash has no top bar).
+        /// (the nav bar's order is the names' order), a name's length in the conflict modal and on the
+        /// event board, the hidden reset's taps; null: a field the scene leaves empty (the Splash has no top bar).
         /// </summary>
         private static readonly Dictionary<string, object> SceneValues = new Dictionary<string, object>
         {
@@ -103,6 +106,7 @@ namespace UnityEngine
             ["EventsPanel.panelName"] = View.LobbyPanelName.Events,
             ["PanelView.initialPanelIndex"] = 2,
             ["AuthConflictModal.numCharactersAllowedInName"] = 15,
+            ["View.EventLeaderboardEntry.maxLength"] = 15,
             ["View.SettingsView.tapsToShowResetUserButton"] = 3,
             ["View.SettingsView.thresholdBetweenTaps"] = 1f,
             ["SplashController.topBar"] = null,
@@ -115,6 +119,27 @@ namespace UnityEngine
         private static readonly Dictionary<string, Type> SceneKinds = new Dictionary<string, Type>
         {
             ["SaveWinStreakModal.modalContentAnimator"] = typeof(SaveWinStreakModalContentAnimator),
+        };
+
+        /// <summary>
+        /// The values a scene sets on the component that a field holds ("Type.field.itsField": value, an
+        /// enum value by its name; the bonus column's slot of the pre-game power-up slots).
+        /// </summary>
+        private static readonly Dictionary<string, object> HeldValues = new Dictionary<string, object>
+        {
+            ["PregamePowerUpSlotsView.powerUpBonusSlot.type"] = "Bonus",
+        };
+
+        /// <summary>
+        /// The Splash's login buttons ("Type.field": "Controller.Method"): hidden until the SplashController
+        /// shows the platform's ones, each wired to the method of the scene's controller that its click calls.
+        /// </summary>
+        private static readonly Dictionary<string, string> LoginButtons = new Dictionary<string, string>
+        {
+            ["SplashView.guestButton"] = "SplashController.ShowGuestLoginWarningModal",
+            ["SplashView.facebookButton"] = "SplashController.TryFacebookLogin",
+            ["SplashView.googlePlayButton"] = "SplashController.TryGamePlatformLogin",
+            ["SplashView.gameCenterButton"] = "SplashController.TryGamePlatformLogin",
         };
 
         /// <summary>
@@ -221,10 +246,41 @@ namespace UnityEngine
                     if (value != null)
                     {
                         field.SetValue(component, value);
+                        SetHeld(value as Component, type.FullName + "." + field.Name);
                     }
                 }
                 subclassValues.AddRange(declaredHere);
                 PutInContainers(component, type);
+            }
+        }
+
+        /// <summary>What the scene sets on the component a field holds (HeldValues, LoginButtons).</summary>
+        private static void SetHeld(Component held, string key)
+        {
+            if (held == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, object> entry in HeldValues)
+            {
+                if (entry.Key.StartsWith(key + "."))
+                {
+                    FieldInfo field = held.GetType().GetField(entry.Key.Substring(key.Length + 1), InstanceFields);
+                    field.SetValue(held, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, (string)entry.Value) : entry.Value);
+                }
+            }
+            string click;
+            if (LoginButtons.TryGetValue(key, out click))
+            {
+                string[] call = click.Split('.');
+                Transform top = held.transform;
+                while (top.parent != null)
+                {
+                    top = top.parent;
+                }
+                MonoBehaviour controller = Array.Find(top.GetComponents<MonoBehaviour>(), c => c.GetType().Name == call[0]);
+                held.GetComponent<UI.Button>().onClick.AddListener(() => Engine.SendMessage(controller, call[1]));
+                held.gameObject.SetActiveFlagOnly(false);
             }
         }
 
