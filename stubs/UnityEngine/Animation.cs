@@ -2,7 +2,8 @@
 // UnityEngine.Animator (keeps the parameters the game sets: triggers, bools, floats, ints), its
 // RuntimeAnimatorController with AnimationClips, AnimatorStateInfo, ParticleSystem and AudioSource.
 // Nothing plays; clip lengths are what the controller holds (none unless given). The animation events
-// that end the scenes' clips and that the game waits on are sent (ClipEndEvents).
+// that end the scenes' clips and that the game waits on are sent (ClipEndEvents), those of a default
+// state's clip whenever the animator's object becomes active.
 using System.Collections.Generic;
 using System.Text;
 
