@@ -84,11 +84,13 @@ namespace UnityEngine
 
         /// <summary>
         /// The strings the scenes set that the game keys on ("Type.field": value; the Lobby's purchase
-        /// flow registers its store callbacks under the name the LobbyController removes them by).
+        /// flow registers its store callbacks under the name the LobbyController removes them by; the
+        /// rewarding board's countdown shows its time left under its translation key).
         /// </summary>
         private static readonly Dictionary<string, string> SceneStrings = new Dictionary<string, string>
         {
             ["PurchaseFlow.identifier"] = "lobby",
+            ["View.InterpolatedTimeRemaining.langKey"] = "leaderboards.time_left",
         };
 
         /// <summary>
