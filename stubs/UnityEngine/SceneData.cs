@@ -8,6 +8,7 @@
 //   object (a Modal or an IModal) starts inactive; a base class's field whose type a subclass's field
 //   refines holds the same component; an abstract component type gets one of the game's concrete
 //   kinds of it; interfaces stay null; a transform field's child is scene data like the others;
+//   a component field named "...Prefab" holds a prefab asset outside the scene, not a child;
 // - a GameObject field gets an empty child named after the field (a component later asked of it is
 //   added then, see GameObject.standsForData); a field named after another plus "Container" holds
 //   that other field's object;
@@ -469,7 +470,8 @@ namespace UnityEngine
                     return onPath;
                 }
             }
-            GameObject child = NewChild(owner, fieldName);
+            // A prefab field ("...Prefab") holds an asset outside the scene, so clearing the owner's children keeps it.
+            GameObject child = fieldName.EndsWith("Prefab", StringComparison.Ordinal) ? new GameObject(fieldName, true, true) : NewChild(owner, fieldName);
             // The scenes keep their modals hidden until one is shown (a modal hides by deactivating; one
             // that is an IModal is activated by the wrapper that opens it: AnimatedModal, SimpleModal).
             for (Type t = type; t != null; t = t.BaseType)
