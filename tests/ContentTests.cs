@@ -58,6 +58,18 @@ namespace Game.Tests
             Assert.Equal("hard_currency", PlayerItemStore.Get("hard_currency").Item.Reference);
         }
 
+        /// <summary>The event stage's fact, once recorded as seen (as closing its modal does), is not offered again.</summary>
+        [Fact]
+        public void EventStageFactOnceSeenIsNotOfferedAgain()
+        {
+            StageStore.Load(true);
+            PlayerAchievementStore.Load(true);
+            Model.Stage eventStage = StageStore.Get("evt_001");
+
+            PlayerAchievementStore.Add(Model.AchievementType.StageFactSeen(eventStage), true);
+            Assert.False(Utilities.AchievementHelper.EligibleForStageFactSeen(eventStage));
+        }
+
         /// <summary>Console grants and spends are written at once: a reload of the store reads them back.</summary>
         [Fact]
         public void ConsoleItemChangesOutliveAReloadOfTheStore()
