@@ -25,7 +25,8 @@ namespace Game.Tests
         /// <summary>
         /// The served event shows in the Lobby once its bundle is in: its room's top bet tier starts a
         /// game on the event stage that ends with event points, a tier reward, the participation row and
-        /// the event leaderboard's score on the server, then its final results lead back to the Lobby.
+        /// the event leaderboard's score on the server, then its final results lead back to the Lobby,
+        /// where the room's board lists the player by name.
         /// </summary>
         [Fact]
         public void EventGameFromItsRoomEndsWithPointsTierRewardAndLeaderboardScore()
@@ -63,6 +64,8 @@ namespace Game.Tests
 
             Tap("lobbyButton");
             RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", "the way back to the Lobby", 60f);
+            Tap("specialPlayButton");
+            RunUntil(() => Object.FindObjectsOfType<View.EventLeaderboardEntryGlobal>().Any(row => row.GetComponentsInChildren<Text>().Any(t => t.text == Valrovan.Instance.User.Name)), "the player's name on the room's board");
         }
 
         /// <summary>After the first game, the background fetch imports the event stage's pack the server serves.</summary>

@@ -11,7 +11,7 @@
 //   a component field named "...Prefab" holds a prefab asset outside the scene, not a child;
 // - a GameObject field gets an empty child named after the field (a component later asked of it is
 //   added then, see GameObject.standsForData); a field named after another plus "Container" holds
-//   that other field's object;
+//   that other field's object, and a text sits in the container the code shows and hides it by (InContainers);
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
 //   a ScrollRect gets a viewport child holding a content child, a Slider a fill area holding a fill;
 // - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
@@ -21,7 +21,8 @@
 //   scenes' values (SceneStrings); other values keep their C# defaults, but for the few the scenes set
 //   (SceneValues, which also names a field a scene leaves empty); a field the game asks for as a kind of
 //   its type holds that kind (SceneKinds); the component a field holds gets the values the scene sets
-//   on it there (HeldValues: the bonus power-up slot is of the bonus kind);
+//   on it there (HeldValues: the bonus power-up slot is of the bonus kind, the event room's global
+//   board's row prefab holds a global entry);
 // - the Splash's login buttons start hidden, and their clicks call the scene controller's methods the
 //   scene wires them to (LoginButtons).
 // Once the scene's tree is filled, LayOut puts the Lobby's panels under their PanelView.
@@ -110,6 +111,7 @@ namespace UnityEngine
             ["PanelView.initialPanelIndex"] = 2,
             ["AuthConflictModal.numCharactersAllowedInName"] = 15,
             ["View.EventLeaderboardEntry.maxLength"] = 15,
+            ["View.EventLeaderboardEntryGlobal.maxLength"] = 15,
             ["View.SettingsView.tapsToShowResetUserButton"] = 3,
             ["View.SettingsView.thresholdBetweenTaps"] = 1f,
             ["SplashController.topBar"] = null,
@@ -126,11 +128,45 @@ namespace UnityEngine
 
         /// <summary>
         /// The values a scene sets on the component that a field holds ("Type.field.itsField": value, an
-        /// enum value by its name; the bonus column's slot of the pre-game power-up slots).
+        /// enum value by its name, a component type for the kind of entry a prefab holds; the bonus column's
+        /// slot of the pre-game power-up slots, the event room's global board's rows).
         /// </summary>
         private static readonly Dictionary<string, object> HeldValues = new Dictionary<string, object>
         {
             ["PregamePowerUpSlotsView.powerUpBonusSlot.type"] = "Bonus",
+            ["View.EventRoomLeaderboards.globalLeaderboard.entryPrefab"] = typeof(View.EventLeaderboardEntryGlobal),
+        };
+
+        /// <summary>
+        /// The texts a scene puts inside a container that the code shows and hides them by ("Type.field":
+        /// container field; a leaderboard's message, also an event board's hidden with its tab, the coin
+        /// bank's countdown, notification bubbles' counts, prices and rewards in their boxes, the final
+        /// results' totals, a locked event's level).
+        /// </summary>
+        private static readonly Dictionary<string, string> InContainers = new Dictionary<string, string>
+        {
+            ["View.Leaderboards.Entries.valrovanMessageText"] = "valrovanMessage",
+            ["View.MoneyPot.timeRemainingText"] = "timer",
+            ["JDBankModalBank.nextTierAmountText"] = "nextTierAmountContainer",
+            ["View.StoreCollection.headerSubtitleText"] = "headerSubtitleContainer",
+            ["View.CurrencyButton.currencyAmount"] = "currencyInfoContainer",
+            ["View.FacebookSignInButton.rewardQuantityText"] = "rewardContainer",
+            ["View.LobbyNotificationButton.notificationText"] = "notificationBubble",
+            ["MailboxModal.notificationBubbleCount"] = "notificationBubble",
+            ["View.EventBanner.lockedLevel"] = "lockedOverlay",
+            ["View.EventBanner.reachLevelToUnlockText"] = "lockedOverlay",
+            ["View.FinalResultsRewards.playerXPText"] = "playerXP",
+            ["View.FinalResultsRewards.playerCurrencyText"] = "playerCurrency",
+            ["View.FinalResultsRewards.eventPlayerPointsText"] = "eventPlayerPoints",
+            ["View.LeaderboardEntry.rankChangeText"] = "rankChange",
+            ["View.EventLeaderboard.infoMessage"] = "mainContainer",
+            ["View.AchievementsModalEntry.rewardAmount"] = "currencyRewardContainer",
+            ["ValrovanModal.tapAnIconTextLeft"] = "tapAnIconTextContainer",
+            ["ValrovanModal.tapAnIconTextRight"] = "tapAnIconTextContainer",
+            ["NewValrovanModal.tapAnIconTextLeft"] = "tapAnIconTextContainer",
+            ["NewValrovanModal.tapAnIconTextRight"] = "tapAnIconTextContainer",
+            ["NewFriendPickerModal.costText"] = "challengeButtonContentWithCost",
+            ["View.SocialChallengeInitiateSegment.costText"] = "playButtonWithCost",
         };
 
         /// <summary>
@@ -269,7 +305,7 @@ namespace UnityEngine
                 if (entry.Key.StartsWith(key + "."))
                 {
                     FieldInfo field = held.GetType().GetField(entry.Key.Substring(key.Length + 1), InstanceFields);
-                    field.SetValue(held, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, (string)entry.Value) : entry.Value);
+                    field.SetValue(held, entry.Value is Type kind ? AddFilled((GameObject)field.GetValue(held), kind).gameObject : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, (string)entry.Value) : entry.Value);
                 }
             }
             string click;
@@ -289,14 +325,16 @@ namespace UnityEngine
 
         /// <summary>
         /// An object the scene names after another field with "Container" holds that field's object (the
-        /// reset button inside the container that hides it until revealed, an info text in its box).
+        /// reset button inside the container that hides it until revealed, an info text in its box), and
+        /// so does a container that InContainers names.
         /// </summary>
         private static void PutInContainers(Component component, Type type)
         {
-            foreach (FieldInfo container in type.GetFields(InstanceFields))
+            foreach (FieldInfo held in type.GetFields(InstanceFields))
             {
-                FieldInfo held = container.Name.EndsWith("Container") ? type.GetField(container.Name.Substring(0, container.Name.Length - "Container".Length), InstanceFields) : null;
-                GameObject box = held != null ? ObjectOf(container.GetValue(component)) : null;
+                string named;
+                FieldInfo container = type.GetField(InContainers.TryGetValue(type.FullName + "." + held.Name, out named) ? named : held.Name + "Container", InstanceFields);
+                GameObject box = container != null ? ObjectOf(container.GetValue(component)) : null;
                 GameObject part = box != null ? ObjectOf(held.GetValue(component)) : null;
                 if (part != null && part.transform.parent == component.transform)
                 {
