@@ -81,7 +81,7 @@ public class WinStreakModal : Modal<WinStreakModalData>
     {
         var queue = new Queue<UnityAction>();
         queue.Enqueue(() => topBar.TweenCurrencyByAmount(CurrencyHelper.SOFT_CURRENCY, modalData.Wins,
-            header.WinBarCoin.GetComponent<CurrencyAnimator>(), null, () =>
+            header.WinBarCoin.GetComponent<CurrencyAnimator>(), null, null, null, () =>
                 topBar.TweenCurrencyByAmount(CurrencyHelper.SOFT_CURRENCY, modalData.Wins,
                     header.ResultsCoin.GetComponent<CurrencyAnimator>(), null, null, null, queue.Consume)));
         queue.Enqueue(() => TweenTierChange(queue.Consume));

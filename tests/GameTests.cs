@@ -152,6 +152,28 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A player with a streak of 1 wins a stage: the final results' streak modal counts to 2, pays
+        /// the tier's reward, closes, and the results go on to the Lobby.
+        /// </summary>
+        [Fact]
+        public void WinExtendingAStreakPaysItsTierAndTheResultsGoOnToTheLobby()
+        {
+            Model.User user = StartStageFromTheLobby(() => CommandHandlers.Execute("WinStreakAddWins 1"));
+            Play(_ => Object.FindObjectOfType<LevelUpModal>() != null, "a won game up to its level-up");
+            RunFrames(300); // its reward reaches the top bar
+            Tap("actionButton", Object.FindObjectOfType<LevelUpModal>().transform);
+            // The winning score's review prompt: later.
+            Tap("closeButton", Object.FindObjectOfType<ReviewPromptModal>().transform);
+            WinStreakModal modal = null;
+            RunUntil(() => (modal = Object.FindObjectOfType<WinStreakModal>()) != null, "the streak modal");
+            RunUntil(() => !modal.isActiveAndEnabled, "the streak modal's count, pay and close");
+            Assert.Equal("2", modal.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).First(t => t.gameObject.name == "amountText").text);
+            Assert.Equal(2, user.HighestWinStreakRewardGranted);
+            Tap("lobbyButton");
+            RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", "the way back to the Lobby", 60f);
+        }
+
+        /// <summary>
         /// A player past the tutorial starts the first stage from the Lobby's stage list, is charged its
         /// cost and spins the power-up slots before the board (its store changed first, if asked).
         /// </summary>
