@@ -59,7 +59,7 @@ public class SocialChallengeResultController : BaseController
         {
             if (waitingForPayload)
             {
-                HideSpecificModal(processingModal);
+                HideSpecificModal(processingModal, true);
                 OnCloseResultModal(true);
             }
             else
@@ -195,7 +195,7 @@ public class SocialChallengeResultController : BaseController
         // ShowChallengeResultModal call.
         if (waitingForPayload)
         {
-            HideSpecificModal(processingModal);
+            HideSpecificModal(processingModal, true);
             resultAction();
         }
     }

@@ -96,6 +96,7 @@ namespace UnityEngine
             new[] { "View.ImpulsePurchaseModalAnimator", "Leave", "FinishedAnimating" },
             new[] { "SaveWinStreakModalContentAnimator", "Replay", "FinishedReplayAnimation" },
             new[] { "View.WinStreakEndedModalAnimator", "Defeat", "WinStreakAnimationFinished" },
+            new[] { "View.LevelUpModalAnimator", DefaultState, "OnPopInTopComplete" },
             new[] { "StageMasteryProgress", "SlideIn", "FinishedAnimating" },
             new[] { "View.EventProgressionAnimator", "Show", "OnShow" },
             new[] { "View.EventProgressionAnimator", "FadeIn", "OnFadeComplete" },
