@@ -24,7 +24,7 @@ namespace Host
     {
         private const string Usage =
             "Actions, one a line: a debug console command (as typed into the in-game console); " +
-            "tap NAME [N]; send COMPONENT METHOD [ARG]; server METHOD [ARGS]; screen; wait SECONDS; back; quit.";
+            "tap NAME [N]; send COMPONENT METHOD [ARG]; server METHOD [ARGS]; screen; wait SECONDS; back; pause; resume; quit.";
 
         /// <summary>Simulated seconds the frames go on after the last line of a piped input.</summary>
         private const float DrainSeconds = 1f;
@@ -245,6 +245,10 @@ namespace Host
                         return true;
                     case "back":
                         Engine.ReleaseKey(KeyCode.Escape);
+                        return true;
+                    case "pause":
+                    case "resume":
+                        Engine.ApplicationPause(words[0].ToLowerInvariant() == "pause");
                         return true;
                     case "quit":
                         Engine.ApplicationQuit();
