@@ -26,7 +26,7 @@ namespace Game.Tests
         /// The served event shows in the Lobby once its bundle is in: its room's top bet tier starts a
         /// game on the event stage that ends with event points, a tier reward, the participation row and
         /// the event leaderboard's score on the server, then its final results lead back to the Lobby,
-        /// where the room's board lists the player by name.
+        /// where the room's board lists the player by name, its rows shown only while its tab is.
         /// </summary>
         [Fact]
         public void EventGameFromItsRoomEndsWithPointsTierRewardAndLeaderboardScore()
@@ -65,7 +65,57 @@ namespace Game.Tests
             Tap("lobbyButton");
             RunUntil(() => SceneManager.GetActiveScene().name == "Lobby", "the way back to the Lobby", 60f);
             Tap("specialPlayButton");
-            RunUntil(() => Object.FindObjectsOfType<View.EventLeaderboardEntryGlobal>().Any(row => row.GetComponentsInChildren<Text>().Any(t => t.text == Valrovan.Instance.User.Name)), "the player's name on the room's board");
+            Func<bool> playerRowShows = () => Object.FindObjectsOfType<View.EventLeaderboardEntryGlobal>().Any(row => row.gameObject.activeInHierarchy && row.GetComponentsInChildren<Text>().Any(t => t.text == Valrovan.Instance.User.Name));
+            RunUntil(playerRowShows, "the player's name on the room's board");
+
+            // The friends' tab hides the global board's rows, the global tab shows them again.
+            Tap("tab", Object.FindObjectOfType<View.FacebookLeaderboard>().transform);
+            Assert.False(playerRowShows());
+            Tap("tab", Object.FindObjectsOfType<View.EventLeaderboard>().First(board => board.GetComponentInParent<View.FacebookLeaderboard>() == null).transform);
+            Assert.True(playerRowShows());
+        }
+
+        /// <summary>
+        /// The weekly tournament ranks the score a bucketed player posts in its running iteration; once the
+        /// server runs the next one, the player's board there starts empty and the last tournament's board
+        /// still ranks that score.
+        /// </summary>
+        [Fact]
+        public void TournamentScoreStaysWithItsIterationWhenTheNextOneStarts()
+        {
+            StartSplash().TryGuestLogin();
+            WaitForWelcome();
+            Model.PlayerTournamentParticipation participation = Bucket();
+            CommandHandlers.Execute("LeaderboardTournamentAdjustScore weekly_tournament 500");
+            RunUntil(() => server.ScoreOf(Valrovan.Instance.User.Id, "tournament_highest_score_leaderboard", null, "weekly_tournament", participation.TournamentBucketReference, participation.TournamentBucketNumber) == 500, "the score on the server");
+
+            DateTime now = DateTime.UtcNow;
+            server.SetTournamentLeaderboards(new System.Text.Json.Nodes.JsonArray(new System.Text.Json.Nodes.JsonObject
+            {
+                ["tournament_reference"] = "weekly_tournament", ["leaderboard_type"] = "tournament_highest_score_leaderboard",
+                ["start_date"] = now.AddHours(-1).ToString("o"), ["end_date"] = now.AddDays(7).ToString("o"), ["iteration"] = participation.TournamentIteration + 1
+            }).ToJsonString());
+            StartSplash();
+            WaitForWelcome();
+            Assert.Empty(Load(new LeaderboardStoreHelper("tournament_highest_score_leaderboard", Bucket(), true)).TopEntries);
+            Model.Tournament weekly = TournamentStore.Get("weekly_tournament");
+            Assert.Equal(500, Load(new LeaderboardStoreHelper("tournament_highest_score_leaderboard", TournamentHelper.GetPastParticipationOrCreateFake(weekly, 1), false)).TopEntries.Single().Score);
+        }
+
+        /// <summary>The tournament room's bucketing: the player's participation in the running weekly iteration.</summary>
+        private static Model.PlayerTournamentParticipation Bucket()
+        {
+            Model.Tournament weekly = TournamentStore.Get("weekly_tournament");
+            TournamentHelper.AttemptBucketAssign(weekly, Valrovan.Instance.User.Level);
+            RunUntil(() => TournamentHelper.GetCurrentParticipation(weekly) != null, "a bucket in iteration " + weekly.Iteration);
+            return TournamentHelper.GetCurrentParticipation(weekly);
+        }
+
+        private static LeaderboardPayload.FullBoard Load(LeaderboardStoreHelper board)
+        {
+            board.LoadLeaderboard();
+            RunUntil(() => board.GetData() != null, "the board");
+            return board.GetData();
         }
 
         /// <summary>After the first game, the background fetch imports the event stage's pack the server serves.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's server (not the real one): leaderboards (scores kept per leaderboard
-// type and stage / tournament bucket, answered as ranks, top players, surrounding entries and the
-// player's entry) and friend challenges (pending challenges, results and per-pair histories).
+// type and stage / tournament bucket and iteration, answered as ranks, top players, surrounding
+// entries and the player's entry) and friend challenges (pending challenges, results and per-pair
+// histories).
 namespace GameServerStandIn
 {
     using System;
@@ -47,10 +48,32 @@ namespace GameServerStandIn
             return boards.TryGetValue(boardKey, out Dictionary<int, BoardScore> board) && board.TryGetValue(account.Id, out BoardScore score) ? score.Value : 0;
         }
 
-        private static string BoardKey(JsonNode selector)
+        /// <summary>
+        /// A tournament's board (the daily board's among them) is kept per iteration: the running one, or
+        /// for an inactive board (the last tournament's tab) the last that has ended.
+        /// </summary>
+        private string BoardKey(JsonNode selector)
         {
+            JsonNode running = RunningTournament(selector);
+            long iteration = Long(running, "iteration");
+            if (running != null && !Bool(selector, "active", true) && DateTime.Parse(Str(running, "end_date"), null, System.Globalization.DateTimeStyles.AdjustToUniversal) > DateTime.UtcNow)
+            {
+                iteration--;
+            }
             return string.Join("|", Str(selector, "leaderboard_type"), Str(selector, "stage_reference"), Str(selector, "tournament_reference"),
-                Str(selector, "tournament_bucket_reference"), Str(selector, "tournament_bucket_number"));
+                Str(selector, "tournament_bucket_reference"), Str(selector, "tournament_bucket_number"), running == null ? null : iteration.ToString());
+        }
+
+        /// <summary>The running iteration of the selector's tournament, as TournamentLeaderboardsLoad reports it; null for other boards.</summary>
+        private JsonNode RunningTournament(JsonNode selector)
+        {
+            string tournament = Str(selector, "tournament_reference");
+            JsonNode found = null;
+            foreach (JsonNode running in tournamentLeaderboards ?? RunningTournamentLeaderboards() ?? new JsonArray())
+            {
+                if (tournament != null && Str(running, "tournament_reference") == tournament) found = running;
+            }
+            return found;
         }
 
         /// <summary>The running board of a tournament (the daily board's among them) carries its period's start and end.</summary>
@@ -62,13 +85,11 @@ namespace GameServerStandIn
                 if (Str(selector, key) != null) board[key] = selector[key].DeepClone();
             }
             board["active"] = active;
-            foreach (JsonNode running in tournamentLeaderboards ?? RunningTournamentLeaderboards() ?? new JsonArray())
+            JsonNode running = RunningTournament(selector);
+            if (active && running != null)
             {
-                if (active && Str(running, "tournament_reference") == Str(selector, "tournament_reference"))
-                {
-                    board["start_date"] = Str(running, "start_date");
-                    board["end_date"] = Str(running, "end_date");
-                }
+                board["start_date"] = Str(running, "start_date");
+                board["end_date"] = Str(running, "end_date");
             }
             return board;
         }

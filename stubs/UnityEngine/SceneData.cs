@@ -139,7 +139,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The texts a scene puts inside a container that the code shows and hides them by ("Type.field":
-        /// container field; a leaderboard's message, also an event board's hidden with its tab, the coin
+        /// container field; a leaderboard's message, also an event board's hidden with its tab as its
+        /// scroller with the rows and its pinned player rows are, the coin
         /// bank's countdown, notification bubbles' counts, prices and rewards in their boxes, the final
         /// results' totals, a locked event's level).
         /// </summary>
@@ -160,6 +161,10 @@ namespace UnityEngine
             ["View.FinalResultsRewards.eventPlayerPointsText"] = "eventPlayerPoints",
             ["View.LeaderboardEntry.rankChangeText"] = "rankChange",
             ["View.EventLeaderboard.infoMessage"] = "mainContainer",
+            ["View.EventLeaderboard.entryContainer"] = "entryContainerScroller",
+            ["View.EventLeaderboard.entryContainerScroller"] = "mainContainer",
+            ["View.EventLeaderboard.topStickiedEntry"] = "mainContainer",
+            ["View.EventLeaderboard.bottomStickiedEntry"] = "mainContainer",
             ["View.AchievementsModalEntry.rewardAmount"] = "currencyRewardContainer",
             ["ValrovanModal.tapAnIconTextLeft"] = "tapAnIconTextContainer",
             ["ValrovanModal.tapAnIconTextRight"] = "tapAnIconTextContainer",
