@@ -11,7 +11,7 @@
 //   a component field named "...Prefab" holds a prefab asset outside the scene, not a child;
 // - a GameObject field gets an empty child named after the field (a component later asked of it is
 //   added then, see GameObject.standsForData); a field named after another plus "Container" holds
-//   that other field's object, and a text sits in the container the code shows and hides it by (InContainers);
+//   that other field's object, and a text or part sits in the container the code shows and hides it by (InContainers);
 // - sprites, textures, materials and fonts get a blank placeholder, and so does the sprite of an Image;
 //   a ScrollRect gets a viewport child holding a content child, a Slider a fill area holding a fill;
 // - arrays and lists stay empty, but for the few laid out by index (ListSizes) and lists of buttons
@@ -138,11 +138,10 @@ namespace UnityEngine
         };
 
         /// <summary>
-        /// The texts a scene puts inside a container that the code shows and hides them by ("Type.field":
-        /// container field; a leaderboard's message, also an event board's hidden with its tab as its
-        /// scroller with the rows and its pinned player rows are, the coin
-        /// bank's countdown, notification bubbles' counts, prices and rewards in their boxes, the final
-        /// results' totals, a locked event's level).
+        /// The texts and parts a scene puts inside a container that the code shows and hides them by
+        /// ("Type.field": container field; a leaderboard's message, an event board's message, scroller with
+        /// its rows and pinned player rows, all hidden with its tab, the coin bank's countdown, notification
+        /// bubbles' counts, prices and rewards in their boxes, the final results' totals, a locked event's level).
         /// </summary>
         private static readonly Dictionary<string, string> InContainers = new Dictionary<string, string>
         {
