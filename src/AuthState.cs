@@ -97,7 +97,7 @@ public class AuthState
                 continue;
             }
 
-            string playerName = UserDataStore.GetString(credentialType + NAME_USERDATA, timeAdded);
+            string playerName = UserDataStore.GetString(credentialType + NAME_USERDATA, string.Empty);
 
             authState.AddCredentialFromDisk(credentialType, credentialId, playerName, timeAdded);
         }
