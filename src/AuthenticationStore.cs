@@ -356,7 +356,7 @@ public static class AuthenticationStore
 
         state = new AuthState();
         state.AddNewCredential(credentialType, credentialId, playerName);
-        OnCredentialUpdate();
+        if(OnCredentialUpdate != null) OnCredentialUpdate();
     }
 
     public static void AddCredentialStandalone(string credentialType, string credentialIdentifier, string playerName = "")
@@ -364,7 +364,7 @@ public static class AuthenticationStore
         // Calls made before state exists are dropped rather than queued.
         if(state == null) return; //edge case for if it is being called before load
         state.AddNewCredential(credentialType, credentialIdentifier, playerName);
-        OnCredentialUpdate();
+        if(OnCredentialUpdate != null) OnCredentialUpdate();
     }
 
     public static void LogOutOfLocalFacebook()
