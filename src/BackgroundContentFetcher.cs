@@ -247,17 +247,19 @@ public class BackgroundContentFetcher
     {
         fetchMethod(new List<string>{reference}, (bool isSuccess) =>
         {
-            if (notifier.ContainsKey(reference))
+            List<GroupNotification> groups;
+            notifier.TryGetValue(reference, out groups);
+            // The pack is removed before its groups are notified, so a failed pack is not retried
+            // unless it is requested again.
+            priorityQueue.Remove(reference);
+            notifier.Remove(reference);
+            if (groups != null)
             {
-                foreach (GroupNotification group in notifier[reference])
+                foreach (GroupNotification group in groups)
                 {
                     group.NotifyPartialCompletion(isSuccess);
                 }
             }
-            // The pack is removed after its groups are notified, so a failed pack is not retried
-            // unless it is requested again.
-            priorityQueue.Remove(reference);
-            notifier.Remove(reference);
             ContinueFetchInBackground();
         });
     }
