@@ -36,8 +36,9 @@ public static class BulkUpdater
 
     if (callback != null)
     {
-      callback();
+      Action completed = callback;
       callback = null;
+      completed();
     }
   }
 
