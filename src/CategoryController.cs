@@ -231,10 +231,11 @@ public class CategoryController : BaseController
         ShuffleCategories();
         view.HideRewardedAdButton();
         logger.ShuffleCategoriesAdComplete(model.CurrentRoundType);
+      } else {
+        // Runs only when the ad was closed before the end, so the button state follows the ad
+        // readiness afterwards.
+        view.UpdateRewardedAdButton();
       }
-      // Runs whether or not the ad was watched to the end, so the button state follows the ad
-      // readiness afterwards.
-      view.UpdateRewardedAdButton();
     });
   }
 
