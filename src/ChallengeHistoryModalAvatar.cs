@@ -23,8 +23,8 @@ public class ChallengeHistoryModalAvatar : MonoBehaviour
             this.profilePic.sprite = profilePic;
         }
 
-        // A new title holder is instantiated on every call, so calling Initialize again adds
-        // another holder.
+        // The instantiator makes the title holder on the first call and returns the same one when
+        // Initialize is called again.
         TitleHolder titleHolder = titleHolderInstantiator.Instantiate<TitleHolder>();
         titleHolder.Initialize(equippedTitle);
 
