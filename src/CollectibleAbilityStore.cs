@@ -35,8 +35,11 @@ public static class CollectibleAbilityStore
   public static List<CollectibleAbility> AbilitiesFor(string reference, int level)
   {
     List<CollectibleAbility> allAbilities;
-    // An unknown reference leaves allAbilities null and the loop below throws.
-    abilitiesByCollectible.TryGetValue(reference, out allAbilities);
+    // An unknown reference yields an empty list.
+    if (!abilitiesByCollectible.TryGetValue(reference, out allAbilities))
+    {
+      return new List<CollectibleAbility>();
+    }
     var relevantAbilities = new List<CollectibleAbility>();
     foreach (var ability in allAbilities)
     {
@@ -62,7 +65,7 @@ public static class CollectibleAbilityStore
     List<CollectibleAbility> abilities;
     KeyValuePair<string, AbilityType> key = new KeyValuePair<string, AbilityType>(reference, abilityType);
     abilitiesByCollectibleAndType.TryGetValue(key, out abilities);
-    // Unlike the other overloads, an unknown key yields a fresh empty list.
+    // Unlike AbilitiesFor(reference), an unknown key yields a fresh empty list.
     return abilities != null ? abilities : new List<CollectibleAbility>();
   }
 

@@ -53,7 +53,7 @@ namespace Model {
     /// Re-reads the ability list from the store on every call.
     /// </summary>
     public bool HasAbility(AbilityType type) {
-      foreach( var ability in Abilities) {
+      foreach( var ability in Abilities ?? new List<CollectibleAbility>()) {
         if (ability.Type == type) return true;
       }
       return false;
