@@ -57,9 +57,9 @@ public class ConfirmationModal : Modal<ModalData>
             cancelButton.SetAction(actions[Utilities.ModalAction.Close]);
         }
 
-        // With None, the sprite from the prefab or from an earlier use stays; this path does not
-        // null-check valrovanImage.
-        if (obj.Emotion != ValrovanEmotion.None)
+        // With None, the sprite from the prefab or from an earlier use stays; valrovanImage is
+        // filled only when it is assigned.
+        if (obj.Emotion != ValrovanEmotion.None && valrovanImage != null)
         {
             valrovanImage.sprite = obj.Emotion.Sprite();
         }
