@@ -673,6 +673,7 @@ public static class ConsoleCommands
         else
         {
             stage = StageStore.Get(stageReference);
+            if (stage == null) { return; }
 
             // Ensure we have the necessary amount of XP to unlock that stage!
             Valrovan.Instance.User.GrantXp(LevelDataStore.Get(stage.LevelRequirement).CumulativeXp - Valrovan.Instance.User.CumulativeXp);
@@ -694,7 +695,7 @@ public static class ConsoleCommands
     public static void StageAssetBundleDetails([Autocomplete(typeof(StageStore), "AllReferences")]string stageReference)
     {
         Stage stage = StageStore.Get(stageReference);
-        if (String.IsNullOrEmpty(stage.AssetBundleName)) { return; }
+        if (stage == null || String.IsNullOrEmpty(stage.AssetBundleName)) { return; }
         Debug.Log(stage.AssetBundleName + " v" + stage.AssetBundleVersion + " from " + stage.AssetBundleUrl + ": " + AssetBundles.AssetBundleManager.GetAssetBundleState(stage.AssetBundleName));
     }
 
