@@ -86,8 +86,8 @@ public class CroppedImage : Image
 			return;
 		}
 		
-		// The texture rect start is shifted by textureRectOffset before cropping.
-		var position = source.textureRect.position + source.textureRectOffset;
+		// The texture rect start is used as the origin for cropping.
+		var position = source.textureRect.position;
 		
 		var size = source.textureRect.size;
 		
