@@ -111,6 +111,9 @@ public class FinalResultsController : BaseController
     } else {
       // challengedFbIds is filled from the loaded challenges in GetRematchableFbIds; the prompt
       // hides once every friend offered in the picker has been challenged.
+      if (challengedFbIds == null) {
+        challengedFbIds = payload != null ? payload.GetChallengedFbIds() : new List<string>();
+      }
       challengedFbIds.AddRange(fbIdsToChallenge);
       if (friendPickerModal.FriendFbIds.IsSubsetOf(challengedFbIds)) {
         view.HideChallengePrompt();
