@@ -237,12 +237,12 @@ public class FriendPickerModal : Modal<FriendPickerModalData>
 
 	/// <summary>
 	/// Profiles that are already selected are left alone, so a full selection can still be
-	/// unticked. Uses &lt;=, so with a cap of 5, unselected rows stay enabled at exactly 5
+	/// unticked. Uses &lt;, so with a cap of 5, unselected rows are disabled at exactly 5
 	/// selected.
 	/// </summary>
 	void ToggleSelectabilityForRemainingProfiles( int selectedProfilesCount )
 	{
-		bool selectable = selectedProfilesCount <= SettingsStore.GetInt( "max_pickable_friends" );
+		bool selectable = selectedProfilesCount < SettingsStore.GetInt( "max_pickable_friends" );
 
 		instantiatedFriendProfiles.ForEach(
 			delegate( ChallengeFriendProfile friendProfile )
