@@ -119,6 +119,7 @@ public class GoalBasedAI: IRobot
 		// make sure double jeopardy + final jeopardy >= goal
 		doubleJeopardyRoundMax = HandicapDoubleJeopardyRoundMax(finalJeopardyGoal, doubleJeopardyRoundQuestionValues, SettingsStore.GetInt("questions_per_round"));
 		finalJeopardyMax = Math.Min(finalJeopardyMax, doubleJeopardyRoundMax);
+		finalJeopardyMax = Math.Max(finalJeopardyMax, finalJeopardyMin);
 
 		int finalJeopardyCompletionGoal = rand.Next(finalJeopardyMin, finalJeopardyMax).RoundTo(wagerIncrement);
 
