@@ -196,6 +196,7 @@ public class JDBankModal : MonoBehaviour, IAnimatableModal
     {
         Dismissability = NewDismissability.Dismissable;
         closeButtons.ForEach(button => button.Interactable = true);
+        xButton.SetActive(true);
 
         showTierUnlockModal();
     }
