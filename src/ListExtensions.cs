@@ -74,7 +74,7 @@ public static class ListExtensions {
         System.Random rng = Gilbert.GetRand();
 
         for (int i = 0; i < list.Count; i++) {
-            int j = rng.Next(list.Count);
+            int j = rng.Next(i, list.Count);
             T tmp = list[i];
             list[i] = list[j];
             list[j] = tmp;
