@@ -230,7 +230,16 @@ public class MailboxModal : MonoBehaviour, IModal
                 
                 // A message that fails to initialise is reported and marked read and seen, and
                 // left out of the list and the bubble count.
-                messageModel.MarkAsReadAndSeen();
+                Destroy(viewMessageObject);
+                paused = true;
+                try
+                {
+                    messageModel.MarkAsReadAndSeen();
+                }
+                finally
+                {
+                    paused = false;
+                }
             }
         }
 
