@@ -101,11 +101,13 @@ public class MatchmakingView : MonoBehaviour
   {
     float waitTime = transitioner.Begin(1);
     yield return new WaitForSeconds(waitTime);
-    gameObject.SetActive(false);
+    canvasGroup.alpha = 0;
+    canvasGroup.blocksRaycasts = false;
     hideAction();
     continueAction();
     waitTime = transitioner.Begin(0);
     yield return new WaitForSeconds(waitTime);
+    gameObject.SetActive(false);
     destroyAction();
     Destroy(this);
   }

@@ -399,5 +399,7 @@ namespace UnityEngine
             set { alphaValue = Mathf.Clamp01(value); }
         }
 
+        public bool blocksRaycasts { get; set; } = true;
+
     }
 }
