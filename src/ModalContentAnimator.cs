@@ -18,6 +18,10 @@ public class ModalContentAnimator : MonoBehaviour
     public virtual void Show(UnityAction whenShown = null)
     {
         animator.SetTrigger("PopIn");
+        if (whenShown != null)
+        {
+            whenShown();
+        }
     }
 
     /// <summary>
