@@ -103,11 +103,16 @@ public class ModalView : MonoBehaviour
         // Forced hides ignore dismissability; others require full dismissability, so
         // back-button-only dialogs are refused here.
         if (modal.Dismissability != Modal.DismissabilityType.Dismissable && !force) { return ModalState.NotHideable; }
+        bool wasTop = modals.Peek() == modal;
         modals = modals.Without(modal);
 
         UnityAction whenHidden = () =>
         {
             modal.WhenHidden();
+            if (wasTop)
+            {
+                HideModalViewOrShowPreviousModal();
+            }
             onComplete.SafeInvoke();
         };
         // When BeforeHideAction is set, it must call whenHidden itself; otherwise the dialog is
@@ -115,12 +120,6 @@ public class ModalView : MonoBehaviour
         if (!modal.BeforeHideAction.SafeInvoke(whenHidden))
         {
             whenHidden();
-        }
-
-        if (modals.Count == 0)
-        {
-            // Hiding the view right away can cut off a hide animation started above.
-            gameObject.SetActive(false);
         }
 
         return ModalState.SuccessfullyHidden;
