@@ -101,7 +101,7 @@ namespace Model
 
                 // Only reached for two non-global tiers; any pair not matched here compares as
                 // equal.
-                if (a.Min == null && b.Max != null) {
+                if (a.Max != null && b.Max != null) {
                     return a.Max.Value.CompareTo(b.Max.Value);
                 }
 
