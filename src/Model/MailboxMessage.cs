@@ -141,6 +141,8 @@ namespace Model
 
         public T CastData<T>()
         {
+            if (Data == null)
+                return default(T);
             return JsonMapper.ToObject<T>(Data.ToJson());
         }
 
