@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using RaltaRa.LitJson;
 
 namespace Model
@@ -90,7 +91,7 @@ namespace Model
 
             // Parsed as float so "4.99" gives 4 and "1,000" gives 1000.
             float result;
-            float.TryParse(s, out result);
+            float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
             return (int)result;
         }
     }
