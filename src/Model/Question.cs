@@ -123,6 +123,11 @@ namespace Model
 
         public void ExtendQuestionTime(float extraSeconds)
         {
+            if (questionEnd == DateTime.MaxValue)
+            {
+                timeRemainingWhenFrozen = timeRemainingWhenFrozen.Add(TimeSpan.FromSeconds(extraSeconds));
+                return;
+            }
             questionEnd = questionEnd.AddSeconds(extraSeconds);
         }
 
@@ -132,6 +137,10 @@ namespace Model
         /// </summary>
         public void FreezeQuestionTimeIndefinitely()
         {
+            if (questionEnd == DateTime.MaxValue)
+            {
+                return;
+            }
             timeRemainingWhenFrozen = questionEnd - SystemTime.Now;
             questionEnd = DateTime.MaxValue;
         }
