@@ -31,7 +31,7 @@ public class NewItemClaimModal : MonoBehaviour, IAnimatableModal
 	public ModalContentAnimator Animator { get { return animator; } }
 
 	/// <summary>
-	/// Dismissability is reset on each open, so a reopened modal locks again until claims finish.
+	/// Dismissability is reset on each open, so a reopened modal locks again until claims finish, unless every message is already read.
 	/// </summary>
 	public void OnOpen()
 	{
@@ -40,7 +40,7 @@ public class NewItemClaimModal : MonoBehaviour, IAnimatableModal
 		topBar.UpdateContents ();
 		topBar.HardCurrencyBar.InitializeAnimator ();
 		topBar.SoftCurrencyBar.InitializeAnimator ();
-		dismissability = NewDismissability.NotDismissable;
+		dismissability = data.MailboxMessages.All (msg => msg.Read) ? NewDismissability.Dismissable : NewDismissability.NotDismissable;
 
 		valrovanImage.sprite = data.ModalData.Emotion.Sprite ();
 		bodyText.text = TranslationStore.GetTranslation (data.BodyTextKey ?? "store.purchase_successful");
