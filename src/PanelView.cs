@@ -191,7 +191,19 @@ public class PanelView : MonoBehaviour
 			// A name that is set but was never registered throws KeyNotFoundException here.
 			initialPanelIndex = panelsByName[InitialPanelName];
 		}
-		SelectPanel(initialPanelIndex);
+
+		if(initialPanelIndex == currPanelIndex && currPanelIndex < panels.Count)
+		{
+			// The starting panel is already current, so it is focused here rather than by the swap.
+			var initialPanel = panels[currPanelIndex];
+			initialPanel.PreFocusIn();
+			initialPanel.IsFocused = true;
+			SelectPanel(initialPanelIndex, initialPanel.FocusIn);
+		}
+		else
+		{
+			SelectPanel(initialPanelIndex);
+		}
 	}
 
 	private void ShowAllPanelsOnPath(int destinationPanel)
