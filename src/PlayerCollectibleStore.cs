@@ -119,12 +119,13 @@ public static class PlayerCollectibleStore
                 PlayerCollectible collectible = Database.ReadRow<PlayerCollectible>(reader);
 
                 if (!validCollectibleReferences.Contains(collectible.Reference)) continue;
+                if (collectible.Level < 1 || collectible.Level > maxLevel) continue;
                 collectibles.Add(collectible);
 
                 if (!collectiblesByReference.ContainsKey(collectible.Reference))
                 {
                     // Array length is max_collectible_level read at load, so a row with level
-                    // above it or below 1 throws here.
+                    // above it or below 1 is skipped above.
                     PlayerCollectible[] collectiblesForReference = new PlayerCollectible[maxLevel];
                     collectiblesByReference.Add(collectible.Reference, collectiblesForReference);
                 }
@@ -329,6 +330,7 @@ public static class PlayerCollectibleStore
         foreach (PlayerCollectible collectible in playerCollectibles)
         {
             PlayerCollectible existing = Get(collectible.Reference, collectible.Level);
+            if (existing == null) continue;
             // Copies only the Guid from the given entries; quantities stay as they are.
             existing.Guid = collectible.Guid;
         }
