@@ -271,7 +271,7 @@ public class PregamePowerUpSlotsView : MonoBehaviour
     public void SetUpForPowerUpBonusRespin(int cost, PowerUpBonus bonus)
     {
         var costProps =
-            new CurrencyTextAnimPropertiesBuilder().ShowChangeText(true).AmountChangedBy(cost).Build();
+            new CurrencyTextAnimPropertiesBuilder().ShowChangeText(true).AmountChangedBy(cost * -1).Build();
         topBar.TweenHardCurrency(costProps, null, null, () => topBar.QueueHide());
         instructions.SetActive(true);
         powerUpBonusSlot.ResultPowerUpBonus = bonus;

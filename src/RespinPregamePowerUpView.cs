@@ -76,7 +76,7 @@ public class RespinPregamePowerUpView : PregamePowerUpView {
     public void SetupForRespin(int cost, bool showAdButton) {
         var currencyAnimProperties = new CurrencyTextAnimPropertiesBuilder()
             .ShowChangeText(true)
-            .AmountChangedBy(cost)
+            .AmountChangedBy(cost * -1)
             .Build();
 
         freeSpinOverlay.SetActive(false);
