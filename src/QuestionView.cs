@@ -56,8 +56,8 @@ public class QuestionView : MonoBehaviour
         collectible.Initialize(theme.CollectibleForQuestion());
         wager.Set(model.CurrentWager, theme);
 
-        // Answer views are created only once and reused on later questions. Collectible copies
-        // from the previous question are cleared after setup.
+        // Answer views are reused on later questions with the same number of answers and rebuilt
+        // otherwise. Collectible copies from the previous question are cleared after setup.
         var answerScripts = InitializeAnswers(model.SelectedQuestion.Answers, onSelect);
         passButton.Interactable = true;
         warningGlow.Init(model.SelectedQuestion);
@@ -122,8 +122,19 @@ public class QuestionView : MonoBehaviour
 
     public List<Answer> InitializeAnswers(List<Model.Answer> answers, Func<Model.Answer, AnswerQuestionResult> onSelect, bool disableAnswers = true)
     {
-        // The reuse path assumes the new question has no more answers than the existing views. The
-        // click handlers bound at creation stay in place, including the onSelect they captured.
+        // The reuse path runs only when the new question has as many answers as the existing
+        // views. The click handlers bound at creation stay in place, including the onSelect they
+        // captured.
+        if (answerScripts.Count != answers.Count)
+        {
+            foreach (var oldScript in answerScripts)
+            {
+                Destroy(oldScript.gameObject);
+            }
+
+            answerScripts.Clear();
+        }
+
         if (answerScripts.Count > 0)
         {
             for (var i = 0; i < answers.Count; i++)
