@@ -110,7 +110,7 @@ namespace RaltaRa
             seal();
             prepareWWW();
 
-            inFlight = true;
+            inFlight = !(Headers.ContainsKey("Authorization") && string.IsNullOrEmpty(Settings.Instance.AuthToken));
             HTTP.Instance.Send(this, requestTimeout);
         }
 
