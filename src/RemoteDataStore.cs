@@ -265,7 +265,12 @@ public static class RemoteDataStore {
 		// this device's last sync, so the local data wins and is re-sent with force. Otherwise
 		// another device wrote in between and the player must choose.
 		if (DownloadedSyncToken == previousSyncToken) {
-			UploadData(true);
+			if (!syncing) {
+				UploadData(true, callback);
+				if (syncing) {
+					return;
+				}
+			}
 		} else {
 			Conflict = true;
 		}
@@ -475,6 +480,7 @@ public static class RemoteDataStore {
 
 	static List<PlayerOffer> PlayerOffersToSync(bool all = false) {
 		List<PlayerOffer> playerItems = all ? PlayerOfferStore.AllOffers : Database.WhereNot<PlayerOffer>("sync_status", SyncStatus.Synced);
+		SetGuids(playerItems);
 		return playerItems;
 	}
 
