@@ -65,8 +65,9 @@ public static class CurrencyPotStore
     PlayerCollectibleStore.Load(force);
     CollectibleTierStore.Load(force);
 
-    // With no stored claim the default parses to an early date, so the pot starts full.
-    LastCurrencyClaim = DateTime.Parse(UserDataStore.GetString(LAST_CURRENCY_CLAIM, "01-01-01"));
+    // With no stored claim, or one stored under another culture, the pot starts full.
+    DateTime lastClaim;
+    LastCurrencyClaim = DateTime.TryParse(UserDataStore.GetString(LAST_CURRENCY_CLAIM, "01-01-01"), out lastClaim) ? lastClaim : DateTime.MinValue;
     LastCollectibleTier = UserDataStore.GetInt(LAST_CLAIM_TIER, 0);
     SecondsPerClaim = SettingsStore.GetInt("currency_pot_time");
     var tiers = CollectibleTierStore.All();

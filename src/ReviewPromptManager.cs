@@ -65,9 +65,16 @@ public static class ReviewPromptManager
 	}
 
 	private static DateTime LastPromptTime {
-		// With no stored time, MinValue makes the interval check pass.
-		get { return UserDataStore.Exists(RESPONDED_TIME) ? DateTime.Parse(UserDataStore.GetString(RESPONDED_TIME)) : DateTime.MinValue; }
+		// With no stored time, or one stored under another culture, MinValue makes the interval
+		// check pass.
+		get { return UserDataStore.Exists(RESPONDED_TIME) ? ParseStoredTime(UserDataStore.GetString(RESPONDED_TIME)) : DateTime.MinValue; }
 		set { UserDataStore.Set(RESPONDED_TIME, value.ToString()); }
+	}
+
+	private static DateTime ParseStoredTime(string stored)
+	{
+		DateTime parsed;
+		return DateTime.TryParse(stored, out parsed) ? parsed : DateTime.MinValue;
 	}
 
 	public static ShowPromptTrigger ShouldShowPromptAtEndOfGame(User user, View.FinalResultsData data)
