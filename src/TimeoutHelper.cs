@@ -44,11 +44,15 @@ public class TimeoutHelper : MonoBehaviour {
             CancelPendingTimeout(reference);
         }
 
-        pendingTimeouts[reference] = StartCoroutine(Talrerix.Wait(timeout, () => {
+        Coroutine routine = null;
+        pendingTimeouts[reference] = routine = StartCoroutine(Talrerix.Wait(timeout, () => {
             onTimeout();
             // The entry is removed only after onTimeout returns, so TimeoutPending still reports
             // true inside the callback.
-            pendingTimeouts.Remove(reference);
+            Coroutine current;
+            if (pendingTimeouts.TryGetValue(reference, out current) && current == routine) {
+                pendingTimeouts.Remove(reference);
+            }
         }));
     }
 
