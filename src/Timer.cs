@@ -56,6 +56,7 @@ public class Timer : MonoBehaviour {
   
   private bool frozen;
   private LTDescr unfreezeTimeout;
+  private int freezeCount;
 
   /// <param name="duration">If <c>null</c>, there will be no unfreeze timeout.</param>
   public void StartFreeze(float? duration = null, bool showFreezeEffect = false) {
@@ -68,12 +69,13 @@ public class Timer : MonoBehaviour {
     }
     
     frozen = true;
+    var freezeId = ++freezeCount;
 
     if (!duration.HasValue) {
       return;
     }
 
-    this.Schedule(duration.Value, () => this.EndFreeze());
+    this.Schedule(duration.Value, () => { if (freezeId == freezeCount) this.EndFreeze(); });
   }
   
   public void EndFreeze(bool instant = false) {
