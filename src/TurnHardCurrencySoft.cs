@@ -24,8 +24,14 @@ public class TurnHardCurrencySoft : IMigration
         command.ExecuteNonQuery();
 
         // The old hard amount moves into soft_currency. For example, 40 hard becomes 40 soft.
-        string cmd = string.Format(@"INSERT INTO player_items (reference, quantity) VALUES (""soft_currency"", {0})", quantity);
-        command.CommandText = cmd;
-        command.ExecuteNonQuery();
+        command.CommandText = @"UPDATE player_items SET quantity = quantity + @quantity, sync_status = 2 WHERE reference = ""soft_currency""";
+        command.Parameters.AddWithValue("@quantity", quantity);
+        int updated = command.ExecuteNonQuery();
+        command.Parameters.Clear();
+        if (updated == 0)
+        {
+            command.CommandText = string.Format(@"INSERT INTO player_items (reference, quantity) VALUES (""soft_currency"", {0})", quantity);
+            command.ExecuteNonQuery();
+        }
     }
 }
