@@ -7,8 +7,8 @@ namespace Utilities
     /// A list kept sorted by the comparer given at construction, holding at most one of each
     /// entry: an entry that compares equal (0) to one already held is not added, so a comparer
     /// must break ties for entries that should both be kept. Index 0 is the entry the comparer
-    /// ranks first; that entry is the set's "max", the one PopMax takes (PriorityQueue's comparer
-    /// ranks the highest priority first, so Top and Dequeue agree).
+    /// ranks first, the set's "min", the one PopMin takes (PriorityQueue's comparer ranks the
+    /// highest priority first, so Top and Dequeue agree).
     /// </summary>
     public class OrderedSet<T> : IEnumerable<T>
     {
@@ -66,16 +66,16 @@ namespace Utilities
         /// <summary>
         /// Removes and returns the entry ranked first (index 0). Throws on an empty set.
         /// </summary>
-        public T PopMax()
+        public T PopMin()
         {
             if (items.Count == 0)
             {
                 throw new System.InvalidOperationException("The ordered set is empty.");
             }
 
-            T max = items[0];
+            T min = items[0];
             items.RemoveAt(0);
-            return max;
+            return min;
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace Utilities
 
 		public T2 Dequeue()
 		{
-			return q.PopMax().Second;
+			return q.PopMin().Second;
 		}
 	}
 }
