@@ -176,6 +176,6 @@ public class NewValrovanModal : MonoBehaviour, IModal
     }
 
     topBg.sizeDelta = new Vector2(topBg.sizeDelta.x, topHeight);
-    bottomBg.sizeDelta = new Vector2(topBg.sizeDelta.x, bottomHeight);
+    bottomBg.sizeDelta = new Vector2(bottomBg.sizeDelta.x, bottomHeight);
   }
 }

@@ -215,7 +215,7 @@ public class ValrovanModal : Modal<ValrovanModalData>
         if (topHeight < 0f && bottomHeight < 0f) return;
 
         topBg.sizeDelta = new Vector2(topBg.sizeDelta.x, topHeight);
-        // Width for the bottom background is taken from topBg.
-        bottomBg.sizeDelta = new Vector2(topBg.sizeDelta.x, bottomHeight);
+        // Width for the bottom background is kept from bottomBg.
+        bottomBg.sizeDelta = new Vector2(bottomBg.sizeDelta.x, bottomHeight);
     }
 }
