@@ -63,8 +63,7 @@ namespace View
         private void SetTitleFontProperties(TextType textSize, bool bestFit)
         {
             if (showTitle) {
-                // This creates a title holder, and Initialize creates another while showTitle is
-                // on, so each keeps its own title instance.
+                // This creates the title holder, which Initialize reuses while showTitle is on.
                 title = titlePrefabber.Instantiate<TitleHolder>();
                 title.SetTitleFontSize(textSize, bestFit);
             }
