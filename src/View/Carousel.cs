@@ -158,7 +158,7 @@ namespace View
 
         public void ShowStageContentAfterUnlock(UnityAction onComplete)
         {
-            if (!unlockingStage || this.stageForUnlock != null)
+            if (!unlockingStage && this.stageForUnlock != null)
             {
                 this.stageForUnlock.AnimateContentAfterUnlock(onComplete);
             }
