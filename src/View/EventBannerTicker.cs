@@ -71,7 +71,9 @@ namespace View {
       CancelInvoke("ScrollToNextBanner");
       ResetScrollPosition();
       scrollTween.Cancel();
+      scrollTween = null;
       clockFadeTween.Cancel();
+      clockFadeTween = null;
     }
 
     public void StartIdleScrollAnimation() {
@@ -94,6 +96,7 @@ namespace View {
       bannerListBackground.gameObject.SetActive(numBanners > 0);
 
       if (numBanners == 0) {
+        currentBanner = default(BannerViewAndData);
         DisableButtonAndHideClock(animate: false);
         return;
       }
