@@ -155,8 +155,9 @@ namespace View
       SetDollarCount(leaderboardContext.LeaderboardType, score);
 
       isPlayer = user.Id == userId;
-      // A new avatar is instantiated on every populate.
+      // The avatar is instantiated on the first populate and reused, so its load flag is reset.
       this.genericAvatar = this.avatarPrefabber.Instantiate();
+      AvatarLoaded = false;
       this.genericAvatar.Initialize(user, new PlayerIdentifier(userId, facebookId), equippedTitle);
 
       if (isPlayer)
