@@ -16,7 +16,8 @@ namespace View.LeaderboardPanel
     private InviteFriendsSegment inviteFriendsSegment;
 
     /// <summary>
-    /// Creates a new invite segment on every call, and every authorized refresh calls it.
+    /// Creates the invite segment on the first call and initializes it again on each later one;
+    /// every authorized refresh calls it.
     /// </summary>
     public void AfterAuth()
     {
