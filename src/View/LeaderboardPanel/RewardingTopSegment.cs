@@ -55,8 +55,10 @@ namespace View.LeaderboardPanel
             if (data == null) {
                 return;
             }
-            // Assumes a rewarding board always has an end date; a null one throws here.
-            InitializeTimeLeft(data.Leaderboard.EndDate.Value);
+            // A board with no end date gets no countdown.
+            if (data.Leaderboard.EndDate.HasValue) {
+                InitializeTimeLeft(data.Leaderboard.EndDate.Value);
+            }
             loaded = true;
         }
 
