@@ -31,8 +31,7 @@ namespace View.Leaderboards
 
             Model.LeaderboardRewards rewards = this.store.GetRewards();
             InitializeRewards(rewards);
-            // Rewards may be null for an unknown board, and this line then throws; GetRewards
-            // allows null.
+            // GetRewards returns an empty set for a board with no rewards.
             InitializeMoreRewardsButton(rewards.GetMainRewardReference());
         }
 
