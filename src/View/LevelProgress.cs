@@ -76,7 +76,7 @@ namespace View
           // Level count plus the final fraction, e.g. from level 3 to 5 ending at 0.4 gives 2.4.
           float totalTweenLength = Mathf.Max(newSliderValue, levelsToIncrement + newSliderValue);
           // Splits the total time across fills, e.g. 2.4 rounds up to 3 fills of about 0.47s each.
-          float tweenTime = TWEEN_TIME / Mathf.Ceil(totalTweenLength);
+          float tweenTime = TWEEN_TIME / Mathf.Max(1f, Mathf.Ceil(totalTweenLength));
 
           float previousValue = slider.value;
           int tweenIndex = 0;
