@@ -244,6 +244,14 @@ namespace View
 				dailyDoubleBg.gameObject.SetActive(false);
 				dailyDoubleText.gameObject.SetActive(false);
 			}
+			if (passImage != null)
+			{
+				passImage.gameObject.SetActive(false);
+			}
+			if (pointDoublerImage != null)
+			{
+				pointDoublerImage.gameObject.SetActive(false);
+			}
 
 			scoreChangeText.gameObject.SetActive(false);
 			scoreChangeText.transform.localPosition = initialScoreChangePosition;
