@@ -84,7 +84,7 @@ namespace View
 			this.modelPlayers = modelPlayers;
 
 			// only want to show player rankings when not competing against one person
-			useRanks = this.modelPlayers.Count > 1;
+			useRanks = this.modelPlayers.Count > 2;
 
 			// only want to show crowns when competing against one person
 			useCrowns = this.modelPlayers.Count == 2;
@@ -256,10 +256,15 @@ namespace View
 			for (int i = 0; i < modelPlayers.Count; i++)
 			{
 				GamePlayer modelPlayer = modelPlayers[i];
-				// New views are added only while the list size differs from the model count; once
-				// they match, existing views are reused by index.
-				Player viewPlayer = players.Count != modelPlayers.Count ? AddPlayer() : players[i];
+				// Existing views are reused by index; a new view is added for each index not yet
+				// covered.
+				Player viewPlayer = i >= players.Count ? AddPlayer() : players[i];
 				InitPlayer (viewPlayer, modelPlayer);
+			}
+			while (players.Count > modelPlayers.Count)
+			{
+				UnityEngine.Object.Destroy (players[players.Count - 1].gameObject);
+				players.RemoveAt (players.Count - 1);
 			}
 			
 			// Wagering portraits start from sort order 0 and other modes from 5;
