@@ -146,7 +146,9 @@ public class PregamePowerUpView : MonoBehaviour {
         var waitTime = Transitioner.Begin(1);
         yield return new WaitForSeconds(waitTime);
 
-        gameObject.SetActive(false);
+        canvasGroup.alpha = 0f;
+        canvasGroup.interactable = false;
+        canvasGroup.blocksRaycasts = false;
 
         PlayButtonAction();
 

@@ -399,6 +399,8 @@ namespace UnityEngine
             set { alphaValue = Mathf.Clamp01(value); }
         }
 
+        public bool interactable { get; set; } = true;
+
         public bool blocksRaycasts { get; set; } = true;
 
     }
