@@ -83,7 +83,7 @@ namespace View {
       var beforeEntries = rankChange.SurroundingBefore == null ? 0 : rankChange.SurroundingBefore.Length;
       // Shared ranks are counted once, e.g. 5 before plus 5 after overlapping by 2 gives 8;
       // minEntries 10 then leaves 2 rows to fill.
-      var totalEntries = beforeEntries + rankChange.SurroundingAfter.Length - rankOverlap;
+      var totalEntries = beforeEntries + rankChange.SurroundingAfter.Length - Mathf.Max(0, rankOverlap);
       dummyEntriesToFill = minEntries - totalEntries;
     }
 
