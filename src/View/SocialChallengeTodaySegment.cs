@@ -50,11 +50,12 @@ namespace View
       // of 100 and spacing 8 gives 228.
       float targetContainerHeight = this.entryContainer.padding.top + this.entryContainer.padding.bottom;
 
-      // The container height is not reset on this path, so the parent keeps the previous height
+      // The container height is reset to zero on this path, so the parent leaves no gap
       // while the segment is hidden.
       if (entryDataList.IsEmpty())
       {
         this.gameObject.SetActive(false);
+        this.setContainerHeight(0);
         return;
       }
       this.gameObject.SetActive(true);
