@@ -749,8 +749,8 @@ namespace View
         }
 
         /// <summary>
-        /// playButton is dereferenced without a null check. This path needs a button type that
-        /// returns a button, which is not the case for ButtonType.None on special stages.
+        /// playButton is null for ButtonType.None on special stages, so it is shown only when a
+        /// button exists.
         /// </summary>
         private void ShowHideableContent()
         {
@@ -764,7 +764,10 @@ namespace View
                 stageAnimator.AnimateNewContentIcon();
             }
 
-            playButton.gameObject.SetActive(true);
+            if (playButton != null)
+            {
+                playButton.gameObject.SetActive(true);
+            }
 
             Cancellable.Add(LeanTween.alphaCanvas(hideableContent, 1, HIDEABLE_CONTENT_ANIMATION_TIME).id);
         }
