@@ -72,7 +72,7 @@ public class SPTNGPII : MonoBehaviour
       (
         GIGYA_URL,
         "register",
-        "data=" + WWW.EscapeURL(GetData()) + "&email=" + WWW.EscapeURL(mProfileFields["email"].ToString()) + "&password=" + GIGYA_UNIVERSAL_USER_PASSWORD + "&profile=" + WWW.EscapeURL(GetProfile()) + "&regToken=" + gigyaResponse.regToken
+        "&data=" + WWW.EscapeURL(GetData()) + "&email=" + WWW.EscapeURL(mProfileFields["email"].ToString()) + "&password=" + GIGYA_UNIVERSAL_USER_PASSWORD + "&profile=" + WWW.EscapeURL(GetProfile()) + "&regToken=" + gigyaResponse.regToken
       )
     );
     yield return request;
