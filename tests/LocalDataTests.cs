@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Model;
 using Xunit;
@@ -98,6 +101,53 @@ namespace Game.Tests
             Assert.Equal(LevelDataStore.MaxLevel, user.Level);
             UserDataStore.Load(true);
             Assert.Equal(LevelDataStore.MaxLevel, new User().Level);
+        }
+
+        /// <summary>
+        /// A collectible row above the level cap (the server lowered max_collectible_level) stays in the
+        /// file: the store loads the others, and the sync's refresh of the rows it uploaded passes over it.
+        /// </summary>
+        [Fact]
+        public void CollectibleRowAboveTheLevelCapIsPassedOverByLoadAndSync()
+        {
+            Database.Load();
+            Database.DeleteAll<PlayerCollectible>();
+            PlayerCollectibleStore.Load(true);
+            var aboveCap = new PlayerCollectible("history", PlayerCollectibleStore.MaxLevel + 1, 1);
+            Database.Save(new PlayerCollectible("history", 1, 2));
+            Database.Save(aboveCap);
+
+            PlayerCollectibleStore.Load(true);
+            Assert.Equal(2, PlayerCollectibleStore.Get("history", 1).Quantity);
+            PlayerCollectibleStore.Refresh(new List<PlayerCollectible> { aboveCap });
+        }
+
+        /// <summary>
+        /// Times stored while the device ran in another language (the currency pot's last claim, the
+        /// review prompt's answer) are read again in the new one: the pot counts as full and the prompt's
+        /// wait as over, instead of the Lobby's stores and the final results stopping.
+        /// </summary>
+        [Fact]
+        public void TimesStoredUnderTheDevicesFormerLanguageStillRead()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                UserDataStore.Load(true);
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var evening = new DateTime(2026, 12, 14, 17, 0, 0);
+                UserDataStore.Set("last_currency_claim", evening.ToString());
+                ReviewPromptManager.PromptResponse(false, true, evening);
+
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                CurrencyPotStore.Load(true);
+                Assert.Equal(DateTime.MinValue, CurrencyPotStore.LastCurrencyClaim);
+                Assert.False(ReviewPromptManager.ShouldIgnoreTriggers());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
