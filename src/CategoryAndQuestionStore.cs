@@ -350,16 +350,15 @@ public static class CategoryAndQuestionStore {
   }
 
   /// <summary>
-  /// The parameter is a minimum unseen-question count, despite its name. The integer is
-  /// concatenated into the SQL rather than bound.
+  /// The integer is concatenated into the SQL rather than bound.
   /// </summary>
-  static string CreateLowContentExclusion(int minimumCategories) {
+  static string CreateLowContentExclusion(int minimumUnseenQuestions) {
     return @" AND categories.reference IN
              (SELECT categories.reference FROM categories
               INNER JOIN questions on questions.category_reference = categories.reference
               WHERE questions.seen = 0
               GROUP BY categories.reference
-              HAVING count(*) >= " + minimumCategories + ")";
+              HAVING count(*) >= " + minimumUnseenQuestions + ")";
   }
 
   static string CreateSimilarCategoryExclusion(int startParameterIndex, Category[] excludedCategories) {

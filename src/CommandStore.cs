@@ -42,17 +42,17 @@ public static class CommandStore
 
   public static void GetCommands()
   {
-    // Only one fetch runs at a time; the flag is cleared on cancel or failure.
+    // Only one fetch runs at a time; the flag is cleared on success or failure.
     if (fetching) {
       return;
     }
 
     fetching = true;
-    Action<HTTPResponse> cancelHandler = delegate(HTTPResponse response) { fetching = false; };
+    Action<HTTPResponse> successHandler = delegate(HTTPResponse response) { fetching = false; };
     Action<HTTPResponse> failureHandler = delegate(HTTPResponse response) { fetching = false; };
     // Clearing here drops any commands still queued from an earlier response.
     commandQueue.Clear();
-    NetworkManager.SendObject("GetCommands", null, cancelHandler, failureHandler, null, 10f);
+    NetworkManager.SendObject("GetCommands", null, successHandler, failureHandler, null, 10f);
   }
 
   public static void ProcessAllCommands()

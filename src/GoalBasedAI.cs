@@ -105,25 +105,23 @@ public class GoalBasedAI: IRobot
 		finalJeopardyMax = Math.Max(finalJeopardyMax, finalJeopardyMin);
 
 		// set jeopardyRound goal and make sure it's less than jeopardyRoundMax
-		int doubleJeopardyRoundGoal = JeopardyRoundRequirement(doubleJeopardyRoundQuestionValues, questionsPerRound, finalJeopardyMin, pointDoublersGiven);
-		// Despite its name, this value is the target after the first round.
-		doubleJeopardyRoundGoal = (Math.Max(doubleJeopardyRoundGoal, goal * SettingsStore.GetFloat("ai_jeopardy_round_min"))).Ceiling(wagerIncrement);
-		doubleJeopardyRoundGoal = Math.Min(jeopardyRoundMax, doubleJeopardyRoundGoal);
+		int minJeopardyGoal = JeopardyRoundRequirement(doubleJeopardyRoundQuestionValues, questionsPerRound, finalJeopardyMin, pointDoublersGiven);
+		minJeopardyGoal = (Math.Max(minJeopardyGoal, goal * SettingsStore.GetFloat("ai_jeopardy_round_min"))).Ceiling(wagerIncrement);
+		minJeopardyGoal = Math.Min(jeopardyRoundMax, minJeopardyGoal);
 		
 		int jeopardyRoundMaxThreshold = (SettingsStore.GetFloat("ai_jeopardy_round_max") * goal).RemoveRemainder(wagerIncrement);
 		jeopardyRoundMaxThreshold = Math.Min(jeopardyRoundMaxThreshold, jeopardyRoundMax);
-		jeopardyRoundMaxThreshold = Math.Max(doubleJeopardyRoundGoal, jeopardyRoundMaxThreshold);
-		// Despite its name, this is the first-round goal passed to the constructor.
-		int finalJeopardyGoal = rand.Next(doubleJeopardyRoundGoal, jeopardyRoundMaxThreshold).RoundTo(wagerIncrement);
+		jeopardyRoundMaxThreshold = Math.Max(minJeopardyGoal, jeopardyRoundMaxThreshold);
+		int jeopardyGoal = rand.Next(minJeopardyGoal, jeopardyRoundMaxThreshold).RoundTo(wagerIncrement);
 
 		// make sure double jeopardy + final jeopardy >= goal
-		doubleJeopardyRoundMax = HandicapDoubleJeopardyRoundMax(finalJeopardyGoal, doubleJeopardyRoundQuestionValues, SettingsStore.GetInt("questions_per_round"));
+		doubleJeopardyRoundMax = HandicapDoubleJeopardyRoundMax(jeopardyGoal, doubleJeopardyRoundQuestionValues, SettingsStore.GetInt("questions_per_round"));
 		finalJeopardyMax = Math.Min(finalJeopardyMax, doubleJeopardyRoundMax);
 		finalJeopardyMax = Math.Max(finalJeopardyMax, finalJeopardyMin);
 
-		int finalJeopardyCompletionGoal = rand.Next(finalJeopardyMin, finalJeopardyMax).RoundTo(wagerIncrement);
+		int doubleJeopardyGoal = rand.Next(finalJeopardyMin, finalJeopardyMax).RoundTo(wagerIncrement);
 
-		return new GoalBasedAI(goal, finalJeopardyGoal, finalJeopardyCompletionGoal, questionsPerRound, pointDoublersGiven);
+		return new GoalBasedAI(goal, jeopardyGoal, doubleJeopardyGoal, questionsPerRound, pointDoublersGiven);
 	}
 
 	public static int CalculateGameMax(Stage stage)

@@ -6,20 +6,19 @@ public class JeopardyPotFullNotificationCreator : ILocalNotificationCreator {
   /// otherwise one for when the pot fills.
   /// </summary>
   public void Create() {
-    // Holds the translated text, not a key, despite the name.
-    var translationKey = "";
+    var notificationText = "";
     var time = default(System.DateTime);
     
     if ( CurrencyPotStore.IsClaimable ) {
-      translationKey = TranslationStore.GetTranslation("local_notification.forgot_to_collect_jeopardy_pot");
+      notificationText = TranslationStore.GetTranslation("local_notification.forgot_to_collect_jeopardy_pot");
       // The delay comes from settings in seconds, counted from now.
       time = SystemTime.Now.AddSeconds( SettingsStore.GetInt("local_notification_forgot_jeopardy_pot_seconds") );
     }
     else {
-      translationKey = TranslationStore.GetTranslation("local_notification.jeopardy_dollar_pot_full");
+      notificationText = TranslationStore.GetTranslation("local_notification.jeopardy_dollar_pot_full");
       time = CurrencyPotStore.WhenPotWillBeFull;
     }
 
-    RaltaRa.SingletonMonoBehaviour<Utilities.LocalNotificationManager>.Instance.Schedule(Utilities.LocalNotificationType.JeopardyDollarPotFull, translationKey, NOTIFICATION_GROUP_ID, time);
+    RaltaRa.SingletonMonoBehaviour<Utilities.LocalNotificationManager>.Instance.Schedule(Utilities.LocalNotificationType.JeopardyDollarPotFull, notificationText, NOTIFICATION_GROUP_ID, time);
   }
 }

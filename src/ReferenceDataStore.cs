@@ -69,12 +69,11 @@ public static class ReferenceDataStore {
 		// The data used is always read back from the cached file, which may be newer than the
 		// bundled one.
 		string path = File.ReadAllText(RefDataPath);
-		// True when data was already loaded before, despite its name; only then are old and new
-		// A/B test choices logged.
-		bool didntAlreadyLoad = RefData != null;
+		// Only when data was already loaded before are old and new A/B test choices logged.
+		bool alreadyLoaded = RefData != null;
 		var oldAbTestData = RefData == null?  null: RefData.ABTestChoices;
 		RefData = JsonMapper.ToObject<ReferenceData>(path);
-		if (didntAlreadyLoad)
+		if (alreadyLoaded)
 		{
 			var newAbTestData = RefData.ABTestChoices;
 			JeopardyLogger.ABTestChoices(oldAbTestData, newAbTestData);

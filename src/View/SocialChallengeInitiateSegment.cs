@@ -17,14 +17,12 @@ namespace View
     {
       set.sprite = stage.Icon("set");
 
-      // The flag is true when the feature named solo_challenge_mode is disabled; the name does not
-      // match the value.
-      bool soloChallengeEnabled = Feature.Disabled("solo_challenge_mode");
-      playButtonWithCost.gameObject.SetActive(soloChallengeEnabled);
-      playButtonNoCost.gameObject.SetActive(!soloChallengeEnabled);
+      bool soloChallengeModeDisabled = Feature.Disabled("solo_challenge_mode");
+      playButtonWithCost.gameObject.SetActive(soloChallengeModeDisabled);
+      playButtonNoCost.gameObject.SetActive(!soloChallengeModeDisabled);
 
       // Only the priced button logs the click; the free button calls the action without logging.
-      if (soloChallengeEnabled)
+      if (soloChallengeModeDisabled)
       {
         playButtonWithCost.SetAction(
         () =>
