@@ -39,10 +39,10 @@ public static class NumericExtensions {
     /// Rounds up to a multiple of mod: 17 with mod 5 gives 20, and 20 stays 20.
     /// </summary>
     public static int Ceiling(this int number, int mod) {
-        var mod2 = number % mod;
-        if (mod2 == 0) return number;
+        var remainder = number % mod;
+        if (remainder == 0) return number;
 
-        return number + (mod - mod2);
+        return number + (mod - remainder);
     }
 
     /// <summary>

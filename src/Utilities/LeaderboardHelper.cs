@@ -23,14 +23,14 @@ namespace Utilities
 			if(participation == null)
 			{
 				String subScore = String.Empty;
-				Model.PlayerTournamentParticipation foo = new Model.PlayerTournamentParticipation(
+				Model.PlayerTournamentParticipation placeholderParticipation = new Model.PlayerTournamentParticipation(
 					tournament.Reference,
 					TournamentStore.GetBucket(tournament.Reference, 1).Reference,
 					1,
 					subScore,
 					tournament.PreviousIteration
 				);
-				return new LeaderboardStoreHelper("daily_cumulative_earned", foo, true);
+				return new LeaderboardStoreHelper("daily_cumulative_earned", placeholderParticipation, true);
 			}
 
 			return new LeaderboardStoreHelper("daily_cumulative_earned", participation, true);
