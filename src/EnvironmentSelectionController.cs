@@ -2,18 +2,18 @@ using Store;
 using Utilities;
 using Environment = Model.Environment;
 using System.Collections.Generic;
-using UnityEr = UnityEngine;
+using UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
 
-public class EnvironmentSelectionController : UnityEr.MonoBehaviour
+public class EnvironmentSelectionController : MonoBehaviour
 {
-  [UnityEr.SerializeField] EnvironmentSelectionView environmentSelectionView;
+  [SerializeField] EnvironmentSelectionView environmentSelectionView;
 
   List<Environment> environments;
   Environment activeEnvironment;
   bool textFieldChanged;
-  UnityEr.AsyncOperation splashScreenLoad;
+  AsyncOperation splashScreenLoad;
 
   void Start()
   {
@@ -44,7 +44,7 @@ public class EnvironmentSelectionController : UnityEr.MonoBehaviour
     if (activeEnvironment != EnvironmentStore.ActiveEnvironment || textFieldChanged) {
       EnvironmentStore.SetActiveEnvironment(activeEnvironment.Name);
       Store.Database.Delete();
-      UnityEr.PlayerPrefs.DeleteAll();
+      PlayerPrefs.DeleteAll();
       ReferenceDataStore.Delete();
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Utilities;
 using Coroutine = 			UnityEngine.Coroutine;
-using UnityActions = 		UnityEngine.Events.UnityAction;
+using UnityAction = 		UnityEngine.Events.UnityAction;
 
 /// <summary>
 /// A group of running tweens that is delayed, eased, cancelled or completed as one.
@@ -101,7 +101,7 @@ public class TweenCollection : List<RunningTween>
 	/// The callback goes only on the tween that ends last, so it runs once after the whole group
 	/// ends.
 	/// </summary>
-	public TweenCollection SetOnComplete(UnityActions onComplete)
+	public TweenCollection SetOnComplete(UnityAction onComplete)
 	{
 		// Chosen from the delays and times at this moment; changing delays later can make a
 		// different tween end last.
