@@ -257,7 +257,7 @@ public static class AuthenticatedUserSocialDataManager
     /// </summary>
     public static void FetchFbFriendsData(FacebookDelegate<IGraphResult> callback, UnityAction onTimeout = null)
     {
-        string timeoutReference = TimeoutHelper.Instance.RegisterTimeout(10f, () => onTimeout.SafeInvoke());
+        string timeoutReference = TimeoutHelper.Instance.RegisterTimeout(TimeoutHelper.TIMEOUT_FETCH_FB_FRIENDS, () => onTimeout.SafeInvoke());
         var parameters = new Dictionary<string, string>();
         parameters["fields"] = "id";
 

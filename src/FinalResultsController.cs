@@ -64,7 +64,7 @@ public class FinalResultsController : BaseController
     if (showReviewPromptTrigger == ReviewPromptManager.ShowPromptTrigger.LevelUnlock) {
       // A review prompt earned by a level unlock is deferred to the lobby; only high-score and
       // win-streak triggers show it here.
-      ActionStore.Queue("lobby", ActionType.ReviewPromptModal, 6);
+      ActionStore.Queue("lobby", ActionType.ReviewPromptModal, LobbyController.ACTION_PRIORITY_REVIEW_PROMPT);
     }
 
     view.Initialize(

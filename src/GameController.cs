@@ -665,7 +665,7 @@ public class GameController : MasterController {
           ActionStore.Queue(
             "lobby",
             ActionType.GoToPanel,
-            2,
+            LobbyController.ACTION_PRIORITY_SHOW_STORE_PANEL,
             LobbyPanelName.Store);
 
           BackToLobby();

@@ -60,7 +60,7 @@ public class InterstitialAdController : BaseController
         JeopardyLogger.EndGameAdAppear(location);
         // If the ad has not shown within 3 seconds, ad state is cleaned up and the flow continues
         // as a failed open.
-        TimeoutHelper.Instance.RegisterTimeout(InterstitialAdTimeoutName, 3f, delegate
+        TimeoutHelper.Instance.RegisterTimeout(InterstitialAdTimeoutName, TimeoutHelper.TIMEOUT_OPEN_INTERSTITIAL_AD, delegate
         {
             AdManager.CleanUpFromInterstitialAd();
             HideAndCallOnAdFinish(true);

@@ -55,7 +55,7 @@ public class SocialChallengeResultController : BaseController
     private void RegisterTimeoutAction()
     {
         // 10 seconds after the request is sent with no result, the flow is closed as a success.
-        TimeoutHelper.Instance.RegisterTimeout(ChallengeResultWaitTimeOut, 10f, () =>
+        TimeoutHelper.Instance.RegisterTimeout(ChallengeResultWaitTimeOut, TimeoutHelper.TIMEOUT_SOCIAL_CHALLENGE_RESULT, () =>
         {
             if (waitingForPayload)
             {

@@ -266,7 +266,7 @@ public class SplashController : MasterController
     private void RegisterGameCenterAuthTimeout()
     {
         // After 40 seconds without a result, Game Center sign-in is treated as failed.
-        TimeoutHelper.Instance.RegisterTimeout("GameCenterAuth", 40.0f, () =>
+        TimeoutHelper.Instance.RegisterTimeout("GameCenterAuth", TimeoutHelper.TIMEOUT_GAME_PLATFORM_AUTH, () =>
         {
             AuthFailure(() => modals.ShowGameCenterAuthFailedModal());
         });

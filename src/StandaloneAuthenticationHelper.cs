@@ -140,7 +140,7 @@ public static class StandaloneAuthenticationHelper {
     {
       // Only Game Center gets a 40 second timeout; if authentication never reports back, the
       // failure modal appears anyway.
-      TimeoutHelper.Instance.RegisterTimeout("GameCenterAuthStandalone", 40f, () => {
+      TimeoutHelper.Instance.RegisterTimeout("GameCenterAuthStandalone", TimeoutHelper.TIMEOUT_GAME_PLATFORM_AUTH, () => {
         JeopardyLogger.LoginFailure(credentialType);
         modalActions.ShowGameCenterAuthFailedModal();
       });

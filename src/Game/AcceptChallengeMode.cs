@@ -82,7 +82,7 @@ namespace Game {
         }
 
         public void BackToLobbyFromFinalResults() {
-            ActionStore.Queue("lobby", Utilities.ActionType.GoToPanel, 9, LobbyPanelName.SocialChallenges);
+            ActionStore.Queue("lobby", Utilities.ActionType.GoToPanel, LobbyController.ACTION_PRIORITY_SHOW_CHALLENGE_PANEL, LobbyPanelName.SocialChallenges);
         }
     }
 }

@@ -272,7 +272,7 @@ namespace Game
 			var highestUnlockedStage = StageStore.LastUnlockedStage(Valrovan.Instance.User.Level, false);
 			if (stage.IsActiveEventStage && highestUnlockedStage == lastUnlockedStage)
 			{
-				ActionStore.Queue("lobby", ActionType.ShowEventRoomModal, 10, stage);
+				ActionStore.Queue("lobby", ActionType.ShowEventRoomModal, LobbyController.ACTION_PRIORITY_SHOW_EVENT_ROOM, stage);
 			}
 		}
 	}

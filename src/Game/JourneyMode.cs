@@ -229,7 +229,7 @@ namespace Game
         public void BackToLobbyFromFinalResults()
         {
 			if (launchLocation == Parameters.LaunchLocations.ChallengeMode)
-        		ActionStore.Queue("lobby", ActionType.GoToPanel, 9, LobbyPanelName.SocialChallenges);
+        		ActionStore.Queue("lobby", ActionType.GoToPanel, LobbyController.ACTION_PRIORITY_SHOW_CHALLENGE_PANEL, LobbyPanelName.SocialChallenges);
         }
 
         private FinalResultsChallengePromptType GetChallengePromptType(int score)

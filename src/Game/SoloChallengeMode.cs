@@ -130,7 +130,7 @@ namespace Game
 
         public void BackToLobbyFromFinalResults()
         {
-            ActionStore.Queue("lobby", ActionType.GoToPanel, 9, LobbyPanelName.SocialChallenges);
+            ActionStore.Queue("lobby", ActionType.GoToPanel, LobbyController.ACTION_PRIORITY_SHOW_CHALLENGE_PANEL, LobbyPanelName.SocialChallenges);
         }
 
         public IGameTheme CreateTheme()
