@@ -27,9 +27,9 @@ public class ChallengeHistoryModalCellAvatar : MonoBehaviour
             this.profilePic.sprite = profilePic;
         }
 
-        // Any score at or below -100000 is shown as a forfeit label rather than a number; for
-        // example, -100000 itself shows the forfeit text.
-        if (score <= -100000)
+        // Any score at or below the one a forfeit sends is shown as a forfeit label rather than a
+        // number.
+        if (score <= Game.AcceptChallengeForfeitConsequences.IMPOSSIBLY_NEGATIVE_SCORE)
         {
             this.score.text = TranslationStore.GetTranslation("challenge_mode.forfeit");
         }

@@ -25,7 +25,7 @@ public static class TournamentHelper {
         if (participation == null) {
             Stage lastUnlockedStage = StageStore.LastUnlockedStage(userLevel);
             var bucket = FindBucket(tournament.Reference);
-            participation = new PlayerTournamentParticipation(tournament.Reference, bucket.Reference, 1, lastUnlockedStage.Reference, tournament.PreviousIteration);
+            participation = new PlayerTournamentParticipation(tournament.Reference, bucket.Reference, Tournament.DEFAULT_BUCKET_NUMBER, lastUnlockedStage.Reference, tournament.PreviousIteration);
         }
         return participation;
     }

@@ -5,9 +5,6 @@ namespace Game
 {
     public class CategoryShuffleLogic
     {
-        /// <summary>
-        /// Not read anywhere. ShuffleAndIncreaseCost doubles with a literal 2.
-        /// </summary>
         private const int SHUFFLE_COST_MULTIPLIER = 2;
 
         private readonly User user;
@@ -73,7 +70,7 @@ namespace Game
             if (shuffleAfforded) {
                 if (Cost > 0) {
                     // A free shuffle reads as 0 here, so the stored cost does not double.
-                    Cost *= 2;
+                    Cost *= SHUFFLE_COST_MULTIPLIER;
                 }
                 ShuffleCategories();
                 UpdateAchievements();

@@ -1,7 +1,7 @@
 namespace Model
 {
   /// <summary>
-  /// How long a goal runs. Daily must stay 0: the goals view tells daily goals by that number.
+  /// How long a goal runs.
   /// Unknown is a goal whose length is given in hours by its Duration.
   /// </summary>
   public enum GoalInterval

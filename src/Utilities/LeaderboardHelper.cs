@@ -26,7 +26,7 @@ namespace Utilities
 				Model.PlayerTournamentParticipation placeholderParticipation = new Model.PlayerTournamentParticipation(
 					tournament.Reference,
 					TournamentStore.GetBucket(tournament.Reference, 1).Reference,
-					1,
+					Model.Tournament.DEFAULT_BUCKET_NUMBER,
 					subScore,
 					tournament.PreviousIteration
 				);
@@ -53,7 +53,7 @@ namespace Utilities
 			// The bucket is chosen by the player's level, but the bucket number stored is always
 			// 1.
 			Model.TournamentBucket bucket = TournamentStore.GetBucket(tournament.Reference, userLevel);
-			int bucketNum = 1;
+			int bucketNum = Model.Tournament.DEFAULT_BUCKET_NUMBER;
 			String subScore = String.Empty;
 			participation = PlayerTournamentParticipationStore.Create(
 				tournament.Reference,

@@ -88,9 +88,9 @@ namespace View
 
 		void UpdateGoalDisplay( bool animate = false )
 		{
-			// Interval 0 takes a cash amount plus the daily stage name. Any other interval takes
+			// A daily goal takes a cash amount plus the daily stage name. Any other interval takes
 			// only the comma-formatted requirement.
-			this.description.text = goal.Goal.Description.Translate(	(int)goal.Goal.Interval == 0 ?
+			this.description.text = goal.Goal.Description.Translate(	goal.Goal.Interval == GoalInterval.Daily ?
 																		new object[] { TextFormatter.Cash( goal.ProgressRequirement, 2 ), StageStore.Get( PlayerGoalStore.DailyGoals.StageReference ).Name } :
 																		new object[] { TextFormatter.Commas( goal.ProgressRequirement ) } );
 			progressSlider.maxValue = goal.ProgressRequirement;
