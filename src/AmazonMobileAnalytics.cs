@@ -69,7 +69,7 @@ public class AmazonMobileAnalytics : SingletonMonoBehaviour<AmazonMobileAnalytic
 	public void LogRevenue(string productId, double itemPrice)
 	{
 		MonetizationEvent eventRevenue = new MonetizationEvent();
-		eventRevenue.Quantity = (double?)1;
+		eventRevenue.Quantity = 1;
 		eventRevenue.ItemPrice = itemPrice;
 		eventRevenue.ProductId = productId;
 		eventRevenue.Currency = "USD";

@@ -306,7 +306,7 @@ public static class ConsoleCommands
     {
         // The goals are run out to their full duration so the refresh below starts new ones. Then
         // each goal gets exactly its required progress.
-        ConsoleCommands.GoalProgressTime((int)PlayerGoalStore.DailyGoals.DurationInHours);
+        ConsoleCommands.GoalProgressTime(PlayerGoalStore.DailyGoals.DurationInHours);
         CurrentGoalHelper.UpdateCurrentGoalsAndLog(Valrovan.Instance.User);
 
         foreach (PlayerGoal playerGoal in PlayerGoalStore.DailyGoals.Goals)

@@ -206,7 +206,7 @@ public class FinalResultsView : MonoBehaviour
 
 	public void InitializeRewardsCollectibleTier(Dictionary<PlayerCollectible, int> collectiblesGranted, int highestCompleteTier)
 	{
-		collectibleTier = collectibleTierInstantiator.Instantiate<View.FinalResultsCollectibleTier>() as View.FinalResultsCollectibleTier;
+		collectibleTier = collectibleTierInstantiator.Instantiate<View.FinalResultsCollectibleTier>();
 		collectibleTier.Initialize (collectiblesGranted, highestCompleteTier);
 	}
 
@@ -235,7 +235,7 @@ public class FinalResultsView : MonoBehaviour
 
 	void InitializePlayers ()
 	{
-		players = playersPrefabber.Instantiate<View.Players> () as View.Players;
+		players = playersPrefabber.Instantiate<View.Players> ();
 		players.Initialize (View.PlayerMode.FinalResults, data.PlayersSortedByWinnings);
         // The standalone player panel marks a win only in a two-player match and shows rank
         // details only when there is more than one player.

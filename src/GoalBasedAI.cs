@@ -48,8 +48,7 @@ public class GoalBasedAI: IRobot
 		max = Math.Max(max, min);
 		var powerups = PowerUpStore.Get(stage);
 		var availableDoublePointPowerups = powerups.FindAll(powerup => powerup.Type == PowerUpType.DoubleChance).Count;
-		var ai = CreateAI(stage.QuestionValues, stage.DoubleQuestionValues, min, max, availableDoublePointPowerups);
-		return ai;
+		return CreateAI(stage.QuestionValues, stage.DoubleQuestionValues, min, max, availableDoublePointPowerups);
 	}
 
 	public static int CalculateIdealAIScore(float playerRtp, float stageRtp, float averageScore, Stage stage = null)
@@ -186,7 +185,6 @@ public class GoalBasedAI: IRobot
 	
 	private static int JeopardyRoundRequirement(int[] doubleJeopardyQuestionValues, int questionsPerRound, int doubleJeopardyGoal, int pointDoublers) 
 	{	
-		int wagerIncrement = SettingsStore.GetInt("wager_increment");
 		int minJeopardyRoundPoints = doubleJeopardyGoal;
 		
 		var aiMoves = AIMoves.Default;

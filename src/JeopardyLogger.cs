@@ -266,13 +266,13 @@ public class JeopardyLogger : RaltaRa.SingletonMonoBehaviour<JeopardyLogger>
 	{
 		// bet_type is logged as the numeric value of the bet name enum.
 		var data = new Dictionary<string, object>() { {"game_id", gameId}, {"bet_type", (int) gameEventData.BetTier.BetName} };
-		Transaction("event_game_start_currency_spend", cost.ItemReference, (long) cost.Amount, stageReference, false, data);
+		Transaction("event_game_start_currency_spend", cost.ItemReference, cost.Amount, stageReference, false, data);
 	}
 
 	public static void TournamentGameCostCharged(GameCost cost, string stageReference)
 	{
 		var data = new Dictionary<string, object>() { {"game_id", gameId} };
-		Transaction("event_game_start_currency_spend", cost.ItemReference, (long) cost.Amount, stageReference, false, data);
+		Transaction("event_game_start_currency_spend", cost.ItemReference, cost.Amount, stageReference, false, data);
 	}
 
 	public static void StartRound(Logic model, string stageReference)

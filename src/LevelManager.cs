@@ -26,9 +26,6 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         transitioner = null;
         yield return new WaitForSeconds (waitTime); // Wait For Transition
 
-		// The timer starts after the fade, so loadTime covers loader activation, asset unloading
-		// and loading the target scene.
-		float start = Time.realtimeSinceStartup;
         loadLoadingScene.allowSceneActivation = true;
 
         yield return loadLoadingScene;
@@ -42,9 +39,6 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         // A single-mode load replaces the loader scene with the target.
         AsyncOperation loadingScene = SceneManager.LoadSceneAsync(sceneName);
         yield return loadingScene;
-
-        int loadTime = (int)((Time.realtimeSinceStartup - start) * 1000);
-
 	}
 
     IEnumerator DoTransitionToLoadingScene(Transitioner transitioner)

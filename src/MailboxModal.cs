@@ -154,14 +154,14 @@ public class MailboxModal : MonoBehaviour, IModal
             {
                 JeopardyLogger.MailboxMessageOpen(message.MessageType);
                 viewMessage.PrepareForIconAnimation();
-            }, null, (UnityAction)delegate()
+            }, null, delegate()
             {
                 // Paused before Open because opening can fire a store update that would otherwise
                 // destroy the rows being animated.
                 PauseUpdates();
                 message.Open();
                 JeopardyLogger.LogMailboxMessageRewardClaimed(message);
-            }, (UnityAction)delegate()
+            }, delegate()
             {
                 RemoveMessage(message, delegate()
                 {

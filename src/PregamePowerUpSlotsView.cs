@@ -140,14 +140,12 @@ public class PregamePowerUpSlotsView : MonoBehaviour
 
     public Sprite GetRandomPowerUpSprite()
     {
-        Sprite ret = allPowerUpSpritesList[Random.Range(0, allPowerUpSpritesList.Count)];
-        return ret;
+        return allPowerUpSpritesList[Random.Range(0, allPowerUpSpritesList.Count)];
     }
 
     public PowerUpBonus GetRandomPowerUpBonus()
     {
-        PowerUpBonus ret = associatedPowerUpBonuses[Random.Range(0, associatedPowerUpBonuses.Count)];
-        return ret;
+        return associatedPowerUpBonuses[Random.Range(0, associatedPowerUpBonuses.Count)];
     }
 
     public void RefreshSpinCost(int slotIndex, int cost)

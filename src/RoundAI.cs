@@ -44,8 +44,7 @@ public struct RoundAIMove
 		get
 		{
 			int doublerMultipler = this.UsedPointDoubler ? 2 : 1;
-			int ret = Math.Abs(this.ScoreChange / doublerMultipler);
-			return ret;
+			return Math.Abs(this.ScoreChange / doublerMultipler);
 		}
 	}
 }

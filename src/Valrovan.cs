@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
-using Utilities;
 using SwrveUnity;
 
 /// <summary>

@@ -35,7 +35,7 @@ namespace Game
         public ChallengeDatum ChallengeDatum {
             get {
                 // Built new on every read, so it reflects the moves and score recorded so far.
-                return new ChallengeDatum(Content, Moves, FinalScore, StageReference, default(DateTime), (ChallengePack[])null);
+                return new ChallengeDatum(Content, Moves, FinalScore, StageReference, default(DateTime), null);
             }
         }
 

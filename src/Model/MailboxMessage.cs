@@ -136,7 +136,7 @@ namespace Model
         public override int GetHashCode()
         {
             // Hashes the same Guid that Equals compares, so equal messages hash alike.
-            return ((object) Guid).GetHashCode();
+            return Guid.GetHashCode();
         }
 
         public T CastData<T>()

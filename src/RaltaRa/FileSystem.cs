@@ -15,8 +15,7 @@ namespace RaltaRa
         /// </summary>
         public static Stream OpenWrite(string path)
         {
-            Stream stream = File.OpenWrite(path);
-            return stream;
+            return File.OpenWrite(path);
         }
 
         public static Stream OpenRead(string path)

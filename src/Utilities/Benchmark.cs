@@ -19,7 +19,6 @@ namespace Utilities
         return;
       }
 
-      TimeSpan duration = DateTime.Now - startTimes[eventName];
       startTimes.Remove(eventName);
     }
 

@@ -151,7 +151,7 @@ namespace View {
 				EventLeaderboardEntry entry = InstantiateEntry (data.TopEntries[i], data, i, entryContainer);
 				if (data.TopEntries[i].UserId == user.Id) {
 					playerEntryInBoard = data.TopEntries[i];
-					playerViewEntry = (EventLeaderboardEntry)entry;
+					playerViewEntry = entry;
 				}
 			}
 

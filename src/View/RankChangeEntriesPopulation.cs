@@ -196,7 +196,7 @@ namespace View {
       var tooFarAwayBefore = before != null && before.Length > 0 && before[0].Rank > after[after.Length - 1].Rank + 1;
 
       if (tooFarAwayBefore) {
-        var continuationEntry = continuationEntryInstantiator.InstantiateOneOfMany<RectTransform>();
+        continuationEntryInstantiator.InstantiateOneOfMany<RectTransform>();
       }
     }
 

@@ -89,7 +89,7 @@ namespace View
 
 		private void TweenQuantityChangeText(int quantityChange, float animationTime)
 		{
-			this.displayText.TweenQuantityChange((long)quantityChange, new float?(animationTime));
+			this.displayText.TweenQuantityChange(quantityChange, animationTime);
 		}
 
 		private void Start()
