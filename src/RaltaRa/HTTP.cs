@@ -110,7 +110,7 @@ namespace RaltaRa
             seal();
             prepareWWW();
 
-            inFlight = !(Headers.ContainsKey("Authorization") && string.IsNullOrEmpty(Settings.Instance.AuthToken));
+            inFlight = !HTTP.Instance.HTTPRequestMissingAuthToken(this);
             HTTP.Instance.Send(this, requestTimeout);
         }
 
@@ -327,7 +327,7 @@ namespace RaltaRa
             }
         }
 
-        private bool HTTPRequestMissingAuthToken(HTTPRequest request) {
+        internal bool HTTPRequestMissingAuthToken(HTTPRequest request) {
             // Checks the token when the request is sent. The header value itself was fixed when
             // EnableAuth ran.
             return request.Headers.ContainsKey("Authorization") && string.IsNullOrEmpty(Settings.Instance.AuthToken);
