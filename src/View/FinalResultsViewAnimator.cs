@@ -362,12 +362,12 @@ namespace View
     }
     
     /// <summary>
-    /// Each modal's close advances both the main queue and the rank-change queue.
+    /// Each modal's close advances the rank-change queue; the main queue goes on once, when that
+    /// queue ends.
     /// </summary>
     private void ShowRankChangeAction(VisibleRankChange rankChange, Queue<UnityAction> toContinue)
     {
       data.ShowRankChangeModalAction.Invoke(rankChange, () => {
-        Continue();
         toContinue.Consume();
       });
     }
