@@ -32,8 +32,7 @@ namespace View
         private int index;
 
         /// <summary>
-        /// Set by the tween helpers below. It is cleared only when an onComplete callback was
-        /// given, so tweens started without one leave it true.
+        /// Set by the tween helpers below when a tween starts, and cleared when it completes.
         /// </summary>
         public bool Animating { get; private set; }
 
@@ -134,8 +133,8 @@ namespace View
                     if (onComplete != null)
                     {
                         onComplete();
-                        Animating = false;
                     }
+                    Animating = false;
                 });
         }
 
@@ -155,8 +154,8 @@ namespace View
                     if (onComplete != null)
                     {
                         onComplete();
-                        Animating = false;
                     }
+                    Animating = false;
                 });
         }
 
@@ -176,8 +175,8 @@ namespace View
                     if (onComplete != null)
                     {
                         onComplete();
-                        Animating = false;
                     }
+                    Animating = false;
                 });
         }
 
