@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using UnityEngine;
 
 class GigyaResponse
@@ -26,7 +27,6 @@ public class SPTNGPII : MonoBehaviour
   private const string GIGYA_APIKEY = "YOUR_GIGYA_API_KEY";
   private const string GIGYA_SECRET = "YOUR_GIGYA_SECRET";
   private const string GIGYA_USER_KEY = "YOUR_GIGYA_USER_KEY";
-  private const string GIGYA_UNIVERSAL_USER_PASSWORD = "YOUR_UNIVERSAL_USER_PASSWORD";
   private const string GIGYA_URL = "https://accounts.us1.gigya.com/accounts.{0}?apiKey=" + GIGYA_APIKEY + "&secret=" + GIGYA_SECRET + "{1}";
   Hashtable mProfileFields = new Hashtable();
   Hashtable mDataFields = new Hashtable();
@@ -72,7 +72,7 @@ public class SPTNGPII : MonoBehaviour
       (
         GIGYA_URL,
         "register",
-        "&data=" + WWW.EscapeURL(GetData()) + "&email=" + WWW.EscapeURL(mProfileFields["email"].ToString()) + "&password=" + GIGYA_UNIVERSAL_USER_PASSWORD + "&profile=" + WWW.EscapeURL(GetProfile()) + "&regToken=" + gigyaResponse.regToken
+        "&data=" + WWW.EscapeURL(GetData()) + "&email=" + WWW.EscapeURL(mProfileFields["email"].ToString()) + "&password=" + WWW.EscapeURL(NewUserPassword()) + "&profile=" + WWW.EscapeURL(GetProfile()) + "&regToken=" + gigyaResponse.regToken
       )
     );
     yield return request;
@@ -110,6 +110,20 @@ public class SPTNGPII : MonoBehaviour
   public void Send()
   {
     StartCoroutine(SendToServer());
+  }
+
+  /// <summary>
+  /// Each registration gets a password of its own from a cryptographic random source, so no two
+  /// accounts share one and none is stored in the app.
+  /// </summary>
+  string NewUserPassword()
+  {
+    byte[] bytes = new byte[24];
+    using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+    {
+      random.GetBytes(bytes);
+    }
+    return Convert.ToBase64String(bytes);
   }
 
   /* Dynamic fields */
